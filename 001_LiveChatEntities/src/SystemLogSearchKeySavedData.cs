@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace LiveChat.Entities
+{
+    [Serializable()]
+    public class SystemLogSearchKeySavedData : Dictionary<string ,SystemLogSearchValueSavedData>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace ValroVel.ToolKit
+{
+    public enum DataBaseType
+    {
+        Sql,
+        Oracle,
+        OleDb,
+        ODBC,
+        MySql
+    }
+}

@@ -1,0 +1,15 @@
+namespace LiveChat.Update
+{
+    public enum Layout
+    {
+        OfficeButton = 0,
+        LCAdminSubWindow = 1,
+        LCServiceSubWindow = 2,
+        LCMonitorSubWindow = 3,
+        LCAdminMessageBoxWindow = 4,
+        LCChatTransferNotifyWindow = 5,
+        RCLoading = 6,
+        RCLogonWindow = 7,
+        LCUpdateWindow = 8
+    }
+}

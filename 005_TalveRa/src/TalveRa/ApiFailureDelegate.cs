@@ -1,0 +1,5 @@
+namespace TalveRa
+{
+    // delegate for current fail
+    public delegate void ApiFailureDelegate(bool sendingError, string message);
+}

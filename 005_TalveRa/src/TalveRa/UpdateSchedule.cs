@@ -1,0 +1,10 @@
+namespace TalveRa
+{
+    // update schedule options
+    public enum UpdateSchedule
+    {
+        UpdateNow,
+        UpdateLater,
+        NoUpdate
+    }
+}

@@ -1,0 +1,11 @@
+namespace TalveRa
+{
+    // enumerator for ValroVelStatus
+    internal enum ValroVelStatus
+    {
+        Offline,
+        Available,
+        Away,
+        Connecting
+    }
+}
