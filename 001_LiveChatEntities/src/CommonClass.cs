@@ -378,11 +378,11 @@ namespace LiveChat.Entities
                     string re = descs[langtype];
                     if (re == "" && langtype == MessageClass.LanguageTypeForZH_CN) //简体没有翻译则显示英文, 若英文没有则繁
                     {
-                        return GetLanguageStringForSimple(str, MessageClass.LanguageTypeForEN);
+                        return GetLanguageStringForCustom(str, MessageClass.LanguageTypeForEN, split);
                     }
                     if (re == "" && langtype == MessageClass.LanguageTypeForZH_CHT) //繁体没有翻译则显示英文, 若英文没有则简
                     {
-                        return GetLanguageStringForSimple(str, MessageClass.LanguageTypeForEN);
+                        return GetLanguageStringForCustom(str, MessageClass.LanguageTypeForEN, split);
                     }
                     if (re == "" && langtype == MessageClass.LanguageTypeForEN) //英文没有翻译则优先显示简体，再显示繁体
                     {

@@ -87,7 +87,7 @@ namespace LiveChat.Entities
                         lastTagIndex + endTag.Length,
                         rawDatagram.Length - datagram.Length);
                     //原数据移除后，重新复位从0开始计数
-                    lastTagIndex = 0;
+                    lastTagIndex = -1;
                 }
                 #endregion
                 string[] array = new string[datagrams.Count];

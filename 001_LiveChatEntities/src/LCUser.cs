@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using LiveChat.Entities;
-using Socks;
-using Sockets;
 using System.Data;
 using System.Diagnostics;
 
@@ -441,6 +439,7 @@ namespace LiveChat.Entities
             {
                 m_LCUser_ExceptionFileDirectory = value;
                 UserErrorLog.LogDirectorPath = value;
+                ErrorLoger.LogDirectorPath = value;
             }
         }
 

@@ -16,8 +16,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Web.Configuration;
 using System.Web;
-using LiveChat.ToolKit.Config;
-using LiveChat.ToolKit.Communication;
 
 namespace LiveChat.Entities
 {
@@ -1409,6 +1407,7 @@ namespace LiveChat.Entities
         public static int Request = 9;
         public static int Away = 10;
         public static int DND = 11;
+        public static int Waiting = WaitChat;
     }
 
     /// <summary>

@@ -46,6 +46,13 @@ namespace LiveChat.Entities
         /// </summary>
         public static string LanguageSplitTag = "/LANG.SPLIT/35.CoM/";
         /// <summary>
+        /// Index of each language among the pieces joined with LanguageSplitTag, in the order that
+        /// CommonClass.AssembleLanguageString writes them.
+        /// </summary>
+        public static int LanguageTypeForZH_CN = 0;
+        public static int LanguageTypeForZH_CHT = 1;
+        public static int LanguageTypeForEN = 2;
+        /// <summary>
         /// Placeholders {0} to {2} follow the command word. For example, GetSocketTest(7, 42, 3)
         /// yields SocketTest, split tag, 7, split tag, 42, split tag, 3, then the terminator, which
         /// is four pieces when split on MessageSplitTag.

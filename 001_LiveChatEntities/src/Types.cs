@@ -27,6 +27,7 @@ namespace LiveChat.Entities
         Waiting = 0,
         Chating = 1,
         Ended = 2,
+        End = Ended,
     }
 
     /// <summary>
@@ -38,6 +39,30 @@ namespace LiveChat.Entities
         Error = 1,
         Info = 2,
         Warning = 3,
+        Information = Info,
+        InformationOk = Info,
+        InforBox = Info,
+        Prompt = Info,
+        Success = Info,
+        Right = Info,
+        Warn = Warning,
+        Warring = Warning,
+        WARNING = Warning,
+        Alert = Warning,
+        AlertBox = Warning,
+        ERROR = Error,
+        ErrorBox = Error,
+        Critical = Error,
+        FatalError = Error,
+        FullError = Error,
+        Fail = Error,
+        Failure = Error,
+        Shield = 4,
+        Middle = 5,
+        ULTRABIT = 6,
+        NoAlert = 7,
+        SoundAndWindow = 8,
+        Ignore = 9,
     }
 
 	/// <summary>
@@ -49,6 +74,9 @@ namespace LiveChat.Entities
 		/// 登录失败
 		/// </summary>
         Failed = 0,
+        // The names the screens use stand before or after their member, so that ToString, which
+        // the messages use, still gives the member's own name.
+        Succeed = 1,
 		/// <summary>
 		/// 登录成功
 		/// </summary>
@@ -65,18 +93,22 @@ namespace LiveChat.Entities
 		/// 密码无效
 		/// </summary>
         InvalidPassword = 4,
+        Full = 5,
 		/// <summary>
 		/// 用户已满
 		/// </summary>
         UserFull = 5,
+        AccountLocked = 6,
 		/// <summary>
 		/// 帐号已锁定
 		/// </summary>
         AccoundLocked = 6,
+        AccountDisable = 7,
 		/// <summary>
 		/// 帐号已经禁用
 		/// </summary>
         AccountDisabled = 7,
+        ALREADY_LOGON = 8,
 		/// <summary>
 		/// 已经登录
 		/// </summary>
@@ -85,6 +117,14 @@ namespace LiveChat.Entities
 		/// 服务过期
 		/// </summary>
         ServiceExpired = 9,
+        Success = Successed,
+        InvalidLogonName = InvalidUserID,
+        SERVICE_EXPIRED = ServiceExpired,
+        USER_FULL = UserFull,
+        ACCOUNT_DISABLED = AccountDisabled,
+        ICCOUNT_LOCKED = AccoundLocked,
+        INVALID_USERID = InvalidUserID,
+        INVALID_UESRPASS = InvalidPassword,
 	}
 	
 	/// <summary>
@@ -108,6 +148,11 @@ namespace LiveChat.Entities
 		/// 修改失败
 		/// </summary>
 		Failed			   = 3,
+		Succeed = Success,
+		UPDATEPASSWORDSUCCEED = Success,
+		NotMatched = InvalidOldPassword,
+		Error = Failed,
+		EXCEPTION = Failed,
 	}
 	
 	/// <summary>
@@ -174,6 +219,9 @@ namespace LiveChat.Entities
 	/// </summary>
 	public enum UserStastus:int
 	{
+		// The names the screens use stand before or after their member, so that ToString, which
+		// the messages use, still gives the member's own name.
+		OnLine = 0,
 		/// <summary>
 		/// 在线
 		/// </summary>
@@ -190,6 +238,7 @@ namespace LiveChat.Entities
 		/// 请勿打扰
 		/// </summary>
 		DND			= 3,
+		Hidden = 4,
 		/// <summary>
 		/// 隐身登录
 		/// </summary>
@@ -209,10 +258,16 @@ namespace LiveChat.Entities
 	/// </summary>
 	public enum UserType:int
 	{
+		// The names the screens use stand before or after their member, so that ToString, which
+		// the messages use, still gives the member's own name.
+		Service = 0,
 		ServiceUser		= 0,
 		MonitorUser		= 1,
 		Administrator	= 2,
         Visitor			= 3,
         UNKNOW          = 4,
+        Monitor = MonitorUser,
+        Admin = Administrator,
+        Admnistrator = Administrator,
 	}
 }

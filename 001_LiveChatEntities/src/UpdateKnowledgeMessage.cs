@@ -19,6 +19,7 @@ namespace LiveChat.Entities
                 if (DateTime.TryParse(parameters[1], out parsedDate))
                 {
                     LCUser.KnowledgeLastUpdate = parsedDate;
+                    UserMessageProcessor.ExecuteKnowledgeUpdate(this, new DefaultEventArgs(parameters[1]));
                 }
                 else
                 {

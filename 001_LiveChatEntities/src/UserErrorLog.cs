@@ -20,6 +20,11 @@ namespace LiveChat.Entities
             Log(new Exception(message), customMess);
         }
 
+        public static void Log(Exception ex)
+        {
+            Log(ex, "");
+        }
+
         /// <summary>
         /// 记录堆栈信息
         /// </summary>
@@ -50,7 +55,7 @@ namespace LiveChat.Entities
                 }
                 sw.WriteLine("[" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff")
                     + "]" + ex.Message.Replace(MessageClass.MessageSplitTag, "|").Replace(MessageClass.MessageEnd, "囧")
-                    + (customMess.Length > 0 ? "(" + customMess.Replace(MessageClass.MessageSplitTag, "|").Replace(MessageClass.MessageEnd, "囧") + ")" : ""));
+                    + (!string.IsNullOrEmpty(customMess) ? "(" + customMess.Replace(MessageClass.MessageSplitTag, "|").Replace(MessageClass.MessageEnd, "囧") + ")" : ""));
                 sw.WriteLine(ex.StackTrace);
                 sw.WriteLine("------------------------------------------------------------");
                 sw.WriteLine();

@@ -177,7 +177,8 @@ namespace LiveChat.Entities
                 m_OnDisconnectedServer = null;
                 m_ReceivedMessage = null;
                 m_OnReceivedWebRoot = null;
-                m_OnUnknowMessage = null;
+                m_DownloadHistoryEvent = null;
+                m_DownloadAdminHistoryEvent = null;
                 m_OnSetDefaultGroup = null;
                 m_OnVisitorChangeStatus = null;
                 m_OnServiceConnected = null;

@@ -12,6 +12,7 @@ using System.Windows.Media.Animation;
 using System.Text.RegularExpressions;
 using System.Data;
 using System.Windows.Threading;
+using LiveChat.CustomControls;
 
 namespace LiveChat.UserControls
 {
@@ -274,7 +275,7 @@ namespace LiveChat.UserControls
                 ChatSessionEventArgs transferMessage = new ChatSessionEventArgs(e.ChatSessionId,
                                                     e.AutoUserId,
                                                     e.VisitorId,
-                                                    ChatStatus.End,
+                                                    ChatStatus.Ended,
                                                     "AcceptTransfer");
                 monitorMainGrid.ProcessChatEnd(transferMessage);
             }

@@ -1346,7 +1346,7 @@ namespace LiveChat.UserControls
                     break;
                 case "red":
                     this.maincolor = "red";
-                    this.titlebarimage.Source = new BitmapImage(new Uri("/LiveChat.UserControls;component//Images/red_big.png", UriKind.Relative));
+                    this.titlebarimage.Source = new BitmapImage(new Uri("/LiveChat.UserControls;component/Images/red_big.png", UriKind.Relative));
                     break;
                 case "violet":
                     this.maincolor = "violet";

@@ -23,6 +23,7 @@ using LiveChat.Entities;
 using LiveChat.UserControls.LCUserService;
 using LiveChat.CustomControls;
 using LiveChat.ToolKit;
+using TabItem = System.Windows.Controls.TabItem;
 
 namespace LiveChat.UserControls
 {
@@ -2665,7 +2666,7 @@ namespace LiveChat.UserControls
             catch (Exception ex)
             {
                 UserErrorLog.Log(ex, "InitWorld()");
-                monitorMainGrid.ShowAlertBox("LCMonitorDataCenter", "InitCPC()",
+                monitorMainGrid.ShowAlertBox("LCMonitorDataCenter", "InitWorld()",
                     GetDynamicString("Error_S_LoadWorldData"),
                     GetDynamicString("Error_S_LoadWorldData_Desc"),
                     ex);

@@ -155,14 +155,14 @@ namespace LiveChat.UserControls
             }
             else if (item.Name.StartsWith("Group_"))
             {
-                if (!isexsit && tmptabitem != null)
+                if (isexsit && tmptabitem != null)
                 {
                     ((LCMonitorGroupInfo)tmptabitem.Content).Init(item.Tag,MonitorMainGrid);
                 }
             }
             else if (item.Name.StartsWith("Chat_"))
             {
-                if (!isexsit && tmptabitem != null)
+                if (isexsit && tmptabitem != null)
                 {
                     ((LCMonitorMonitorZone)tmptabitem.Content).Refresh(item.Tag);
                 }

@@ -104,7 +104,7 @@ namespace LiveChat.UserControls
                 }
                 else
                 {
-                    monitorMainGrid.ShowAlertBox(monitorMainGrid.GetDynamicString("M_SearchNoData"), monitorMainGrid.GetDynamicString("M_SearchNoData_Description"));
+                    monitorMainGrid.ShowAlertBox(monitorMainGrid.GetDynamicString("M_SearchNoData"), monitorMainGrid.GetDynamicString("M_SearchNoData_Description"), AlertType.Info);
                 }
             }
             catch (Exception e)

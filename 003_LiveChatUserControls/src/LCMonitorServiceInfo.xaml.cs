@@ -117,7 +117,7 @@ namespace LiveChat.UserControls
             // Only an OK answer sends the exit request, which carries the company id, the
             // supervisor's own AutoUserId and this agent's AutoUserId. The buttons keep their
             // state until the next Refresh.
-            if (monitorMainGrid.ShowConfirmBox(monitorMainGrid.monitorMainWindow, string.Format(monitorMainGrid.GetDynamicString("M_Confirm_ExitUserWithName"), LCUser.GetLanguageStringForRead(this.UserName)), string.Format(monitorMainGrid.GetDynamicString("M_Confirm_ExitUserWithName"), LCUser.GetLanguageStringForRead(this.UserName)), TaskDialogIcon.Warning, TaskDialogButton.OKCancel) == TaskDialogResult.Ok)
+            if (monitorMainGrid.ShowConfirmBox(monitorMainGrid.monitorMainWindow, string.Format(monitorMainGrid.GetDynamicString("M_Confirm_ExitUserWithName"), LCUser.GetLanguageStringForRead(this.UserName)), string.Format(monitorMainGrid.GetDynamicString("M_Confirm_ExitUserWithName"), LCUser.GetLanguageStringForRead(this.UserName)), TaskDialogIcon.Warning, TaskDialogButton.OKCancel) == TaskDialogResult.OK)
             {
                 LCUser.Send(MessageClass.Monitor_GetExitUserMessage(LCUser.CompanyId, LCUser.AutoUserId, this.AutoUserId));
             }
@@ -131,7 +131,7 @@ namespace LiveChat.UserControls
             if (monitorMainGrid.ShowConfirmBox(monitorMainGrid.monitorMainWindow,
                     string.Format(monitorMainGrid.GetDynamicString("M_Confirm_DisableUserWithName"), LCUser.GetLanguageStringForRead(this.UserName)),
                 string.Format(monitorMainGrid.GetDynamicString("M_Confirm_DisableUserWithName"), LCUser.GetLanguageStringForRead(this.UserName)),
-                TaskDialogIcon.Warning, TaskDialogButton.OKCancel) == TaskDialogResult.Ok)
+                TaskDialogIcon.Warning, TaskDialogButton.OKCancel) == TaskDialogResult.OK)
             {
                 // Same confirm-then-send pattern as LogoutService, sending the disable request for
                 // this agent.

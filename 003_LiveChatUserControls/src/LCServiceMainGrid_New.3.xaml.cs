@@ -9,7 +9,6 @@
  */
 namespace LiveChat.UserControls
 {
-    using LiveChat.CustomControls.Layout;
     using System.Runtime.CompilerServices;
     using System.Windows;
     using System.Windows.Controls;

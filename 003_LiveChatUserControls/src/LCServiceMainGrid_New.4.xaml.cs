@@ -17,12 +17,8 @@ using System.Windows.Threading;
 
 using LiveChat.CustomControls;
 using LiveChat.Entities;
-using LiveChat.ServiceModel;
 using LiveChat.ToolKit;
-using VELTARIX.WPF.MultipleChoices;
 using VELTARIX.WPF.ScreenCropping;
-using VELTARIX.WPF.CustomControls;
-using LiveChat.Entities.Models;
 #endregion
 
 namespace LiveChat.UserControls

@@ -6,17 +6,12 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using LiveChat.Helper;
-using LiveChat.Client;
 using LiveChat.Entities;
 using LiveChat.CustomControls;
-using LiveChat.Resource;
 using System.Windows.Controls.Primitives;
 using System.Media;
 using System.ServiceModel;
 using System.Timers;
-using LiveChat.Entities.SyncTypeObject;
-using LiveChat.SystemLib;
 using System.Data;
 using System.Linq.Expressions;
 using System.Threading;
@@ -26,7 +21,6 @@ using System.ServiceModel.Channels;
 using System.IO;
 using System.ServiceModel.Security;
 using System.Runtime.CompilerServices;
-using LiveChatLaucher;
 
 namespace LiveChat.UserControls
 {

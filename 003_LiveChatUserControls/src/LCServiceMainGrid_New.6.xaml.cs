@@ -13,7 +13,6 @@ using System.Windows.Media.Animation;
 using LiveChat.ToolKit;
 using LiveChat.CustomControls;
 using LiveChat.Entities;
-using LiveChat.Entities.Enumrations;
 
 namespace LiveChat.UserControls
 {
@@ -74,6 +73,7 @@ namespace LiveChat.UserControls
             }
 
             OfflineChecker_StopThread();
+            SubscribeUserMessageProcessor(false);
             CloseAllPop();
             sysTimeRefresh.Stop();
 
@@ -82,20 +82,21 @@ namespace LiveChat.UserControls
                 t.Abort();
             }
             
-            if (OnMenuBarLogoutClick != null)
+            if (OnLogout != null)
             {
-                OnMenuBarLogoutClick(sender, e);
+                OnLogout(sender, e);
             }
         }
 
         public void MenuBar_OnQuitClick(object sender, DefaultEventArgs e)
         {
             OfflineChecker_StopThread();
+            SubscribeUserMessageProcessor(false);
             sysTimeRefresh.Stop();
 
-            if (OnMenuBarQuitClick != null)
+            if (OnQuit != null)
             {
-                OnMenuBarQuitClick(sender, e);
+                OnQuit(sender, e);
             }
             else
             {
@@ -116,11 +117,11 @@ namespace LiveChat.UserControls
             }
             GetServiceUserStatusProcess(e.Status, true);
 
-            if (OnMenuBarChangeStatus != null)
+            if (OnChangeStatus != null)
             {
                 UserEventArgs args = new UserEventArgs();
                 args.Status = e.Status;
-                OnMenuBarChangeStatus(this, e);
+                OnChangeStatus(this, e);
             }
         }
 
@@ -714,9 +715,9 @@ namespace LiveChat.UserControls
             }
 
             //onrefreshlanguageofchildcontrols
-            if (OnRefreshLanguageOfChildControls != null)
+            if (OnRefreshLang != null)
             {
-                OnRefreshLanguageOfChildControls(this, new DefaultEventArgs());
+                OnRefreshLang(this, new DefaultEventArgs());
             }
             //对话历史
             if (mg_history != null)
@@ -1037,6 +1038,10 @@ namespace LiveChat.UserControls
 
         private void OutlookBarNavigator_SelectedSectionChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<LiveChat.CustomControls.OutlookSection> e)
         {
+            if (e.NewValue == OS_InternalChat && OnClickInternalChatSection != null)
+            {
+                OnClickInternalChatSection(this, new DefaultEventArgs());
+            }
         }
 
 

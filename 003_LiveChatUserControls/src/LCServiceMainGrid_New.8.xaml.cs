@@ -19,6 +19,8 @@ using System.Windows.Media;
 using LiveChat.Entities;
 using System.Net.NetworkInformation;
 using LiveChat.CustomControls;
+using TabControl = System.Windows.Controls.TabControl;
+using TabItem = System.Windows.Controls.TabItem;
 
 namespace LiveChat.UserControls
 {
@@ -156,7 +158,9 @@ namespace LiveChat.UserControls
                     {
                         //terminate this loop
                         ErrorLoger.Log("[LC掉线重连] 尝试重新连接" + OfflineChecker_ReconnectCount + "次失败后，退出！",
-                            "LastServerFeedback=" + LCUser.LastServerFeeback + "|| curWinSystemDateTime=" + LCUser.curWinSystemDateTime); return;
+                            "LastServerFeedback=" + LCUser.LastServerFeeback + "|| curWinSystemDateTime=" + LCUser.curWinSystemDateTime);
+                        if (OnServerDisconnect != null) { OnServerDisconnect(this, new DefaultEventArgs(GetDynamicString("Error_Network_Desc"))); }
+                        return;
                     }
                 }
                 Thread.Sleep(30000);
@@ -205,7 +209,7 @@ namespace LiveChat.UserControls
         {
             // A null Reply means the ping failed outright. The host counts as unreachable, but the
             // checked flag is still set so the waiting loop does not have to run to its timeout.
-            if (e.Reply == null) { OfflineChecker_cp1 = false; OfflineChecker_cp1_checked = true; UserErrorLog.Log("[LC掉线重连] 网络环境检查：" + e.UserState, e.Error.InnerException.Message); }
+            if (e.Reply == null) { OfflineChecker_cp1 = false; OfflineChecker_cp1_checked = true; UserErrorLog.Log("[LC掉线重连] 网络环境检查：" + e.UserState, e.Error.GetBaseException().Message); }
             else
             {
                 // Only IPStatus.Success counts as reachable; a timeout or any other status gives
@@ -221,7 +225,7 @@ namespace LiveChat.UserControls
         {
             // Same handling for the LCUser.ServerIP host, one of the two hosts a reconnect
             // requires.
-            if (e.Reply == null) { OfflineChecker_my = false; OfflineChecker_my_checked = true; UserErrorLog.Log("[LC掉线重连] 网络环境检查：" + e.UserState, e.Error.InnerException.Message); }
+            if (e.Reply == null) { OfflineChecker_my = false; OfflineChecker_my_checked = true; UserErrorLog.Log("[LC掉线重连] 网络环境检查：" + e.UserState, e.Error.GetBaseException().Message); }
             else
             {
                 OfflineChecker_my = e.Reply.Status == IPStatus.Success;
@@ -235,7 +239,7 @@ namespace LiveChat.UserControls
         {
             // Same handling for the public host, whose result only picks which branch logs the
             // outcome.
-            if (e.Reply == null) { OfflineChecker_welritro = false; OfflineChecker_welritro_checked = true; UserErrorLog.Log("[LC掉线重连] 网络环境检查：" + e.UserState, e.Error.InnerException.Message); }
+            if (e.Reply == null) { OfflineChecker_welritro = false; OfflineChecker_welritro_checked = true; UserErrorLog.Log("[LC掉线重连] 网络环境检查：" + e.UserState, e.Error.GetBaseException().Message); }
             else
             {
                 OfflineChecker_welritro = e.Reply.Status == IPStatus.Success;
@@ -310,13 +314,19 @@ namespace LiveChat.UserControls
             ep1 = new OdcExpander();
             chatlist = new ContainerPanel();
             AddLayoutChild(ep1, chatlist);
+            ep1.SetBinding(HeaderedContentControl.HeaderProperty, new System.Windows.Data.Binding("ChatingExpanderHeader") { Source = this });
             sectionPanel.Children.Add(ep1);
             ep2 = new OdcExpander();
             waitlist = new ContainerPanel();
             AddLayoutChild(ep2, waitlist);
+            ep2.SetBinding(HeaderedContentControl.HeaderProperty, new System.Windows.Data.Binding("WaitingExpanderHeader") { Source = this });
             sectionPanel.Children.Add(ep2);
             AddLayoutChild(OS_VisitorChats, sectionPanel);
             AddLayoutChild(OutlookBarNavigator, OS_VisitorChats);
+            OS_ViewPage = new OutlookSection();
+            AddLayoutChild(OutlookBarNavigator, OS_ViewPage);
+            OS_InternalChat = new OutlookSection();
+            AddLayoutChild(OutlookBarNavigator, OS_InternalChat);
 
             GS_Horizonal = new GridSplitter();
             GS_Horizonal.HorizontalAlignment = HorizontalAlignment.Stretch;
@@ -375,6 +385,8 @@ namespace LiveChat.UserControls
             EditGrid.Children.Add(Gr_EditZone);
 
             Rtb_EditZone = new RichEditor();
+            Rtb_EditZone.RichTextBox.TextChanged += new TextChangedEventHandler(Rtb_EditZone_TextChanged);
+            Rtb_EditZone.PreviewKeyDown += new KeyEventHandler(Rtb_EditZone_PreviewKeyDown);
             Gr_EditZone.Children.Add(Rtb_EditZone);
 
             StackPanel sendPanel = new StackPanel();
@@ -509,6 +521,17 @@ namespace LiveChat.UserControls
             GD_LangMenu = new Grid();
             Pop_LangMenu.Child = GD_LangMenu;
             maingrid.Children.Add(Pop_LangMenu);
+
+            // 主窗口用FindName取得的元素
+            NameScope.SetNameScope(this, new NameScope());
+            RegisterName("chatlist", chatlist);
+            RegisterName("LayoutRoot", LayoutRoot);
+            RegisterName("OutlookBarNavigator", OutlookBarNavigator);
+            RegisterName("OS_ViewPage", OS_ViewPage);
+            RegisterName("OS_InternalChat", OS_InternalChat);
+            RegisterName("MenuBar", MenuBar);
+            RegisterName("MenuBar1", MenuBar);
+            RegisterName("ChatToolBar1", ChatToolBar1);
         }
 
         /// <summary>

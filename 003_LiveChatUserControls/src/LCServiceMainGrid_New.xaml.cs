@@ -53,9 +53,9 @@ namespace LiveChat.UserControls
                             //sort
                             SortByDifferentCondition();
                             LCUser.FlashWindow(serviceMainWindow, new DefaultEventArgs());
-                            if (jj != null)
+                            if (OnReceiveVisitorChatMessage != null)
                             {
-                                jj(this, e);
+                                OnReceiveVisitorChatMessage(this, e);
                             }
                         }
                         catch (MissingMethodException mine)
@@ -98,7 +98,7 @@ namespace LiveChat.UserControls
                         //updat ui
                         ShowNewMessageToolTip(1);
                         LCUser.FlashWindow(serviceMainWindow, new DefaultEventArgs());
-                        if (jj != null) { jj(this, e); }
+                        if (OnReceiveVisitorChatMessage != null) { OnReceiveVisitorChatMessage(this, e); }
                     }
                     else if (IndependentCellDict.ContainsKey(e.ChatSessionId))
                     {
@@ -115,7 +115,7 @@ namespace LiveChat.UserControls
                                 currentSubCell.WriteVisitorMessage(e.Color, e.Size, sendertitle, isAuto, e.KnowledgeId, e.Message.Substring(1) + "\r\n");
                             }
                             LCUser.FlashWindow(indCell, new DefaultEventArgs());
-                            if (jj != null) { jj(this, e); }
+                            if (OnReceiveVisitorChatMessage != null) { OnReceiveVisitorChatMessage(this, e); }
                         }
                     }
                 if (Convert.ToBoolean(LCUser.PromptingData.Tables["Prompting"].Rows[5][1]))

@@ -45,7 +45,7 @@ namespace TalveRa
 			{
 				try
 				{
-					string endpointUrl = String.Format("{0}/crm/customers/login/{1}/logs", url, HttpUtility.UrlEncode(email));
+					string endpointUrl = String.Format("{0}/crm/customers/login/{1}/logs", url.TrimEnd('/'), HttpUtility.UrlEncode(email));
 
 					string debugRequest = String.Format("API request: {0}", endpointUrl);
 					Logger.LogInfo(debugRequest);
@@ -138,7 +138,7 @@ namespace TalveRa
 			{
 				try
 				{
-					string endpointUrl = String.Format("{0}/logs", url);
+					string endpointUrl = String.Format("{0}/logs", url.TrimEnd('/'));
 
 					var request = new HttpRequestMessage() {
 						RequestUri = new Uri(endpointUrl),

@@ -217,11 +217,14 @@ namespace TalveRa
                 // prepare files to zip
                 Directory.CreateDirectory(TempDirPath);
 
+                // the open log file can't be copied while it is written
+                Close();
                 string[] files = Directory.GetFiles(DirPath);
                 foreach (string file in files)
                 {
                     File.Copy(file, TempDirPath + "\\" + Path.GetFileName(file));
                 }
+                OpenLog(FilePath);
 
                 // delete old file
                 if (File.Exists(filename))
@@ -239,6 +242,7 @@ namespace TalveRa
             }
             catch (Exception e)
             {
+                OpenLog(FilePath);
                 LogError("SaveLogs exception: {0}", e.ToString());
             }
             return false;

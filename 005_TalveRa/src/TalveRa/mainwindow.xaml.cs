@@ -665,7 +665,7 @@ namespace TalveRa
         {
             Logger.LogInfo("Closing application...");
 
-            Notifications.CloseNotification();
+            Notifications.CloseNotification(new string[0]);
 
             StatusIcon.Visible = false;
             StatusIcon.Icon = null;
@@ -702,9 +702,9 @@ namespace TalveRa
                                                  caption,
                                                  message,
                                                  "Exit",
-                                                 closeCancel: "Stay in the app", 
-                                                 buttonCancelWidth: 110,
-                                                 styleCloseCancel: true);
+                                                 cancelButtonText: "Stay in the app", 
+                                                 cancelButtonWidth: 110,
+                                                 defaultCancel: true);
                 if (!exit)
                 {
                     e.Cancel = true;

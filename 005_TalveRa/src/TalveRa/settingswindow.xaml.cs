@@ -45,6 +45,7 @@ namespace TalveRa
             // The number is written as plain digits so OK can parse it back, e.g. 15 becomes "15".
             this.MinutesToIdleTextBox.Text = String.Format("{0}", minutesToIdle);
             this.EnableGPUCheckBox.IsChecked = enableGPU;
+            this.EnableIMESupportCheckBox.IsChecked = enableIME;
             this.DisableWebsocketsCheckBox.IsChecked = disableWebsockets;
         }
 

@@ -31,13 +31,13 @@ namespace LiveChat.ToolKit
                 {
                     if (properity.PropertyType.BaseType != obj.GetType())
                     {
-                        DataColumn mDC = new DataColumn(properity.Name, properity.PropertyType.BaseType);
+                        DataColumn mDC = new DataColumn(properity.Name, properity.PropertyType);
                         myTable.Columns.Add(mDC);
                     }
                 }
                 else
                 {
-                    DataColumn mDC = new DataColumn(properity.Name, properity.PropertyType.BaseType);
+                    DataColumn mDC = new DataColumn(properity.Name, properity.PropertyType);
                     myTable.Columns.Add(mDC);
                 }
             }

@@ -3,7 +3,7 @@ using System.Data.Common;
 using System.Data;
 using System.Xml;
 
-namespace ValroVel.ToolKit
+namespace LiveChat.ToolKit
 {
     public interface IDataTool : IDisposable
     {

@@ -1,4 +1,4 @@
-namespace ValroVel.ToolKit
+namespace LiveChat.ToolKit
 {
     public interface IValidator
     {

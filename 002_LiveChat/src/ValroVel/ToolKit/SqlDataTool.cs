@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 using System.Data.Common;
 using System.Xml;
 
-namespace ValroVel.ToolKit 
+namespace LiveChat.ToolKit 
 {
     public class SqlDataTool : DataTool
     {

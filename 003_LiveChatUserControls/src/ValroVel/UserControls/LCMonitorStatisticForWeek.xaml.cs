@@ -13,7 +13,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 
-namespace ValroVel.UserControls
+namespace LiveChat.UserControls
 {
     public partial class LCMonitorStatisticForWeek : UserControl
     {
@@ -251,7 +251,7 @@ namespace ValroVel.UserControls
                 if (img != null)
                     //以下使升序箭头显示（倒序）
                     img.Source = new System.Windows.Media.Imaging.BitmapImage(
-                        new Uri("/ValroVel.UserControls;component/Images/arrowup.png", UriKind.Relative));
+                        new Uri("/LiveChat.UserControls;component/Images/arrowup.png", UriKind.Relative));
             }
             catch (Exception ex)
             {
@@ -276,13 +276,13 @@ namespace ValroVel.UserControls
                     {
                         //升序排序
                         img.Source = new System.Windows.Media.Imaging.BitmapImage(
-                            new Uri("/ValroVel.UserControls;component/Images/arrowup.png", UriKind.Relative));
+                            new Uri("/LiveChat.UserControls;component/Images/arrowup.png", UriKind.Relative));
                     }
                     else
                     {
                         //降序排序
                         img.Source = new System.Windows.Media.Imaging.BitmapImage(
-                            new Uri("/ValroVel.UserControls;component/Images/arrowDown.png", UriKind.Relative));
+                            new Uri("/LiveChat.UserControls;component/Images/arrowDown.png", UriKind.Relative));
                     }
                 }
             }

@@ -1,4 +1,4 @@
-namespace ValroVel.UserControls
+namespace LiveChat.UserControls
 {
     using System.Windows.Controls;
 

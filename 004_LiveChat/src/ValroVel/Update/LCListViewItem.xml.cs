@@ -5,7 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Net.NetworkInformation;
 
-namespace ValroVel.Update
+namespace LiveChat.Update
 {
     /// <summary>
     /// 自定义的ListViewItem

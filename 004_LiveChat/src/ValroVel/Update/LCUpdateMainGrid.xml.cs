@@ -17,7 +17,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Xml;
 
-namespace ValroVel.Update
+namespace LiveChat.Update
 {
     /// <summary>
     /// 文件下载窗口
@@ -80,12 +80,12 @@ namespace ValroVel.Update
             TB_UpdateUrl.Text = RemoteUrl ?? "";
         }
         /// <summary>
-        /// 确定valrovel进程关闭
+        /// 确定LiveChat进程关闭
         /// </summary>
         /// <returns></returns>
         private bool CheckValroVel()
         {
-            Process[] processes = Process.GetProcessesByName("Valrovel");
+            Process[] processes = Process.GetProcessesByName("LiveChat");
             if (processes!=null && processes.Length>0)
             {
                 if (MessageBox.Show(GetDynamicString("Confirm_ProgramIsRunning"),"",MessageBoxButton.YesNo) == MessageBoxResult.Yes)
@@ -117,7 +117,7 @@ namespace ValroVel.Update
             Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new ThreadStart(() =>
             {
                 //设定进度条
-                int percent = (int)(Math.Round(((downloadedFiles + failDownloadFiles) / (double)allFiles), 2) * 100);
+                int percent = allFiles == 0 ? 0 : (int)(Math.Round(((downloadedFiles + failDownloadFiles) / (double)allFiles), 2) * 100);
 
                 SetProgress(percent);
             }));
@@ -230,8 +230,6 @@ namespace ValroVel.Update
         /// </summary>
         private void StartDownload()
         {
-            Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new ThreadStart(() =>
-            {
             try
             {
                 ShowInformation(GetDynamicString("LoadConfig"));
@@ -243,6 +241,7 @@ namespace ValroVel.Update
                 failDownloadFiles = 0;
                 downloadedFiles = 0;
                 isFinished = false;
+                isDownError = false;
                 allbytes = 0;
                 dlbytes = 0;
                 AllBytesGetCount = 0;
@@ -270,9 +269,10 @@ namespace ValroVel.Update
             catch (Exception)
             {
                 //文件列表下载不下来
+                isDownError = true;
+                FinishDownload();
                 ShowInformation(GetDynamicString("Down_UpdateList_Failed"));
             }
-            }));
         }
         /// <summary>
         /// 计算哪些文件需要下载
@@ -422,11 +422,11 @@ namespace ValroVel.Update
                 osize = st.Read(by, 0, (int)by.Length);
 
 
-                int percent = (int)(Math.Round(((double)totalDownloadedByte / (double)totalBytes), 2) * 100);
+                int percent = totalBytes > 0 ? (int)(Math.Round(((double)totalDownloadedByte / (double)totalBytes), 2) * 100) : (osize > 0 ? 0 : 100);
 
 
                 this.dlbytes += osize;
-                UpdateRow(myid,_oldName, -1, percent);
+                UpdateRow(myid,_oldName, osize > 0 ? -1 : totalDownloadedByte, percent);
 
                 Thread.Sleep(0);
             }
@@ -594,7 +594,7 @@ namespace ValroVel.Update
         {
             try
             {
-                string file = GetFileAbsoluteUrl("ValroVel.exe.config");
+                string file = GetFileAbsoluteUrl("LiveChat.exe.config");
                 XmlDocument _doc = new XmlDocument();
                 _doc.XmlResolver = null;
                 _doc.Load(file);
@@ -683,7 +683,7 @@ namespace ValroVel.Update
                         return;
                     }
                 }
-                string valrovel = GetFileAbsoluteUrl("ValroVel.exe"); 
+                string valrovel = GetFileAbsoluteUrl("LiveChat.exe"); 
                 Process app = new Process();
                 app.StartInfo.FileName = valrovel;
                 app.StartInfo.Arguments = "";

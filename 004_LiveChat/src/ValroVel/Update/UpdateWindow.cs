@@ -3,8 +3,9 @@ using System.Windows.Controls;
 using System.Timers;
 using System.Threading;
 using System.Windows;
+using LiveChat.CustomControls;
 
-namespace ValroVel.Update
+namespace LiveChat.Update
 {
 	/// <summary>
 	/// UpdateWindow.xaml 的交互逻辑
@@ -22,7 +23,7 @@ namespace ValroVel.Update
 			IsMainWindow = true;
 
 			this.Opacity = 0;
-			this.Layout = ValroVel.Update.Layout.LCUpdateWindow;
+			this.Layout = LiveChat.CustomControls.Layout.LCUpdateWindow;
 			this.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
 
             ts = new System.Timers.Timer();

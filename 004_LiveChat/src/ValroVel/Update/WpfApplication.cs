@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 
-namespace ValroVel.Update
+namespace LiveChat.Update
 {
     public class WpfApplication : Application
     {

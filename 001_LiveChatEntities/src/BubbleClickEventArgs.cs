@@ -1,0 +1,11 @@
+using System;
+
+namespace LiveChat.Entities
+{
+    public class BubbleClickEventArgs : EventArgs
+    {
+        public int BubbleContentType;
+        public Guid Targetid;
+        public TransferEventArgs TransferParams;
+    }
+}

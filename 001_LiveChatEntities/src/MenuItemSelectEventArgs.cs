@@ -1,0 +1,8 @@
+using System;
+
+namespace LiveChat.Entities
+{
+    public class MenuItemSelectEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace LiveChat.CustomControls
+{
+    /// <summary>
+    /// An expander within an OutlookSection.
+    /// </summary>
+    public class OdcExpander : Expander
+    {
+    }
+}
