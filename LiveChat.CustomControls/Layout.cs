@@ -11,18 +11,7 @@ namespace LiveChat.CustomControls
         RCLoading = 6,
         RCLogonWindow = 7,
         LCUpdateWindow = 8,
-        Default,
-        Normal,
-        Vertical,
-        Simple,
-        SimpleClose,
-        MinimumClose,
-        Small,
-        SingleContent,
-        Top_Resizable,
-        Y_posTitle___Above__DockFull,
-        Style4,
-        Loading,
-        MainGridOnlyUserControlGrid
+        Default, Normal, Vertical, Simple, SimpleClose, MinimumClose, Small, SingleContent,
+        Top_Resizable, Y_posTitle___Above__DockFull, Style4, Loading, MainGridOnlyUserControlGrid
     }
 }
