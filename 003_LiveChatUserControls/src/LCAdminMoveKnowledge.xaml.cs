@@ -52,7 +52,7 @@ namespace LiveChat.UserControls
             }
             else
             {
-                MainGrid.ShowAlertBox(this.GetDynamicString("Error_Know_Move_Load"), this.GetDynamicString("Error_Know_Move_Load_Desc"));
+                MainGrid.ShowAlertBox(this.GetDynamicString("Error_Know_Move_Load"), this.GetDynamicString("Error_Know_Move_Load_Desc"), AlertType.Error);
             }
         }
 
@@ -143,7 +143,7 @@ namespace LiveChat.UserControls
 
             if (item.HeaderTemplate == this.FindResource("DataTemplate_DisabledItem") as DataTemplate)
             {
-                MainGrid.ShowAlertBox(this.GetDynamicString("Error_Know_Move_ErrorDir"), this.GetDynamicString("Error_Know_Move_ErrorDir_Desc"));
+                MainGrid.ShowAlertBox(this.GetDynamicString("Error_Know_Move_ErrorDir"), this.GetDynamicString("Error_Know_Move_ErrorDir_Desc"), AlertType.Warning);
                 return -1;
             }
 

@@ -18,9 +18,7 @@ using System.Windows.Threading;
 using System.Threading;
 using System.Windows.Input;
 using System.Data;
-using LiveChat.Entities.Common;
 using LiveChat.ToolKit;
-using LiveChat.ToolKit.Entities;
 namespace LiveChat.UserControls
 {
     /// <summary>

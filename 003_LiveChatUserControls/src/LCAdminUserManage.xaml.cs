@@ -83,7 +83,7 @@ namespace LiveChat.UserControls
                      }
                      catch (Exception ex)
                      {
-                         AdminMainGrid.ShowAlertBox("LCAdminUserManage", "RefreshInfo", AdminMainGrid.GetDynamicString("ExceptionTitle_Default"), AdminMainGrid.GetDynamicString("ExceptionTitle_Default"), ex);
+                         AdminMainGrid.ShowAlertBox("LCAdminUserManage", "RefreshInfo", AdminMainGrid.GetDynamicString("ExceptionTitle_Default"), AdminMainGrid.GetDynamicString("ExceptionTitle_Default"), ex, AlertType.Error);
                      }
                  }));
         }

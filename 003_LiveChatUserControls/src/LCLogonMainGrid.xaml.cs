@@ -19,7 +19,7 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Windows.Threading;
 using System.Text.RegularExpressions;
-using LiveChat.Entities.LiveChat_Service;
+using LiveChat.ToolKit.Encrypt;
 
 namespace LiveChat.UserControls
 {
@@ -511,7 +511,7 @@ namespace LiveChat.UserControls
         }
         public void Config_Read()
         {
-            if (!System.IO.File.Exists(this.GetFileAbsoluteUrl("livechat.exe.config")))
+            if (!System.IO.File.Exists(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile))
             {
                 ShowAlertBox(GetDynamicString("Exception_LostConfig"), GetDynamicString("Exception_LostConfig_Desc"), AlertType.Warning);
                 return;
@@ -596,7 +596,7 @@ namespace LiveChat.UserControls
         {
             try
             {
-                string path = GetExePath() + ".config";
+                string path = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
                 doc.Load(path);
@@ -626,10 +626,7 @@ namespace LiveChat.UserControls
                     }
                 }
                 doc.Save(path);
-                ConfigurationSettings.AppSettings.Set("CompanyId", LCUser.CompanyId.ToString());
-                ConfigurationSettings.AppSettings.Set("SocketServer", LCUser.ServerUrl);
-                ConfigurationSettings.AppSettings.Set("SOCKS5", LCUser.ProxySocks5);
-                ConfigurationSettings.AppSettings.Set("ProxyType", LCUser.ProxyType.ToString());
+                ConfigurationManager.RefreshSection("appSettings");
             }
             catch (Exception ex)
             {
@@ -663,7 +660,7 @@ namespace LiveChat.UserControls
             try
             {
                 IPAddress[] address = Dns.GetHostAddresses(ipordomain);
-                return address[0].ToString();
+                return address.First(a => a.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork).ToString();
             }
             catch
             {
@@ -1207,9 +1204,9 @@ namespace LiveChat.UserControls
                                 return;
                             }
                         }
-                        if (sender.GetType() == typeof(LCServiceSubWindow))
+                        if (sender is CustomNonModeWindow)
                         {
-                            LCServiceSubWindow win = (LCServiceSubWindow)sender;
+                            CustomNonModeWindow win = (CustomNonModeWindow)sender;
                             if (win.IsFocused)
                             {
                                 return;

@@ -125,7 +125,7 @@ namespace LiveChat.UserControls
             }
             catch (Exception ex)
             {
-                UserErrorLog.Log(ex, "LCMonitorMainGrid.Init");
+                ShowAlertBox("LCMonitorMainGrid", "Init", GetDynamicString("A_GetUserListErr"), GetDynamicString("A_GetUserListErr"), ex, AlertType.Error);
             }
             LCUser.IsMainFormOpened = true;
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ContextIdle, new ThreadStart(delegate()
@@ -371,6 +371,12 @@ namespace LiveChat.UserControls
                         serviceItem.Header = user["UserId"].ToString() + "(" + LCUser.GetLanguageStringForRead(user["UserName"].ToString()) + ")";
                         serviceItem.Tag = user;
                         serviceItem.IsExpanded = true;
+                        serviceItem.ContextMenu = new ContextMenu();
+                        MenuItem history = new MenuItem();
+                        history.Header = GetDynamicString("HistoryTab");
+                        string userid = user["UserId"].ToString();
+                        history.Click += delegate(object sender, RoutedEventArgs e) { SearchChat("userid", userid); };
+                        serviceItem.ContextMenu.Items.Add(history);
                         groupItem.Items.Add(serviceItem);
 
                         bool counted = countedServices.Contains(serviceid);
@@ -753,6 +759,30 @@ namespace LiveChat.UserControls
                 Gd_History.Children.Add(MonitorHistory);
                 MonitorHistory.Init();
                 MonitorHistory.BindData(MonitorHistory.TV_AllService, true);
+            }
+        }
+
+        /// <summary>
+        /// 查询聊天记录, 由窗口打开聊天记录查询
+        /// </summary>
+        private void SearchChat(string key, string value)
+        {
+            if (OnSearchChat != null)
+            {
+                SearchEventArgs e = new SearchEventArgs();
+                e.SearchKey = key;
+                e.SearchValue = value;
+                e.StartTime = LCUser.curWinSystemDateTime.Date;
+                e.EndTime = LCUser.curWinSystemDateTime;
+                OnSearchChat(this, e);
+            }
+        }
+
+        private void Btn_InternalChat_Click(object sender, RoutedEventArgs e)
+        {
+            if (OnClickInternalChatSection != null)
+            {
+                OnClickInternalChatSection(this, new DefaultEventArgs());
             }
         }
 

@@ -314,12 +314,12 @@ namespace LiveChat.UserControls
             ep1 = new OdcExpander();
             chatlist = new ContainerPanel();
             AddLayoutChild(ep1, chatlist);
-            ep1.SetBinding(HeaderedContentControl.HeaderProperty, new System.Windows.Data.Binding("ChatingExpanderHeader") { Source = this });
+            ep1.SetBinding(HeaderedContentControl.HeaderProperty, new System.Windows.Data.Binding { Path = new PropertyPath(ChatingExpanderHeaderProperty), Source = this });
             sectionPanel.Children.Add(ep1);
             ep2 = new OdcExpander();
             waitlist = new ContainerPanel();
             AddLayoutChild(ep2, waitlist);
-            ep2.SetBinding(HeaderedContentControl.HeaderProperty, new System.Windows.Data.Binding("WaitingExpanderHeader") { Source = this });
+            ep2.SetBinding(HeaderedContentControl.HeaderProperty, new System.Windows.Data.Binding { Path = new PropertyPath(WaitingExpanderHeaderProperty), Source = this });
             sectionPanel.Children.Add(ep2);
             AddLayoutChild(OS_VisitorChats, sectionPanel);
             AddLayoutChild(OutlookBarNavigator, OS_VisitorChats);

@@ -116,7 +116,7 @@ namespace LiveChat.UserControls
         private LCAdminHelpPage HelpPage;
         private LCMenuItem item_lang_cn, item_lang_tw, item_lang_en;
         private VELTARIX.WPF.ScreenCropping.CroppingCanvas screencropper;
-        private int maxcellwindowscount = 6, VisitorIconCount = 10, messagetarget, OfflineMessageCount, OfflineMessagePageCount;
+        private int maxcellwindowscount = 6, VisitorIconCount = 9, messagetarget, OfflineMessageCount, OfflineMessagePageCount;
         private int _chatingcount, _waitforchatingcount, getmessagehotkeyid, screensnaphotkeyid;
         private bool sendhotkeychanged, UseCTRL, IsSendMultiple, IsTransferChat, hotkeyRegistered, InitHistory = true, InitOfflineMessage = true;
         private TestVisitor LastVisitorOfPopWindow;
@@ -400,7 +400,7 @@ namespace LiveChat.UserControls
         }
 
         /// <summary>
-        /// 没有对话窗口时显示背景图
+        /// 没有对话窗口时显示的背景
         /// </summary>
         private void ShowBackGroundPic()
         {
@@ -449,7 +449,7 @@ namespace LiveChat.UserControls
             set
             {
                 _chatingcount = value;
-                SetValue(ChatingExpanderHeaderProperty, GetDynamicString("S_Chating") + "(" + value + ")");
+                SetValue(ChatingExpanderHeaderProperty, GetDynamicString("VisitorStatus_Chating") + "(" + value + ")");
             }
         }
 
@@ -459,7 +459,7 @@ namespace LiveChat.UserControls
             set
             {
                 _waitforchatingcount = value;
-                SetValue(WaitingExpanderHeaderProperty, GetDynamicString("S_Waiting") + "(" + value + ")");
+                SetValue(WaitingExpanderHeaderProperty, GetDynamicString("VisitorStatus_WaitChat") + "(" + value + ")");
             }
         }
 
@@ -534,7 +534,7 @@ namespace LiveChat.UserControls
             }
         }
 
-        //index为true时全部颜色可用，否则将color标记为可用(isfree)或已占用
+        //isinit为true时全部颜色可用，否则将color标记为可用(isfree)或已占用
         void UpdateColorDict(bool isinit)
         {
             foreach (string color in new string[] { "yellow", "blue", "green", "red", "violet", "orange" })
@@ -668,10 +668,10 @@ namespace LiveChat.UserControls
                 DataRow row = rows.Length > 0 ? rows[0] : LCUser.ServiceVisitorViewPageTable.NewRow();
                 row["VisitorID"] = visitor.VisitorId;
                 row["VisitorDisp"] = string.IsNullOrEmpty(visitor.VisitorName) ? visitor.IP : visitor.IP + "(" + visitor.VisitorName + ")";
-                row["VisitorName"] = visitor.VisitorName;
-                row["VisitorEmail"] = visitor.VisitorEmail;
+                row["VisitorName"] = Convert.ToString(visitor.VisitorName);
+                row["VisitorEmail"] = Convert.ToString(visitor.VisitorEmail);
                 row["VisitorStatus"] = visitor.Status.ToString();
-                row["VisitorLocation"] = visitor.Location;
+                row["VisitorLocation"] = Convert.ToString(visitor.Location);
                 row["VisitorProvince"] = loc.Province;
                 row["VisitorCity"] = loc.City;
                 row["VisitorChina"] = loc.IsChina;
@@ -839,6 +839,14 @@ namespace LiveChat.UserControls
         /// </summary>
         private void ReceiveMessage(UserMessageEventArgs e)
         {
+            if (e.IsUserChat)
+            {
+                if (UserChatForm != null)
+                {
+                    UserChatForm.ReceiveUserMessage(e);
+                }
+                return;
+            }
             string sendertitle = GetDynamicString("Role_Visitor");
             TestVisitor visitor = LCUser.FindVisitorById(e.VisitorId);
             if (e.Sender != null && e.Sender.ToLower() == "m")
@@ -882,6 +890,7 @@ namespace LiveChat.UserControls
         {
             string message = editor.SimpleHTML;
             List<LCCellChatWinDow> targets = GetSendTargets(cell);
+            bool sent = message != "" && targets.Exists(delegate(LCCellChatWinDow target) { return !target.IsChatEnded; });
             foreach (LCCellChatWinDow target in targets)
             {
                 Block[] blocks = new Block[editor.m_RTB.Document.Blocks.Count];
@@ -892,7 +901,7 @@ namespace LiveChat.UserControls
                 }
                 target.SendMessage("black", 12, message, blocks, cell == null);
             }
-            if (targets.Count > 0 && message != "")
+            if (sent)
             {
                 editor.m_RTB.Document.Blocks.Clear();
             }
@@ -990,7 +999,8 @@ namespace LiveChat.UserControls
 
         public void AddToBlackList(TestVisitor visitor, Window owner)
         {
-            if (ShowConfirmBox(owner, GetDynamicString("Confirm_AddBlackList"), GetDynamicString("Confirm_AddBlackList"), TaskDialogIcon.QuestionIcon, TaskDialogButton.YesNo) == TaskDialogResult.Yes)
+            string confirm = string.Format(GetDynamicString("AddVisitorToBlacklistComfirmText"), string.IsNullOrEmpty(visitor.VisitorName) ? visitor.IP : visitor.VisitorName);
+            if (ShowConfirmBox(owner, confirm, confirm, TaskDialogIcon.QuestionIcon, TaskDialogButton.YesNo) == TaskDialogResult.Yes)
             {
                 LCUser.Send(MessageClass.AddToBlackList(LCUser.CompanyId, LCUser.UserType, LCUser.UserId, LCUser.AutoUserId, visitor.VisitorId, GetChatSessionId(visitor.VisitorId)));
             }
@@ -1003,6 +1013,7 @@ namespace LiveChat.UserControls
         public void SendAcceptTransfer(Guid chatsessionid, Guid newchatsessionid, Guid visitorid, int groupid, int fromuserid, string logonname)
         {
             AcceptedChatDict[newchatsessionid] = chatsessionid;
+            LCUser.ReceivedTransferList[newchatsessionid] = LCUser.curWinSystemDateTime;
             LCUser.Send(MessageClass.GetServiceAcceptTransfer(LCUser.CompanyId, LCUser.AutoUserId, chatsessionid, fromuserid, visitorid, newchatsessionid, logonname, groupid));
         }
 
@@ -1016,18 +1027,22 @@ namespace LiveChat.UserControls
         /// </summary>
         private void UserMessageProcessor_OnTransferChat(object sender, TransferEventArgs e)
         {
-            if (e.TransferType == "SendTransfer" && e.TargetAutoUserId == LCUser.AutoUserId)
+            if (e.TargetAutoUserId != LCUser.AutoUserId)
             {
-                e.TempMessage = string.Format(GetDynamicString("S_Transfer_Receive"), e.UserName);
+                return;
+            }
+            if (e.TransferType == "SendTransfer")
+            {
+                e.TempMessage = string.Format(GetDynamicString("M_TransferToSB"), GetDynamicString("Role_Service"), e.UserName);
                 ShowChatTransferNotify(e);
                 if (OnReceiveTransfer != null)
                 {
                     OnReceiveTransfer(e, new DefaultEventArgs(e.TempMessage));
                 }
             }
-            else if (e.TransferType != "SendTransfer" && e.AutoUserId == LCUser.AutoUserId && OnSendTransfer != null)
+            else if (OnSendTransfer != null)
             {
-                OnSendTransfer(e, new DefaultEventArgs(string.Format(GetDynamicString(e.TransferType == "AcceptTransfer" ? "S_Transfer_Accepted" : "S_Transfer_Rejected"), e.TargetUserName)));
+                OnSendTransfer(e, new DefaultEventArgs(string.Format(GetDynamicString(e.TransferType == "AcceptTransfer" ? "M_AcceptTransferFromSB" : "M_RejectTransferFromSB"), GetDynamicString("Role_Service"), e.TargetUserName)));
             }
         }
 

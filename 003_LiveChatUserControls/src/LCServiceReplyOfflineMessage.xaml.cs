@@ -144,7 +144,7 @@ namespace LiveChat.UserControls
         {
             // Closing asks for confirmation first; answering anything but Yes leaves the message
             // and its lock untouched.
-            if (ParentWindow.ParentMaingrid.ServiceMainGrid.ShowConfirmBox(ParentWindow, GetDynamicString("S_Str_SureCloseOfflineMsg"), GetDynamicString("S_Str_SureCloseOfflineMsg")) == CustomControls.TaskDialogResult.Yes)
+            if (ParentWindow.ParentMaingrid.ServiceMainGrid.ShowConfirmBox(ParentWindow, GetDynamicString("S_Str_SureCloseOfflineMsg"), GetDynamicString("S_Str_SureCloseOfflineMsg"), CustomControls.TaskDialogIcon.QuestionIcon, CustomControls.TaskDialogButton.YesNo) == CustomControls.TaskDialogResult.Yes)
             {
                 LCUser.Send(MessageClass.OfflineMessage_ReplyMessage(LCUser.CompanyId, LCUser.AutoUserId, MessageId, "CLOSE"));
                 this.ParentWindow.ParentMaingrid.UpdateData();

@@ -223,6 +223,10 @@ namespace LiveChat.UserControls
                                     // the same path as RefreshForLanguage.
                                     VisitorChangeLanguage(cell.Visitor.Lang);
                                     break;
+                                case OperationType.ServiceModifyPassword:
+                                    contentborder.Child = new LCServiceModifyPassword(this, ServiceMainGrid);
+                                    mg = contentborder.Child as LCServiceModifyPassword;
+                                    break;
                             }
                             // Runs for every operation type, so the window title always matches
                             // the header text once the build step has happened.

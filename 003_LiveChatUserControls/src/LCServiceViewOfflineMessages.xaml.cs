@@ -617,7 +617,7 @@ namespace LiveChat.UserControls
 
             if (ids.Trim() != "")
             {
-                TaskDialogResult result = ServiceMainGrid.ShowConfirmBox(ServiceMainGrid.serviceMainWindow, ServiceMainGrid.GetDynamicString("S_Str_SureDelSelItem"), ServiceMainGrid.GetDynamicString("S_Str_SureDelSelItem"), TaskDialogIcon.Info, TaskDialogButton.Cancel);
+                TaskDialogResult result = ServiceMainGrid.ShowConfirmBox(ServiceMainGrid.serviceMainWindow, ServiceMainGrid.GetDynamicString("S_Str_SureDelSelItem"), ServiceMainGrid.GetDynamicString("S_Str_SureDelSelItem"), TaskDialogIcon.Info, TaskDialogButton.OKCancel);
                 
                 if (result != TaskDialogResult.OK)
                     return;
@@ -929,7 +929,7 @@ namespace LiveChat.UserControls
         private void Btn_Close_Click(object sender, RoutedEventArgs e)
         {
 
-            TaskDialogResult result = ServiceMainGrid.ShowConfirmBox(ServiceMainGrid.serviceMainWindow, ServiceMainGrid.GetDynamicString("S_Str_SureCloseOfflineMsg"), ServiceMainGrid.GetDynamicString("S_Str_SureCloseOfflineMsg"), TaskDialogIcon.Info, TaskDialogButton.Cancel);
+            TaskDialogResult result = ServiceMainGrid.ShowConfirmBox(ServiceMainGrid.serviceMainWindow, ServiceMainGrid.GetDynamicString("S_Str_SureCloseOfflineMsg"), ServiceMainGrid.GetDynamicString("S_Str_SureCloseOfflineMsg"), TaskDialogIcon.Info, TaskDialogButton.OKCancel);
 
             if (result != TaskDialogResult.OK)
                 return;

@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using LiveChat.CustomControls;
 
 namespace LiveChat.UserControls
 {

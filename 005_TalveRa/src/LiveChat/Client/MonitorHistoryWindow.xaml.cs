@@ -18,7 +18,8 @@ namespace LiveChat.Client
         public LCMonitorMainGrid monitorMainGrid;
         public UserControl mg;
         private bool isBindControls = false;
-        public MonitorHistoryWindow() :this(null)
+        public MonitorHistoryWindow()
+            : this(null)
         {
         }
 

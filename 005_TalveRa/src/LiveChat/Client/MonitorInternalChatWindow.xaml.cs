@@ -25,7 +25,7 @@ namespace LiveChat.Client
             IsMainWindow = false;  
             this.WindowStartupLocation = WindowStartupLocation.CenterScreen;
 
-            System.Timers.Timer ts=new System.Timers.Timer();
+            System.Timers.Timer ts = new System.Timers.Timer();
             ts.Interval = 10;
             ts.Elapsed += new ElapsedEventHandler(ts_Elapsed);
             ts.Start();

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
 using LiveChat.Entities;
-using LiveChat.Resources;
 using System.Threading;
 using System.Timers;
 using LiveChat.UserControls;
@@ -420,7 +419,7 @@ namespace LiveChat.Client
         {
             if (this.SystemSettingWindow == null || PresentationSource.FromVisual(this.SystemSettingWindow) == null || PresentationSource.FromVisual(this.SystemSettingWindow).IsDisposed)
             {
-                this.SystemSettingWindow = new LCMonitorSubWindow(OperationType.SystemSetting, mg);
+                this.SystemSettingWindow = new LCMonitorSubWindow(OperationType.MonitorSystemSetting, mg);
                 this.SystemSettingWindow.Width = 400;
                 this.SystemSettingWindow.Height = 400;
                 this.SystemSettingWindow.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
@@ -428,7 +427,7 @@ namespace LiveChat.Client
             }
             else
             {
-                this.SystemSettingWindow.Operate = OperationType.SystemSetting;
+                this.SystemSettingWindow.Operate = OperationType.MonitorSystemSetting;
                 this.SystemSettingWindow.Init();
                 this.SystemSettingWindow.Show();
                 

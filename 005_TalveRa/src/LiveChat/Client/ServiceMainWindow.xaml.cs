@@ -854,6 +854,7 @@ namespace LiveChat.Client
         {
             try
             {
+                reallyCloseWindow = isLogout;
                 if (!reallyCloseWindow)
                 {
                     args.Cancel = true;
@@ -865,6 +866,7 @@ namespace LiveChat.Client
                 }
                 else
                 {
+                    IdleTimeRefresh.Stop();
                     NotifyIcon.Visibility = Visibility.Hidden;
                     if (taskbarNotifier != null)
                     {
@@ -1044,6 +1046,19 @@ namespace LiveChat.Client
             }
         }
 
+        //侧边栏的浏览访客、内部交互按钮
+        void OutlookBar_SelectedSectionChanged(object sender, RoutedPropertyChangedEventArgs<OutlookSection> e)
+        {
+            if (e.NewValue == ViewPageButton)
+            {
+                ViewPageButton_Click(sender, e);
+            }
+            else if (e.NewValue == InternalChatButton)
+            {
+                InternalChatButton_Click(sender, e);
+            }
+        }
+
         private void CustomWindow_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             if (mg.FindName("MenuBar1") != null)
@@ -1076,6 +1091,7 @@ namespace LiveChat.Client
                         OutlookBar = mg.FindName("OutlookBarNavigator") as OutlookBar;
                         ViewPageButton = mg.FindName("OS_ViewPage") as OutlookSection;
                         InternalChatButton = mg.FindName("OS_InternalChat") as OutlookSection;
+                        OutlookBar.SelectedSectionChanged += new RoutedPropertyChangedEventHandler<OutlookSection>(OutlookBar_SelectedSectionChanged);
                         Menubar = mg.FindName("MenuBar") as LCServiceMenuBar;
                         Toolbar = mg.FindName("ChatToolBar1") as LCChatToolBar;
                         if (Toolbar != null)
@@ -2207,7 +2223,7 @@ namespace LiveChat.Client
             // If we have a value from the function
             if (!GetLastInputInfo(ref vLastInputInfo))
                 return 0;
-            return (Environment.TickCount - vLastInputInfo.dwTime);
+            return ((uint)Environment.TickCount - vLastInputInfo.dwTime);
         }
 
         #endregion

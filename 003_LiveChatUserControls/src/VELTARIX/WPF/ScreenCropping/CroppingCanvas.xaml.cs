@@ -445,7 +445,7 @@ namespace VELTARIX.WPF.ScreenCropping
                     // MyGuid carries the same GUID as the PNG file name, and MyId marks the upload
                     // as a screen capture.
                     e.MyGuid = currentFileId;
-                    e.MyId= (long)EnumDefaultFileNameToUpload.ScreenCatch;
+                    e.MyId= (int)EnumDefaultFileNameToUpload.ScreenCatch;
                     ew(this, e);
                 }
             }
