@@ -29,6 +29,7 @@ namespace LiveChat.UserControls
         public bool IsSubMenuShow;
         public LCMenu SubMenu;
         public LCAdminMainGrid AdminMainGrid;
+        public LCMonitorMainGrid MonitorMainGrid;
 
         /// <summary>
         /// 菜单项
