@@ -1204,9 +1204,9 @@ namespace LiveChat.UserControls
                                 return;
                             }
                         }
-                        if (sender is CustomNonModeWindow)
+                        if (sender.GetType() == typeof(LCServiceSubWindow))
                         {
-                            CustomNonModeWindow win = (CustomNonModeWindow)sender;
+                            LCServiceSubWindow win = (LCServiceSubWindow)sender;
                             if (win.IsFocused)
                             {
                                 return;

@@ -30,6 +30,7 @@ namespace LiveChat.UserControls
         public LCMenu SubMenu;
         public LCAdminMainGrid AdminMainGrid;
         public LCMonitorMainGrid MonitorMainGrid;
+        public LCServiceMainGrid_New ServiceMainGrid;
 
         /// <summary>
         /// 菜单项

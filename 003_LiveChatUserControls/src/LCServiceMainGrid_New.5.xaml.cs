@@ -776,10 +776,12 @@ namespace LiveChat.UserControls
 
         public void ModifyPassword()
         {
+            new LCServiceSubWindow(OperationType.ServiceModifyPassword, this) { Owner = serviceMainWindow }.Show();
         }
 
         public void Setting()
         {
+            MainTabControl.SelectedIndex = 3;
         }
 
         /// <summary>
@@ -815,6 +817,8 @@ namespace LiveChat.UserControls
 
         public void ShowChatHistory(string strChatId)
         {
+            MainTabControl.SelectedIndex = 2;
+            tabControl2.SelectedIndex = 0;
         }
 
         /// <summary>

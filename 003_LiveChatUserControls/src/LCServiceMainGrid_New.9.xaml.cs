@@ -196,6 +196,8 @@ namespace LiveChat.UserControls
             ChatToolBar1.GridSplitter = GS_Vertical;
             ChatToolBar1.OnSelectedUploadFile += new DefaultEvent(ChatToolBar1_OnSelectedUploadFile);
             VisitorsMainGrid.serviceMainGrid = this;
+            mg_history.ServiceMaingrid = this;
+            mg_offlinemessages.ServiceMainGrid = this;
 
             InitVisitorIcon();
             UpdateColorDict(true);

@@ -54,6 +54,7 @@ namespace LiveChat.Client
                    {
                        contentborder.Child = new LCMonitorHistory();
                        mg = contentborder.Child as LCMonitorHistory;
+                       (mg as LCMonitorHistory).monitorMaingrid = monitorMainGrid;
                        (mg as LCMonitorHistory).searchArgs = searchArgs;
                        isBindControls = true;
                        (mg as LCMonitorHistory).Init();
