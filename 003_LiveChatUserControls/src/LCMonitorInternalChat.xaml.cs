@@ -85,11 +85,16 @@ namespace LiveChat.UserControls
             {
                 ChatIds[receiver] = Guid.NewGuid();
             }
-            if (monitorMainGrid.LC_SendMessage(MessageClass.GetUserChatMessage(LCUser.CompanyId, LCUser.AutoUserId, ChatIds[receiver], false, LCUser.UserName, false, receiver, message)))
+            if (Send(MessageClass.GetUserChatMessage(LCUser.CompanyId, LCUser.AutoUserId, ChatIds[receiver], false, LCUser.UserName, false, receiver, message)))
             {
                 WriteMessage(LCUser.GetLanguageStringForRead(LCUser.UserName) + " -> " + target.Content, message);
                 Tb_Input.Clear();
             }
+        }
+
+        protected virtual bool Send(string message)
+        {
+            return monitorMainGrid.LC_SendMessage(message);
         }
 
         private void Btn_Send_Click(object sender, RoutedEventArgs e)
