@@ -65,6 +65,8 @@ namespace LiveChat.UserControls
         private void InitMessageBox()
         {
             Rtb_ChatEdit.RichTextBox.AddHandler(DataObject.PastingEvent, new DataObjectPastingEventHandler(PasteEvent), true);
+            Rtb_ChatEdit.PreviewKeyDown += new KeyEventHandler(Rtb_ChatEdit_KeyDown);
+            Rtb_ChatEdit.RichTextBox.TextChanged += new TextChangedEventHandler(Rtb_ChatEdit_TextChanged);
         }
         Boolean IsAcceptsReturnChangeOnPaste;
         private void PasteEvent(object sender, DataObjectPastingEventArgs e)

@@ -195,7 +195,7 @@ namespace LiveChat.UserControls
 
         private void CustomWindow_Closed(object sender, System.EventArgs e)
         {
-
+            this.ts1.Stop();
         }
 
         private void CustomWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)

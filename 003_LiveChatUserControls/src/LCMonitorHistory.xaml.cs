@@ -1692,6 +1692,7 @@ namespace LiveChat.UserControls
                     }
 
                     ExportWindow = new LCMonitorSubWindow(OperationType.MonitorSystemLog, monitorMaingrid, IsSearch, SearchColumn, SearchValue, isPrecise, beginDate, backDate);
+                    ExportWindow.MonitorHistory = this;
                     ExportWindow.WindowState = System.Windows.WindowState.Normal;
                     ExportWindow.Height = 400;
                     ExportWindow.Width = 400;

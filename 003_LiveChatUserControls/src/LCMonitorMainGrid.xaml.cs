@@ -750,6 +750,7 @@ namespace LiveChat.UserControls
             {
                 DataCenter = new LCMonitorDataCenter();
                 DataCenter.monitorMainGrid = this;
+                DataCenter.InitSelection();
                 Gd_DataCenter.Children.Add(DataCenter);
             }
             else if (tabControl1.SelectedIndex == 2 && MonitorHistory == null)

@@ -48,6 +48,7 @@ namespace LiveChat.UserControls
         public DateTime dtEnd;
         public bool iscount;
         public LCMonitorSubWindow ParentWindow;
+        public LCMonitorHistory MonitorHistory;
         public LCMonitorSubWindow(OperationType opratetype, LCMonitorMainGrid maingrid)
         {
             InitLanguage();

@@ -443,7 +443,7 @@ namespace LiveChat.UserControls
                             searchColumn = "";
                             searchValue = "";
                         }
-                        this.monitorMainGrid.MonitorHistory.DownloadChatLog(isSearch, searchColumn, searchValue, fromDate, toDate, isPrecise);
+                        this.myParentwindow.MonitorHistory.DownloadChatLog(isSearch, searchColumn, searchValue, fromDate, toDate, isPrecise);
                         this.ShowDownloadPrompt(this.monitorMainGrid.GetDynamicString("Download_RequestData"));
                         UserMessageProcessor.DownloadHistoryEvent += new DefaultEvent(this.UserMessageProcessor_ExecuteDownloadHistoryEvent);
                     }

@@ -327,7 +327,7 @@ namespace LiveChat.UserControls
             {
                 if (ctrl)
                 {
-                    EditingCommands.EnterParagraphBreak.Execute(null, Rtb_EditZone.RichTextBox);
+                    Rtb_EditZone.RichTextBox.CaretPosition = Rtb_EditZone.RichTextBox.CaretPosition.InsertParagraphBreak();
                     e.Handled = true;
                 }
                 return;
