@@ -273,6 +273,12 @@ namespace LiveChat.UserControls
                     OnBlur();
                 }
                 
+                if (!this.IsChatEnded)
+                {
+                    //关闭进行中的聊天窗口即结束该聊天
+                    LCUser.Send(MessageClass.GetServiceEndChatMessage(this.winid, LCUser.CompanyId, this.Visitor.VisitorId, LCUser.AutoUserId));
+                    EndChat();
+                }
                 MainGrid.CloseCellWindow(this.Visitor, this.winid);
 
                 //重新排序
