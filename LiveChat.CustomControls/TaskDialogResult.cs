@@ -2,13 +2,12 @@ namespace LiveChat.CustomControls
 {
     /// <summary>
     /// The button a TaskDialog was closed with; None when it was closed from its title bar.
-    /// Ok and RESULT_OK are other spellings of OK.
+    /// RESULT_OK is another spelling of OK.
     /// </summary>
     public enum TaskDialogResult
     {
         None = 0,
         OK = 1,
-        Ok = OK,
         RESULT_OK = OK,
         Yes = 2,
         No = 4,

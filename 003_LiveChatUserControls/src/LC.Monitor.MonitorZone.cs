@@ -277,7 +277,7 @@ namespace LiveChat.UserControls
                 ChatSessionEventArgs transferMessage = new ChatSessionEventArgs(e.ChatSessionId,
                                                     e.AutoUserId,
                                                     e.VisitorId,
-                                                    ChatStatus.Ended,
+                                                    ChatStatus.End,
                                                     "AcceptTransfer");
                 monitorMainGrid.ProcessChatEnd(transferMessage);
             }

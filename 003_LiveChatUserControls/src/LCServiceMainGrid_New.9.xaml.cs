@@ -198,6 +198,7 @@ namespace LiveChat.UserControls
             VisitorsMainGrid.serviceMainGrid = this;
             mg_history.ServiceMaingrid = this;
             mg_offlinemessages.ServiceMainGrid = this;
+            ServiceSetting.ServiceMainGrid = this;
 
             InitVisitorIcon();
             UpdateColorDict(true);

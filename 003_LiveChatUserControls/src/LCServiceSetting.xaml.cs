@@ -3,7 +3,6 @@ using System.Data;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media;
 using LiveChat.Entities;
 using LiveChat.ToolKit;
 
@@ -14,6 +13,8 @@ namespace LiveChat.UserControls
     /// </summary>
     public partial class LCServiceSetting : UserControl
     {
+        public LCServiceMainGrid_New ServiceMainGrid;
+
         public LCServiceSetting()
         {
             InitializeComponent();
@@ -104,7 +105,7 @@ namespace LiveChat.UserControls
                 {
                     LCUser.PromptingData.WriteXml(dir + "\\Prompting.dat", XmlWriteMode.WriteSchema);
                 }
-                LCServiceMainGrid_New maingrid = FindMainGrid();
+                LCServiceMainGrid_New maingrid = ServiceMainGrid;
                 if (LCUser.HotketData != null && LCUser.HotketData.Tables.Count > 0 && LCUser.HotketData.Tables[0].Rows.Count > 0)
                 {
                     if (maingrid != null)
@@ -126,16 +127,6 @@ namespace LiveChat.UserControls
             {
                 UserErrorLog.Log(ex, "LCServiceSetting.Btn_Save_Click");
             }
-        }
-
-        private LCServiceMainGrid_New FindMainGrid()
-        {
-            DependencyObject item = this;
-            while (item != null && !(item is LCServiceMainGrid_New))
-            {
-                item = LogicalTreeHelper.GetParent(item) ?? VisualTreeHelper.GetParent(item);
-            }
-            return item as LCServiceMainGrid_New;
         }
 
         private string GetFileAbsoluteUrl(string file)

@@ -51,11 +51,7 @@ namespace LiveChat.Tests
         [Fact]
         public void ArrayToDataSetKeepsPropertyTypes()
         {
-            DataSetAssert(ArrayToDataSet.ObjectArrayToDataSet(new object[] { new Row { Id = 3, Name = "x" } }, null));
-        }
-
-        static void DataSetAssert(System.Data.DataSet ds)
-        {
+            var ds = ArrayToDataSet.ObjectArrayToDataSet(new object[] { new Row { Id = 3, Name = "x" } }, null);
             Assert.Equal(typeof(int), ds.Tables["Row"].Columns["Id"].DataType);
             Assert.Equal(typeof(string), ds.Tables["Row"].Columns["Name"].DataType);
             Assert.Equal(3, ds.Tables["Row"].Rows[0]["Id"]);
