@@ -47,7 +47,7 @@ namespace LiveChat.UserControls
             OfflineChecker_welritro = false;
 
             Ping pingSender = new Ping();
-            string target = "cp1.chat-host.example";
+            string target = System.Configuration.ConfigurationManager.AppSettings["ReconnectCheckHost"] ?? "cp1.chat-host.example";
 
             pingSender.PingCompleted += new PingCompletedEventHandler(p1_PingCompleted);
 
@@ -65,7 +65,7 @@ namespace LiveChat.UserControls
 
             Ping pingCom = new Ping();
 
-            string targetCom = "www.vendor-site.example";
+            string targetCom = System.Configuration.ConfigurationManager.AppSettings["ReconnectCheckPublicHost"] ?? "www.vendor-site.example";
             pingCom.PingCompleted += new PingCompletedEventHandler(p3_PingCompleted);
             pingCom.SendAsync(targetCom, targetCom);
 
