@@ -193,7 +193,7 @@ namespace LiveChat.CustomControls
             SetVisible(MaximizeButton, allowResize && (mainWindow || layout == Layout.Simple || layout == Layout.SingleContent
                 || layout == Layout.Top_Resizable || layout == Layout.Y_posTitle___Above__DockFull
                 || layout == Layout.LCAdminSubWindow || layout == Layout.LCMonitorSubWindow));
-            SetVisible(CloseButton, titleBar);
+            SetVisible(CloseButton, !loading);
             bool acceptReject = layout == Layout.Style4 || layout == Layout.LCChatTransferNotifyWindow;
             SetVisible(button_accept, acceptReject);
             SetVisible(button_reject, acceptReject);
