@@ -818,17 +818,8 @@ namespace LiveChat.Client
                 {
                     if (mg != null)
                     {
-
-                        isLogout = true;
-                        NotifyIcon.Visibility = Visibility.Hidden;
-                        if (taskbarNotifier != null)
-                        {
-                            taskbarNotifier.Close();
-                        }
-                        if (taskbarNotifier_newchat != null)
-                        {
-                            taskbarNotifier_newchat.Close();
-                        }
+                        // mg_OnLogout sets isLogout, hides the tray icon and closes the notifiers once
+                        // the logout goes ahead; answered "No", the console stays as it was.
                         mg.MenuBar_OnLogoutClick(sender, e);
                     }
                 }));
@@ -2151,7 +2142,6 @@ namespace LiveChat.Client
 
         private void LogoutMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            isLogout = true;
             if (OnLogoutClick != null)
             {
                 OnLogoutClick(sender, new DefaultEventArgs());
