@@ -152,6 +152,8 @@ namespace LiveChat.UserControls
             Hyperlink unSatisfiedLink = new Hyperlink();
             unSatisfiedLink.Cursor = Cursors.Hand;
             unSatisfiedLink.MouseLeftButtonDown += new MouseButtonEventHandler(unSatisfiedLink_MouseLeftButtonDown);
+            InitUserList();
+            IsGetChart = true;
         }
 
         void unSatisfiedLink_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

@@ -1812,7 +1812,7 @@ namespace LiveChat.UserControls
                                                                    , value
                                                                    , start
                                                                    , end
-                                                                   , isPrecise
+                                                                   , isprecise
                                                                    , 0
                                                                    , 1));
         }

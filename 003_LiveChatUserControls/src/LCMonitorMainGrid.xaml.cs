@@ -65,6 +65,8 @@ namespace LiveChat.UserControls
 
                 Monitoring = new LCMonitorMonitoring(this, out TV_AllService);
                 Gd_Monitoring.Children.Add(Monitoring);
+                UserChatForm = new LCMonitorInternalChat();
+                UserChatForm.monitorMainGrid = this;
 
                 UserMessageProcessor.OnDisconnectedServer += new MessageEvent(UserMessageProcessor_OnDisconnectedServer);
                 UserMessageProcessor.OnReceivedWebRoot += new MessageEvent(UserMessageProcessor_OnReceivedWebRoot);
@@ -111,6 +113,14 @@ namespace LiveChat.UserControls
                 else
                 {
                     ShowLoadingMesasge(GetDynamicString("A_LoadData"));
+                    try
+                    {
+                        LC_GetCompany();
+                    }
+                    catch (Exception ex)
+                    {
+                        ShowAlertBox("LCMonitorMainGrid", "Init", GetDynamicString("A_GetCompanyInofFail"), GetDynamicString("A_GetCompanyInofFail"), ex, AlertType.Error);
+                    }
                     LC_GetData();
                     foreach (DataRow user in GetMyServices())
                     {
@@ -156,6 +166,18 @@ namespace LiveChat.UserControls
                     }
                 }
                 return m_LCService;
+            }
+        }
+
+        /// <summary>
+        /// 获取企业信息
+        /// </summary>
+        private void LC_GetCompany()
+        {
+            if (LCService != null)
+            {
+                string strxmlCompany = m_LCService.LC_GetCompany(LCUser.AuthCode, LCUser.CompanyId, LCUser.AutoUserId);
+                LCUser.CompanyEntity = Serializer.ConvertToObject(strxmlCompany, typeof(TestCompany)) as TestCompany;
             }
         }
 

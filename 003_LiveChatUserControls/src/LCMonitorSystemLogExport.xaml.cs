@@ -68,6 +68,15 @@ namespace LiveChat.UserControls
 
         private void InitializeLang()
         {
+            this.GB_UnselectedCol.Header = this.GetDynamicString("M_Export_Unselected");
+            this.GB_SelectedCol.Header = this.GetDynamicString("M_Export_Selected");
+            this.rbtGroup.Content = this.GetDynamicString("M_Export_ByGroup");
+            this.rbtUser.Content = this.GetDynamicString("M_Export_ByService");
+            this.rbtExportSearchResult.Content = this.GetDynamicString("M_Export_SearchResult");
+            this.label2.Content = this.GetDynamicString("M_Export_To");
+            this.btnBrowse.Content = this.GetDynamicString("M_Export_Browse");
+            this.Btn_Cancel.Content = this.GetDynamicString("S_Btn_Cancel");
+            this.Btn_Export.Content = this.GetDynamicString("M_Export");
         }
 
         private void ShowDownloadPrompt(string str)

@@ -38,6 +38,8 @@ namespace LiveChat.Client
                     this.contentborder.Child = new LCMonitorDataCenter();
                     mg = contentborder.Child as LCMonitorDataCenter;
                     (mg as LCMonitorDataCenter).monitorMainGrid = monitorMainGrid;
+                    LCUserLanguage.InitLanguageBySetting(mg);
+                    (mg as LCMonitorDataCenter).InitSelection();
                     isBindControls = true;
                 }
             }));

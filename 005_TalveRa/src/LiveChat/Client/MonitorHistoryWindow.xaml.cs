@@ -58,6 +58,7 @@ namespace LiveChat.Client
                        (mg as LCMonitorHistory).searchArgs = searchArgs;
                        isBindControls = true;
                        (mg as LCMonitorHistory).Init();
+                       (mg as LCMonitorHistory).BindData(mg.FindName("TV_AllService") as TreeView, true);
                    }
                }));
 

@@ -38,7 +38,7 @@ namespace LiveChat.Client
                {
                    if (contentborder.Child == null)
                    {
-                       contentborder.Child = new LCMonitorInternalChat();
+                       contentborder.Child = monitorMainGrid.UserChatForm;
                        mg = contentborder.Child as LCMonitorInternalChat;
                        isBindControls = true;
                        (mg as LCMonitorInternalChat).monitorMainGrid = monitorMainGrid;
