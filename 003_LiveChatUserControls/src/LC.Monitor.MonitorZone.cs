@@ -58,6 +58,9 @@ namespace LiveChat.UserControls
             this.InfoRow.Height = new GridLength(0);
             this.ChatLogBox.m_RTB.IsReadOnly = true;
             InitMessageBox();
+            Btn_LogoutService.Click += new RoutedEventHandler(Btn_LogoutService_Click);
+            Btn_DisableService.Click += new RoutedEventHandler(Btn_DisableService_Click);
+            Btn_EndMonitor.Click += new RoutedEventHandler(Btn_EndMonitor_Click);
         }
         #endregion
 
@@ -114,6 +117,36 @@ namespace LiveChat.UserControls
         private void Btn_AddBlackList_Click(object sender, RoutedEventArgs e)
         {
             AddToBlacklist();
+        }
+
+        private void Btn_LogoutService_Click(object sender, RoutedEventArgs e)
+        {
+            ConfirmServiceOperation("M_Confirm_ExitUserWithName", MessageClass.Monitor_GetExitUserMessage(LCUser.CompanyId, LCUser.AutoUserId, ServiceId));
+        }
+
+        private void Btn_DisableService_Click(object sender, RoutedEventArgs e)
+        {
+            ConfirmServiceOperation("M_Confirm_DisableUserWithName", MessageClass.Monitor_GetDisableUserMessage(LCUser.CompanyId, LCUser.AutoUserId, ServiceId));
+        }
+
+        /// <summary>
+        /// 确认后对本会话的坐席发送注销或禁用请求
+        /// </summary>
+        private void ConfirmServiceOperation(String confirmKey, String message)
+        {
+            DataRow[] users = LCUser.UsersList.Select("AutoUserId='" + ServiceId + "'");
+            String text = String.Format(monitorMainGrid.GetDynamicString(confirmKey), users.Length > 0 ? LCUser.GetLanguageStringForRead(users[0]["UserName"].ToString()) : ServiceId.ToString());
+            if (monitorMainGrid.ShowConfirmBox(monitorMainGrid.monitorMainWindow, text, text, TaskDialogIcon.Warning, TaskDialogButton.OKCancel) == TaskDialogResult.OK)
+            {
+                LCUser.Send(message);
+            }
+        }
+
+        private void Btn_EndMonitor_Click(object sender, RoutedEventArgs e)
+        {
+            LCUser.Send(MessageClass.GetStopMonitorMessage(LCUser.CompanyId, LCUser.AutoUserId, ChatSessionId));
+            monitorMainGrid.Monitoring.MonitorZoneDic.Remove(ChatSessionId);
+            monitorMainGrid.Monitoring.TC_Monitoring.Items.Remove(this.Parent);
         }
 
         private void Btn_Send_Click(object sender, RoutedEventArgs e)

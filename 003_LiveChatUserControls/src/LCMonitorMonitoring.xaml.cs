@@ -102,17 +102,17 @@ namespace LiveChat.UserControls
             {
                 if (item.Content.GetType() == typeof(LCMonitorGroupInfo))
                 {
-                    item.Header = MonitorMainGrid.GetDynamicString("M_Group_Title") + LCUser.GetLanguageStringForRead(((LCMonitorGroupInfo)item.Content).GroupName);
+                    ((TextBlock)((StackPanel)item.Header).Children[0]).Text = MonitorMainGrid.GetDynamicString("M_Group_Title") + LCUser.GetLanguageStringForRead(((LCMonitorGroupInfo)item.Content).GroupName);
                     ((LCMonitorGroupInfo)item.Content).Refresh();
                 }
                 else if (item.Content.GetType() == typeof(LCMonitorServiceInfo))
                 {
-                    item.Header = MonitorMainGrid.GetDynamicString("M_Service_Title") + LCUser.GetLanguageStringForRead(((LCMonitorServiceInfo)item.Content).UserName) + "(" + ((LCMonitorServiceInfo)item.Content).UserId + ") ";
+                    ((TextBlock)((StackPanel)item.Header).Children[0]).Text = MonitorMainGrid.GetDynamicString("M_Service_Title") + LCUser.GetLanguageStringForRead(((LCMonitorServiceInfo)item.Content).UserName) + "(" + ((LCMonitorServiceInfo)item.Content).UserId + ") ";
                     ((LCMonitorServiceInfo)item.Content).Refresh();
                 }
                 else if (item.Content.GetType() == typeof(LCMonitorMonitorZone))
                 {
-                    item.Header = MonitorMainGrid.GetDynamicString("M_Chat_Title") + ((LCMonitorMonitorZone)item.Content).VisitorNameDisp;
+                    ((TextBlock)((StackPanel)item.Header).Children[0]).Text = MonitorMainGrid.GetDynamicString("M_Chat_Title") + ((LCMonitorMonitorZone)item.Content).VisitorNameDisp;
                     ((LCMonitorMonitorZone)item.Content).Refresh();
                 }
             }

@@ -39,6 +39,7 @@ namespace LiveChat.UserControls
         {
             this.InitializeComponent();
             monitorMainGrid = _monitorMainGrid;
+            Btn_MonitorConversation.Click += new RoutedEventHandler(Btn_MonitorConversation_Click);
         }
 
         /// <summary>
@@ -144,7 +145,7 @@ namespace LiveChat.UserControls
         /// </summary>
         private void EnableService()
         {
-
+            LCUser.Send(MessageClass.Get_EnableUserMessage(LCUser.CompanyId, LCUser.AutoUserId, this.AutoUserId, true));
         }
 
         /// <summary>
@@ -177,6 +178,21 @@ namespace LiveChat.UserControls
         private void Btn_EnableService_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EnableService();
+        }
+
+        /// <summary>
+        /// 打开该坐席各会话的监控页
+        /// </summary>
+        private void Btn_MonitorConversation_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            if (LCUser.MonitorChatList == null || LCUser.MonitorChatList.Tables.Count == 0)
+            {
+                return;
+            }
+            foreach (DataRow chat in LCUser.MonitorChatList.Tables[0].Select("ServiceId='" + this.AutoUserId + "'"))
+            {
+                monitorMainGrid.MonitorChat(monitorMainGrid.Monitoring.TV_AllService, new Guid(chat["ChatSessionId"].ToString()));
+            }
         }
     }
 }
