@@ -227,6 +227,7 @@ namespace LiveChat.UserControls
             if (this.MainGrid != null)
             {
                 this.MainGrid.GetGroupManage();
+                this.MainGrid.tabControl1.SelectedItem = this.MainGrid.Tbi_GroupManage;
             }
         }
 
@@ -235,6 +236,7 @@ namespace LiveChat.UserControls
             if (this.MainGrid != null)
             {
                 this.MainGrid.GetUserManage();
+                this.MainGrid.tabControl1.SelectedItem = this.MainGrid.Tbi_UserManage;
             }
         }
 
@@ -243,6 +245,7 @@ namespace LiveChat.UserControls
             if (this.MainGrid != null)
             {
                 this.MainGrid.GetSystemSetting();
+                this.MainGrid.tabControl1.SelectedItem = this.MainGrid.Tbi_Setting;
             }
         }
 
@@ -251,6 +254,7 @@ namespace LiveChat.UserControls
             if (this.MainGrid != null)
             {
                 this.MainGrid.GetKnowledgeBase();
+                this.MainGrid.tabControl1.SelectedItem = this.MainGrid.Tbi_KnowledgeBase;
             }
         }
 
@@ -259,6 +263,7 @@ namespace LiveChat.UserControls
             if (this.MainGrid != null)
             {
                 this.MainGrid.GetSystemLog();
+                this.MainGrid.tabControl1.SelectedItem = this.MainGrid.Tbi_SystemLog;
             }
         }
 

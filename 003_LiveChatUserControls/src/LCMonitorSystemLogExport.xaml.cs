@@ -1217,6 +1217,7 @@ namespace LiveChat.UserControls
         public void RefreshForLanguage()
         {
             this.InitLanguage();
+            this.InitializeLang();
         }
 
         private void InitLanguage()
