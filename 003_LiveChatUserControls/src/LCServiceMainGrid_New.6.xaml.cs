@@ -90,16 +90,15 @@ namespace LiveChat.UserControls
 
         public void MenuBar_OnQuitClick(object sender, DefaultEventArgs e)
         {
-            OfflineChecker_StopThread();
-            SubscribeUserMessageProcessor(false);
-            sysTimeRefresh.Stop();
-
             if (OnQuit != null)
             {
                 OnQuit(sender, e);
             }
             else
             {
+                OfflineChecker_StopThread();
+                SubscribeUserMessageProcessor(false);
+                sysTimeRefresh.Stop();
                 System.Environment.Exit(0);
             }
         }

@@ -254,9 +254,9 @@ namespace LiveChat.UserControls
         /// <summary>
         /// Builds the visual tree and attaches each handler as its element is created. The tree is
         /// a menu bar and a tab control holding visitor, chat, record, setting and help pages, plus
-        /// popups for group info, alerts and the language menu. The chat page puts the editing grid
-        /// (messages, toolbar, editor and send controls, visitor info) beside an outlook bar that
-        /// holds the chatting and waiting lists.
+        /// popups for group info, alerts and the language menu. The chat page puts the chat cells above
+        /// the editing grid (toolbar, editor and send controls, visitor info), beside an outlook bar
+        /// that holds the chatting and waiting lists.
         /// </summary>
         public void InitializeComponent()
         {
@@ -290,7 +290,8 @@ namespace LiveChat.UserControls
             Tbi_Chat = new TabItem();
             Gd_Chat = new Grid();
             LayoutRoot = new ContainerGrid();
-            Row_EditZone = new RowDefinition();
+            Row_EditZone = new RowDefinition { Height = new GridLength(150) };
+            LayoutRoot.RowDefinitions.Add(new RowDefinition());
             LayoutRoot.RowDefinitions.Add(Row_EditZone);
             LeftColumn = new ColumnDefinition();
             CenterColumn = new ColumnDefinition { Width = GridLength.Auto };
@@ -301,6 +302,7 @@ namespace LiveChat.UserControls
 
             GD_RightColumn = new Grid();
             Grid.SetColumn(GD_RightColumn, 2);
+            Grid.SetRowSpan(GD_RightColumn, 2);
             LayoutRoot.Children.Add(GD_RightColumn);
 
             OutlookBarNavigator = new OutlookBar();
@@ -331,12 +333,13 @@ namespace LiveChat.UserControls
             GS_Horizonal = new GridSplitter();
             GS_Horizonal.HorizontalAlignment = HorizontalAlignment.Stretch;
             Grid.SetColumn(GS_Horizonal, 1);
+            Grid.SetRowSpan(GS_Horizonal, 2);
             LayoutRoot.Children.Add(GS_Horizonal);
 
             EditGrid = new Grid();
-            C1 = new RowDefinition();
+            C1 = new RowDefinition { Height = GridLength.Auto };
             CK = new RowDefinition { Height = GridLength.Auto };
-            C2 = new RowDefinition { Height = GridLength.Auto };
+            C2 = new RowDefinition();
             EditGrid.RowDefinitions.Add(C1);
             EditGrid.RowDefinitions.Add(CK);
             EditGrid.RowDefinitions.Add(C2);
@@ -347,10 +350,11 @@ namespace LiveChat.UserControls
             EditGrid.ColumnDefinitions.Add(VSplitterColumn);
             EditGrid.ColumnDefinitions.Add(VisitorInfoColumn);
             Grid.SetColumn(EditGrid, 0);
+            Grid.SetRow(EditGrid, 1);
             LayoutRoot.Children.Add(EditGrid);
 
             ChatToolBar1 = new LCChatToolBar();
-            Grid.SetRow(ChatToolBar1, 1);
+            Grid.SetRow(ChatToolBar1, 0);
             EditGrid.Children.Add(ChatToolBar1);
 
             Pop_ChatFace = new Popup();
@@ -427,7 +431,7 @@ namespace LiveChat.UserControls
 
             PanelGrid = new ContainerGrid();
             Grid.SetRow(PanelGrid, 0);
-            EditGrid.Children.Add(PanelGrid);
+            LayoutRoot.Children.Add(PanelGrid);
 
             Gd_Chat.Children.Add(LayoutRoot);
             Tbi_Chat.Content = Gd_Chat;

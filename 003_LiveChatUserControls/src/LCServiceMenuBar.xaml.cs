@@ -795,6 +795,10 @@ namespace LiveChat.UserControls
         /// <param name="e"></param>
         private void Lb_Menu_Current_MouseEnter(object sender, MouseEventArgs e)
         {
+            if (IsMenuVisible)
+            {
+                OpenMenu("menu_regular", Menu_Regular, false);
+            }
         }
 
         private void Lb_Menu_Current_MouseLeave(object sender, MouseEventArgs e)
@@ -858,16 +862,38 @@ namespace LiveChat.UserControls
         /// <param name="e"></param>
         private void Lb_Menu_State_MouseEnter(object sender, MouseEventArgs e)
         {
+            if (IsMenuVisible)
+            {
+                OpenMenu("menu_status", Menu_Status, false);
+            }
         }
 
         private void Lb_Menu_Operation_MouseEnter(object sender, MouseEventArgs e)
         {
+            if (IsMenuVisible)
+            {
+                OpenMenu("menu_operation", Menu_Operation, false);
+            }
         }
 
         private void Lb_Menu_Help_MouseEnter(object sender, MouseEventArgs e)
         {
+            if (IsMenuVisible)
+            {
+                OpenMenu("menu_help", Menu_Help, false);
+            }
         }
         #endregion
+
+        /// <summary>
+        /// 打开菜单并隐藏其他菜单；toggle时再点一次则关闭
+        /// </summary>
+        private void OpenMenu(string menuid, LCMenu menu, bool toggle)
+        {
+            bool show = !toggle || menu.Visibility != Visibility.Visible;
+            HiddenAllMenu();
+            SwitchMenu(menuid, show);
+        }
 
         private void SwitchMode()
         {
@@ -876,18 +902,26 @@ namespace LiveChat.UserControls
 
         private void Lb_Menu_Current_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            OpenMenu("menu_regular", Menu_Regular, true);
+            e.Handled = true;
         }
 
         private void Lb_Menu_State_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            OpenMenu("menu_status", Menu_Status, true);
+            e.Handled = true;
         }
 
         private void Lb_Menu_Operation_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            OpenMenu("menu_operation", Menu_Operation, true);
+            e.Handled = true;
         }
 
         private void Lb_Menu_Help_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            OpenMenu("menu_help", Menu_Help, true);
+            e.Handled = true;
         }
 
         /// <summary>
