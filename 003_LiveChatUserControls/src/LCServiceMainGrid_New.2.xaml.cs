@@ -183,6 +183,7 @@ namespace LiveChat.UserControls
 
                                 #region 转接访客聊天的ChatSessionID登记
 
+                                IsTransferChat = false;
                                 if (LCUser.ReceivedTransferList != null && LCUser.ReceivedTransferList.ContainsKey(chatsessionid))
                                 {
                                     IsTransferChat = LCUser.ReceivedTransferList.ContainsKey(chatsessionid);
@@ -627,6 +628,7 @@ namespace LiveChat.UserControls
 
                 ///处理转接访客聊天的情况
 
+                IsTransferChat = false;
                 if (LCUser.ReceivedTransferList != null && LCUser.ReceivedTransferList.ContainsKey(ChatSessionID))
                 {
                     IsTransferChat = LCUser.ReceivedTransferList.ContainsKey(ChatSessionID);

@@ -746,9 +746,9 @@ namespace LiveChat.UserControls
                     TransferNotifyWindow = new Dictionary<Guid, LCChatTransferNoifyWindow>();
                 }
                 LCChatTransferNoifyWindow messagebox = null;
-                if (TransferNotifyWindow.ContainsKey(e.ChatSessionId))
+                if (TransferNotifyWindow.ContainsKey(e.NewChatSessionId))
                 {
-                    messagebox = TransferNotifyWindow[e.ChatSessionId];
+                    messagebox = TransferNotifyWindow[e.NewChatSessionId];
                 }
                 if (messagebox == null || PresentationSource.FromVisual(messagebox) == null || PresentationSource.FromVisual(messagebox).IsDisposed)
                 {
@@ -759,7 +759,7 @@ namespace LiveChat.UserControls
                     messagebox.Title = GetDynamicString("S_Transfer_Prompt");
                     messagebox.Show();
                     messagebox.Init();
-                    TransferNotifyWindow.Add(e.NewChatSessionId, messagebox);
+                    TransferNotifyWindow[e.NewChatSessionId] = messagebox;
                 }
                 else
                 {

@@ -286,7 +286,12 @@ namespace LiveChat.UserControls
             Tbi_Visitors.Content = Gd_Visitors;
             MainTabControl.Items.Add(Tbi_Visitors);
 
-            // 对话页
+            // 对话页，及其标签上的新消息提醒的样式（点击时打开对话页）
+            Style newMessageToolTip = new Style(typeof(ToolTip));
+            newMessageToolTip.Setters.Add(new Setter(Control.BackgroundProperty, Brushes.LightYellow));
+            newMessageToolTip.Setters.Add(new Setter(FrameworkElement.CursorProperty, Cursors.Hand));
+            newMessageToolTip.Setters.Add(new EventSetter(UIElement.MouseLeftButtonUpEvent, new MouseButtonEventHandler(NewMessageToolTip_Click)));
+            Resources.Add("NewMessageToolTip", newMessageToolTip);
             Tbi_Chat = new TabItem();
             Gd_Chat = new Grid();
             LayoutRoot = new ContainerGrid();
@@ -536,6 +541,7 @@ namespace LiveChat.UserControls
             RegisterName("MenuBar", MenuBar);
             RegisterName("MenuBar1", MenuBar);
             RegisterName("ChatToolBar1", ChatToolBar1);
+            RegisterName("mg_offlinemessages", mg_offlinemessages);
         }
 
         /// <summary>

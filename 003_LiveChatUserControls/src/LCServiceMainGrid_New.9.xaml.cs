@@ -91,7 +91,6 @@ namespace LiveChat.UserControls
         public Dictionary<Guid, Guid> AcceptedChatDict = new Dictionary<Guid, Guid>();
         public Dictionary<Guid, LCChatTransferNoifyWindow> TransferNotifyWindow;
         public Dictionary<Guid, DataSet> ChatLogData = new Dictionary<Guid, DataSet>();
-        public LCServiceSubWindow OfflineMessageListWindow;
         public LCServiceKnowledgeBase serviceKnowledge;
         public LCServiceInternalChat UserChatForm;
         public TestVisitor InfoWindowVisitor, CurrentVisitor;

@@ -511,13 +511,13 @@ namespace LiveChat.UserControls
         {
             if (e.Message != "" && e.Message.Length > 5)
             {
-                if (LCUser.Status != UserStastus.Busy)
+                if (LCUser.Status != UserStastus.Busy && LCUser.Status != UserStastus.Invisible)
                 {
                     GetServiceUserStatusProcess(UserStastus.Online, false);
                 }
                 else
                 {
-                    GetServiceUserStatusProcess(UserStastus.Busy, false);
+                    GetServiceUserStatusProcess(LCUser.Status, false);
                 }
                 GetAllSetting();
                 SetFunctions();

@@ -795,15 +795,10 @@ namespace LiveChat.Client
         {
             Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ContextIdle, new ThreadStart(delegate
             {
-                if (mg.OfflineMessageListWindow != null)
+                LCServiceViewOfflineMessages offlinemessages = mg.FindName("mg_offlinemessages") as LCServiceViewOfflineMessages;
+                if (offlinemessages != null)
                 {
-                    if (PresentationSource.FromVisual(mg.OfflineMessageListWindow) != null)
-                    {
-                        if (!PresentationSource.FromVisual(mg.OfflineMessageListWindow).IsDisposed)
-                        {
-                            ((LCServiceViewOfflineMessages)(object)mg.OfflineMessageListWindow.mg).RefreshData();
-                        }
-                    }
+                    offlinemessages.RefreshData();
                 }
             }));
         }
@@ -2675,7 +2670,7 @@ namespace LiveChat.Client
                                 {
                                     new Thread(new ThreadStart(delegate()
                                     {
-                                        mg.AcceptChatRequest(visitor, chatsessionid, chatsessionid.ToString());
+                                        mg.AcceptChatRequest(visitor, chatsessionid, LCUser.VisitorChatIDList.ContainsKey(chatsessionid) ? LCUser.VisitorChatIDList[chatsessionid] : chatsessionid.ToString());
                                     })).Start();
                                     LCUser.VisitorChatRequestList.Remove(visitorid);
                                 }
