@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Net;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -96,7 +97,7 @@ namespace LiveChat.UserControls
         }
 
         /// <summary>
-        /// 知识库下载结果: 成功时 MyMessage 为知识库数据 (DataSet XML)
+        /// 知识库下载结果: 成功时 MyMessage 为知识库文件的URL (绝对或相对于WebRoot), 文件内容为 DataSet XML
         /// </summary>
         public void ProcessResult(DefaultEventArgs e)
         {
@@ -109,8 +110,8 @@ namespace LiveChat.UserControls
                 }
                 try
                 {
-                    LCUser.ServiceKnowledgeDataSet = Serializer.ConvertToObject(e.MyMessage, typeof(DataSet)) as DataSet;
-                    File.WriteAllText(KnowledgeFileName, e.MyMessage);
+                    new WebClient().DownloadFile(new Uri(new Uri(LCUser.WebRoot), e.MyMessage), KnowledgeFileName);
+                    LCUser.ServiceKnowledgeDataSet = Serializer.ConvertFileToObject(KnowledgeFileName, typeof(DataSet)) as DataSet;
                 }
                 catch (Exception ex)
                 {

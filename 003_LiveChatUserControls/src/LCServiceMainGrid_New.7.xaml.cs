@@ -687,10 +687,26 @@ namespace LiveChat.UserControls
                         break;
 
                 }
+                SaveHotkeyData();
                 this.UseCTRL = GetSendMessageHotkey( bmi_sendall, bmi_sendcurrent );
                 SetIndepenSendHotkey();
             }
             catch { }
+        }
+
+        /// <summary>
+        /// 热键数据存入用户目录下的Hotkey.dat
+        /// </summary>
+        private void SaveHotkeyData ()
+        {
+            if ( LCUser.HotketData == null ) {
+                return;
+            }
+            string dir = GetFileAbsoluteUrl( SpecialSymbolTranslater.Translate( LCUser.UserId ) );
+            if ( !Directory.Exists( dir ) ) {
+                Directory.CreateDirectory( dir );
+            }
+            LCUser.HotketData.WriteXml( dir + "\\Hotkey.dat", System.Data.XmlWriteMode.WriteSchema );
         }
 
         public void SetIndepenSendHotkey ()

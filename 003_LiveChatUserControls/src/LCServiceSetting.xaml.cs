@@ -53,6 +53,14 @@ namespace LiveChat.UserControls
             }
         }
 
+        /// <summary>
+        /// 选中提示行的事件不再冒泡到主界面的选项卡, 否则本页被重新装载
+        /// </summary>
+        private void LV_Prompting_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            e.Handled = true;
+        }
+
         private string GetSetting(string name)
         {
             if (LCUser.SettingData == null || LCUser.SettingData.Tables.Count == 0)
@@ -105,22 +113,13 @@ namespace LiveChat.UserControls
                 {
                     LCUser.PromptingData.WriteXml(dir + "\\Prompting.dat", XmlWriteMode.WriteSchema);
                 }
-                LCServiceMainGrid_New maingrid = ServiceMainGrid;
                 if (LCUser.HotketData != null && LCUser.HotketData.Tables.Count > 0 && LCUser.HotketData.Tables[0].Rows.Count > 0)
                 {
-                    if (maingrid != null)
-                    {
-                        maingrid.UnRegisterHotKey(this, new DefaultEventArgs());
-                    }
                     DataRow hotkey = LCUser.HotketData.Tables[0].Rows[0];
                     hotkey["GetMessageByDefault"] = Chk_GetMessageByDefault.IsChecked == true;
                     hotkey["GetMessageKey"] = Tb_GetMessageKey.Text.Trim().ToUpper();
-                    hotkey["SendMessage"] = Rb_SendCtrlEnter.IsChecked == true ? "CTRL + ENTER" : "ENTER";
-                    LCUser.HotketData.WriteXml(dir + "\\Hotkey.dat", XmlWriteMode.WriteSchema);
-                    if (maingrid != null)
-                    {
-                        maingrid.RegisiterHotKey(this, new DefaultEventArgs());
-                    }
+                    // 发送热键同拆分按钮一样由主界面应用, 重新注册热键并存入 Hotkey.dat
+                    ServiceMainGrid.SetSendHotKey(Rb_SendCtrlEnter.IsChecked == true ? 0 : 1, this);
                 }
             }
             catch (Exception ex)
