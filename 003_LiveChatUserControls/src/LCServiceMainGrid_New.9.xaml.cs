@@ -198,6 +198,7 @@ namespace LiveChat.UserControls
             mg_history.ServiceMaingrid = this;
             mg_offlinemessages.ServiceMainGrid = this;
             ServiceSetting.ServiceMainGrid = this;
+            UserChatForm = new LCServiceInternalChat { serviceMainGrid = this };
 
             InitVisitorIcon();
             UpdateColorDict(true);
@@ -847,6 +848,14 @@ namespace LiveChat.UserControls
                 {
                     UserChatForm.ReceiveUserMessage(e);
                 }
+                //由主窗口打开内部聊天窗口
+                this.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, (ThreadStart)delegate()
+                {
+                    if (OnClickInternalChatSection != null)
+                    {
+                        OnClickInternalChatSection(this, new DefaultEventArgs());
+                    }
+                });
                 return;
             }
             string sendertitle = GetDynamicString("Role_Visitor");

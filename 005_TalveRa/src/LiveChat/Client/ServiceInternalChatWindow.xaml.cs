@@ -45,7 +45,7 @@ namespace LiveChat.Client
             {
                 if (this.contentborder.Child == null)
                 {
-                    this.contentborder.Child = new LCServiceInternalChat();
+                    this.contentborder.Child = this.serviceMainGrid.UserChatForm;
                     mg = this.contentborder.Child as LCServiceInternalChat;
                     (this.mg as LCServiceInternalChat).serviceMainGrid = this.serviceMainGrid;
                     (this.mg as LCServiceInternalChat).Init();
