@@ -91,7 +91,6 @@ namespace LiveChat.UserControls
         public Dictionary<Guid, Guid> AcceptedChatDict = new Dictionary<Guid, Guid>();
         public Dictionary<Guid, LCChatTransferNoifyWindow> TransferNotifyWindow;
         public Dictionary<Guid, DataSet> ChatLogData = new Dictionary<Guid, DataSet>();
-        public LCServiceSubWindow OfflineMessageListWindow;
         public LCServiceKnowledgeBase serviceKnowledge;
         public LCServiceInternalChat UserChatForm;
         public TestVisitor InfoWindowVisitor, CurrentVisitor;
@@ -199,6 +198,7 @@ namespace LiveChat.UserControls
             mg_history.ServiceMaingrid = this;
             mg_offlinemessages.ServiceMainGrid = this;
             ServiceSetting.ServiceMainGrid = this;
+            UserChatForm = new LCServiceInternalChat { serviceMainGrid = this };
 
             InitVisitorIcon();
             UpdateColorDict(true);
@@ -848,6 +848,14 @@ namespace LiveChat.UserControls
                 {
                     UserChatForm.ReceiveUserMessage(e);
                 }
+                //由主窗口打开内部聊天窗口
+                this.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, (ThreadStart)delegate()
+                {
+                    if (OnClickInternalChatSection != null)
+                    {
+                        OnClickInternalChatSection(this, new DefaultEventArgs());
+                    }
+                });
                 return;
             }
             string sendertitle = GetDynamicString("Role_Visitor");
