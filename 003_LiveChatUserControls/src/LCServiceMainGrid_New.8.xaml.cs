@@ -280,6 +280,7 @@ namespace LiveChat.UserControls
 
             // 访客页
             Tbi_Visitors = new TabItem();
+            Tbi_Visitors.SetResourceReference(HeaderedContentControl.HeaderProperty, "S_Tab_Visitors");
             Gd_Visitors = new Grid();
             VisitorsMainGrid = new LCViewPageMainGrid();
             Gd_Visitors.Children.Add(VisitorsMainGrid);
@@ -293,6 +294,7 @@ namespace LiveChat.UserControls
             newMessageToolTip.Setters.Add(new EventSetter(UIElement.MouseLeftButtonUpEvent, new MouseButtonEventHandler(NewMessageToolTip_Click)));
             Resources.Add("NewMessageToolTip", newMessageToolTip);
             Tbi_Chat = new TabItem();
+            Tbi_Chat.SetResourceReference(HeaderedContentControl.HeaderProperty, "S_Tab_Chat");
             Gd_Chat = new Grid();
             LayoutRoot = new ContainerGrid();
             Row_EditZone = new RowDefinition { Height = new GridLength(150) };
@@ -317,6 +319,7 @@ namespace LiveChat.UserControls
             GD_RightColumn.Children.Add(OutlookBarNavigator);
 
             OS_VisitorChats = new OutlookSection();
+            OS_VisitorChats.SetResourceReference(HeaderedContentControl.HeaderProperty, "S_OS_VisitorChats");
             StackPanel sectionPanel = new StackPanel();
             ep1 = new OdcExpander();
             chatlist = new ContainerPanel();
@@ -331,8 +334,10 @@ namespace LiveChat.UserControls
             AddLayoutChild(OS_VisitorChats, sectionPanel);
             AddLayoutChild(OutlookBarNavigator, OS_VisitorChats);
             OS_ViewPage = new OutlookSection();
+            OS_ViewPage.SetResourceReference(HeaderedContentControl.HeaderProperty, "S_OS_ViewPage");
             AddLayoutChild(OutlookBarNavigator, OS_ViewPage);
             OS_InternalChat = new OutlookSection();
+            OS_InternalChat.SetResourceReference(HeaderedContentControl.HeaderProperty, "S_OS_InternalChat");
             AddLayoutChild(OutlookBarNavigator, OS_InternalChat);
 
             GS_Horizonal = new GridSplitter();
@@ -405,18 +410,22 @@ namespace LiveChat.UserControls
             Gr_EditZone.Children.Add(sendPanel);
 
             Chk_SendAll = new CheckBox();
+            Chk_SendAll.SetResourceReference(ContentControl.ContentProperty, "S_Chk_SendAll");
             Chk_SendAll.Click += new RoutedEventHandler(Chk_SendAll_Click);
             Chk_SendAll.Checked += new RoutedEventHandler(Chk_SendAll_Checked);
             Chk_SendAll.Unchecked += new RoutedEventHandler(Chk_SendAll_Unchecked);
             sendPanel.Children.Add(Chk_SendAll);
 
             Btn_Send = new SplitButton();
+            Btn_Send.SetResourceReference(ContentControl.ContentProperty, "S_Btn_Send");
             ((ButtonBase)Btn_Send).Click += new RoutedEventHandler(Btn_Send_Click);
             ContextMenu sendMenu = new ContextMenu();
             bmi_sendcurrent = new MenuItem();
+            bmi_sendcurrent.SetResourceReference(MenuItem.HeaderProperty, "S_Mi_SendCtrlEnter");
             bmi_sendcurrent.Click += new RoutedEventHandler(bmi_sendcurrent_Click);
             sendMenu.Items.Add(bmi_sendcurrent);
             bmi_sendall = new MenuItem();
+            bmi_sendall.SetResourceReference(MenuItem.HeaderProperty, "S_Mi_SendEnter");
             bmi_sendall.Click += new RoutedEventHandler(bmi_sendall_Click);
             sendMenu.Items.Add(bmi_sendall);
             Btn_Send.ContextMenu = sendMenu;
@@ -444,14 +453,17 @@ namespace LiveChat.UserControls
 
             // 记录页
             Tbi_Record = new TabItem();
+            Tbi_Record.SetResourceReference(HeaderedContentControl.HeaderProperty, "S_Tab_Record");
             Gd_History = new Grid();
             tabControl2 = new TabControl();
             tabControl2.SelectionChanged += new SelectionChangedEventHandler(tabControl2_SelectionChanged);
             Tbi_History = new TabItem();
+            Tbi_History.SetResourceReference(HeaderedContentControl.HeaderProperty, "HistoryTab");
             mg_history = new LCServiceViewChatHistory();
             Tbi_History.Content = mg_history;
             tabControl2.Items.Add(Tbi_History);
             Tbi_offlinemessge = new TabItem();
+            Tbi_offlinemessge.SetResourceReference(HeaderedContentControl.HeaderProperty, "S_Tab_OfflineMessages");
             mg_offlinemessages = new LCServiceViewOfflineMessages();
             Tbi_offlinemessge.Content = mg_offlinemessages;
             tabControl2.Items.Add(Tbi_offlinemessge);
@@ -461,6 +473,7 @@ namespace LiveChat.UserControls
 
             // 设置页
             Tbi_Setting = new TabItem();
+            Tbi_Setting.SetResourceReference(HeaderedContentControl.HeaderProperty, "S_Tab_Setting");
             Gd_Setting = new Grid();
             ServiceSetting = new LCServiceSetting();
             Gd_Setting.Children.Add(ServiceSetting);
@@ -469,6 +482,7 @@ namespace LiveChat.UserControls
 
             // 帮助页
             Tbi_Help = new TabItem();
+            Tbi_Help.SetResourceReference(HeaderedContentControl.HeaderProperty, "S_Menu_Help");
             Gd_Help = new Grid();
             Tbi_Help.Content = Gd_Help;
             MainTabControl.Items.Add(Tbi_Help);
@@ -519,6 +533,7 @@ namespace LiveChat.UserControls
             Tb_ShowDetail.MouseLeftButtonDown += new MouseButtonEventHandler(Tb_ShowDetail_MouseLeftButtonDown);
             alertPanel.Children.Add(Tb_ShowDetail);
             Btn_OK = new Button();
+            Btn_OK.SetResourceReference(ContentControl.ContentProperty, "TaskDialog_OK");
             Btn_OK.Click += new RoutedEventHandler(Btn_OK_Click);
             alertPanel.Children.Add(Btn_OK);
             alertBorder.Child = alertPanel;
