@@ -1,12 +1,13 @@
 /*
  * Stand-in for the LiveChat server's TCP side, which is not part of this repository. It listens on
  * 127.0.0.1 and speaks the client's framing: MessageClass's tags, text encoded by the Coder that
- * TcpCli uses. It answers Logon from the users file with the Connected reply and then WebRoot,
+ * TcpCli uses. It answers Logon from the store's users with the Connected reply and then WebRoot,
  * answers SocketTest, closes the connection on Logout and relays UserChat to the logged-on user
  * that it names. Every reply is built with MessageClass; other requests are only logged.
  */
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -17,7 +18,7 @@ namespace LiveChat.Server
 {
     public class ChatServer
     {
-        private List<string[]> users = new List<string[]>();
+        private Store store;
         /// <summary>
         /// Every open connection, with its user once it has logged on.
         /// </summary>
@@ -27,18 +28,11 @@ namespace LiveChat.Server
         private TcpListener listener;
 
         /// <summary>
-        /// usersFile: one user a line, "company id,user id,password,user type"; blank lines and
-        /// lines starting with # are skipped. The n-th user gets AutoUserId n.
+        /// store: the users (table Users) that may log on.
         /// </summary>
-        public ChatServer(string usersFile, string webRoot)
+        public ChatServer(Store store, string webRoot)
         {
-            foreach (string line in File.ReadAllLines(usersFile))
-            {
-                if (line.Trim().Length > 0 && !line.Trim().StartsWith("#"))
-                {
-                    users.Add(Array.ConvertAll(line.Split(','), field => field.Trim()));
-                }
-            }
+            this.store = store;
             this.webRoot = webRoot;
         }
 
@@ -160,26 +154,19 @@ namespace LiveChat.Server
         {
             LogonResult result = LogonResult.InvalidUserID;
             TestLiveUser user = null;
-            for (int i = 0; i < users.Count; i++)
+            lock (store.Lock)
             {
-                if (users[i][0] == companyId.ToString() && users[i][1] == userId)
+                foreach (DataRow row in store.Data.Tables["Users"].Select("CompanyId=" + companyId))
                 {
-                    if (users[i][2] != password)
+                    if ((string)row["UserId"] == userId)
                     {
-                        result = LogonResult.InvalidPassword;
+                        result = (string)row["UserPassword"] != password ? LogonResult.InvalidPassword : !(bool)row["Enabled"] ? LogonResult.AccountDisabled : LogonResult.Successed;
+                        if (result == LogonResult.Successed)
+                        {
+                            user = LogonUser(row, invisible);
+                        }
                         break;
                     }
-                    result = LogonResult.Successed;
-                    user = new TestLiveUser();
-                    user.CompanyId = companyId;
-                    user.AutoUserId = i + 1;
-                    user.UserId = userId;
-                    user.UserName = userId;
-                    user.UserType = (UserType)Enum.Parse(typeof(UserType), users[i][3], true);
-                    user.LogonTime = DateTime.Now;
-                    user.Status = invisible ? UserStastus.Invisible : UserStastus.Online;
-                    user.AuthCode = Guid.NewGuid();
-                    break;
                 }
             }
             if (user == null)
@@ -193,6 +180,41 @@ namespace LiveChat.Server
             }
             Send(client, MessageClass.GetLogonResultMessage(user.UserType, result, "", Serializer.ConvertToString(user)));
             Send(client, MessageClass.GetWebRootMessage(webRoot));
+        }
+
+        /// <summary>
+        /// The logon's user data from the user's row: role, rights, groups, language and chat limits.
+        /// </summary>
+        private TestLiveUser LogonUser(DataRow row, bool invisible)
+        {
+            TestLiveUser user = new TestLiveUser();
+            user.CompanyId = (int)row["CompanyId"];
+            user.AutoUserId = (int)row["AutoUserId"];
+            user.UserId = (string)row["UserId"];
+            user.UserName = (string)row["UserName"];
+            user.RoleId = (long)row["RoleId"];
+            user.UserType = user.RoleId == 4 ? UserType.ServiceUser : user.RoleId == 2 ? UserType.MonitorUser : UserType.Administrator;
+            user.PowerId = (long)row["PowerId"];
+            user.Language = (string)row["Language"];
+            user.MaxChatingCount = (int)row["MaxConnection"];
+            user.MaxWaitingCount = (int)row["QueueLength"];
+            List<int> groups = new List<int>();
+            List<string> names = new List<string>();
+            foreach (string id in ((string)row["GroupIdList"]).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                DataRow group = store.Data.Tables["Groups"].Rows.Find(int.Parse(id));
+                if (group != null)
+                {
+                    groups.Add(int.Parse(id));
+                    names.Add((string)group["GroupName"]);
+                }
+            }
+            user.UserGroups = groups.ToArray();
+            user.UserGroupsName = names.ToArray();
+            user.LogonTime = DateTime.Now;
+            user.Status = invisible ? UserStastus.Invisible : UserStastus.Online;
+            user.AuthCode = Guid.NewGuid();
+            return user;
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace LiveChat.Tests
         public LiveChatServerTests()
         {
             File.WriteAllLines(usersFile, new[] { "10001,agent,secret,ServiceUser", "10001,boss,secret2,MonitorUser" });
-            server = new ChatServer(usersFile, "http://127.0.0.1/livechat");
+            server = new ChatServer(new Store(usersFile + ".xml", usersFile), "http://127.0.0.1/livechat");
             server.Start(0);
         }
 
@@ -31,6 +31,7 @@ namespace LiveChat.Tests
             LCUser.Disconnect();
             server.Stop();
             File.Delete(usersFile);
+            File.Delete(usersFile + ".xml");
         }
 
         private LogonEventArgs LogOn(string userId, string password)
