@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -47,6 +48,88 @@ namespace LiveChat.Tests
             BasicHttpBinding binding = new BasicHttpBinding();
             binding.MaxReceivedMessageSize = 67108864;
             return binding;
+        }
+
+        private DataSet Read(string xml)
+        {
+            return (DataSet)Serializer.ConvertToObject(xml, typeof(DataSet));
+        }
+
+        [Fact]
+        public void SavedGroupComesBackAndRepeatedNameIsRefused()
+        {
+            DataTable group = new DataTable();
+            foreach (string column in new[] { "GroupId", "GroupName", "GroupMemo", "CompanyId", "Deleted", "IsDefault", "Timeout", "Email", "EmailUserName", "EmailPassword", "SmtpServer", "Greeting", "Sign", "ServiceSubject", "VisitorFilter", "UserCount" })
+            {
+                group.Columns.Add(column);
+            }
+            group.Rows.Add(null, "Sales", "memo", 10001, false, false, 60, "s@x.example", "", "", "smtp.x.example:25", "hi", "bye", "a,b", "", 0);
+            DataSet sent = new DataSet();
+            sent.Tables.Add(group);
+            bool isNew;
+            string xml;
+
+            Assert.True(service.LC_SaveGroup(out isNew, out xml, Guid.Empty, 10001, 2, 0, Serializer.ConvertToString(sent)));
+            Assert.True(isNew);
+            DataRow saved = Read(service.LC_GetGroups(Guid.Empty, 10001, 2)).Tables[0].Select("GroupName='Sales'")[0];
+            Assert.Equal("smtp.x.example:25", saved["SmtpServer"]);
+            Assert.Equal(Read(xml).Tables[0].Rows[0]["GroupId"].ToString(), saved["GroupId"].ToString());
+            Assert.False(service.LC_SaveGroup(out isNew, out xml, Guid.Empty, 10001, 2, 0, Serializer.ConvertToString(sent)));
+            Assert.Equal("REPEATNAME", xml);
+        }
+
+        [Fact]
+        public void SavedUserComesBackInTheFormsColumnOrder()
+        {
+            DataSet sent = new DataSet();
+            DataTable user = sent.Tables.Add();
+            foreach (string column in Store.UserColumns)
+            {
+                user.Columns.Add(column);
+            }
+            DataRow row = user.NewRow();
+            row["UserId"] = "agent2";
+            row["UserName"] = "Ann";
+            row["UserPassword"] = "secret";
+            row["RoleId"] = 4;
+            row["PowerId"] = 3;
+            row["QueueLength"] = 2;
+            row["MaxConnection"] = 4;
+            row["GroupIdList"] = "1";
+            user.Rows.Add(row);
+            bool isNew;
+            string info;
+            int id;
+
+            Assert.True(service.LC_SaveUser(out isNew, out info, out id, Guid.Empty, 10001, 2, 0, sent));
+            DataTable users = Read(service.LC_GetUsers(Guid.Empty, 10001, 2)).Tables[0];
+            Assert.Equal(Store.UserColumns, users.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToArray());
+            DataRow saved = users.Select("AutoUserId=" + id)[0];
+            Assert.Equal("Ann", saved["UserName"]);
+            Assert.Equal("Default", saved["GroupNameList"]);
+            Assert.Equal("4", saved["MaxConnection"].ToString());
+            Assert.False(service.LC_SaveUser(out isNew, out info, out id, Guid.Empty, 10001, 2, 0, sent));
+            Assert.Equal("REPEATID", info);
+        }
+
+        [Fact]
+        public void SavedKnowledgeDirectoryAndItemComeBackInTheirDirectory()
+        {
+            string err, op;
+            KnowledgeClass dir = new KnowledgeClass { IsDirectory = true, Title = "Billing", Content = "" };
+            Assert.True(service.LC_ServiceSubmitKnowledge(out err, out op, Guid.Empty, 10001, 2, Serializer.ConvertToString(dir)));
+            DataSet top = Read(service.LC_GetKnowledge(Guid.Empty, 10001, 2, 0, false, DateTime.MinValue, DateTime.MaxValue, "", ""));
+            int dirId = Convert.ToInt32(top.Tables["DirectoryListEntity"].Rows[0]["DirectoryId"]);
+            KnowledgeClass item = new KnowledgeClass { DirectoryId = dirId, Title = "Invoices", Content = "Monthly.", KeyWord = "pay" };
+
+            Assert.True(service.LC_ServiceSubmitKnowledge(out err, out op, Guid.Empty, 10001, 2, Serializer.ConvertToString(item)));
+            DataTable items = Read(service.LC_GetKnowledge(Guid.Empty, 10001, 2, dirId, false, DateTime.MinValue, DateTime.MaxValue, "", "")).Tables["KnowledgeListEntity"];
+            Assert.Equal("Invoices", items.Rows[0]["Title"]);
+            Assert.Equal("admin", items.Rows[0]["UserName"]);
+            Assert.Equal(0, service.LC_GetUncheckKnowledgeCount(Guid.Empty, 10001, 2));
+            item.DirectoryId = 99;
+            Assert.False(service.LC_ServiceSubmitKnowledge(out err, out op, Guid.Empty, 10001, 2, Serializer.ConvertToString(item)));
+            Assert.Equal("DIRNOTEXIST", err);
         }
 
         [Fact]
