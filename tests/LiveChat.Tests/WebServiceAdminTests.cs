@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
+using System.Threading;
 using LiveChat.Entities;
 using LiveChat.Server;
 using LiveChat.UserControls.LCUserService;
@@ -17,9 +18,11 @@ namespace LiveChat.Tests
     /// The administrator's saves and the password reset, through the client's own web-service clients,
     /// against the server stand-in's web services on a free loopback port.
     /// </summary>
+    [Collection("LCUser")]
     public class WebServiceAdminTests : IDisposable
     {
         private string usersFile = Path.GetTempFileName();
+        private Store store;
         private WebServer server;
         private string webRoot;
         private LiveChatServiceSoapClient service;
@@ -31,7 +34,8 @@ namespace LiveChat.Tests
             free.Start();
             webRoot = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/livechat/";
             free.Stop();
-            server = new WebServer(new Store(usersFile + ".xml", usersFile), webRoot);
+            store = new Store(usersFile + ".xml", usersFile);
+            server = new WebServer(store, webRoot);
             server.Start();
             service = new LiveChatServiceSoapClient(Binding(), new EndpointAddress(webRoot + "LiveChatService.asmx"));
         }
@@ -113,6 +117,53 @@ namespace LiveChat.Tests
         }
 
         [Fact]
+        public void UserAddedByTheAdministratorLogsOnWithItsGroupsRightsAndChatLimit()
+        {
+            DataSet sent = new DataSet();
+            DataTable user = sent.Tables.Add();
+            foreach (string column in Store.UserColumns)
+            {
+                user.Columns.Add(column);
+            }
+            user.Rows.Add(0, "agent2", "Ann", "", "secret", "1", "", 4, 3, null, 2, 4);
+            bool isNew;
+            string info;
+            int id;
+            Assert.True(service.LC_SaveUser(out isNew, out info, out id, Guid.Empty, 10001, 2, 0, sent));
+            ChatServer chat = new ChatServer(store, webRoot);
+            chat.Start(0);
+            try
+            {
+                LogonEventArgs result = null;
+                ManualResetEventSlim done = new ManualResetEventSlim();
+                LCUser.Init();
+                LCUser.ServerIP = "127.0.0.1";
+                LCUser.ServerPort = chat.Port;
+                LCUser.CompanyId = 10001;
+                LCUser.UserId = "agent2";
+                LCUser.Password = "secret";
+                UserMessageProcessor.ClearEvents();
+                UserMessageProcessor.OnLogon += (s, e) => { result = e; done.Set(); };
+                UserMessageProcessor.OnConnectedServer += (s, e) => LCUser.Logon();
+                LCUser.Status = UserStastus.Online;
+                LCUser.Connect();
+
+                Assert.True(done.Wait(10000), "no logon reply");
+                Assert.Equal(LogonResult.Successed, result.LogonResult);
+                Assert.Equal(UserType.ServiceUser, result.UserType);
+                Assert.Equal(id, LCUser.AutoUserId);
+                Assert.Equal(4, LCUser.User.MaxChatingCount);
+                Assert.Equal(3, LCUser.User.PowerId);
+                Assert.Equal(new[] { "Default" }, LCUser.User.UserGroupsName);
+            }
+            finally
+            {
+                LCUser.Disconnect();
+                chat.Stop();
+            }
+        }
+
+        [Fact]
         public void SavedKnowledgeDirectoryAndItemComeBackInTheirDirectory()
         {
             string err, op;
@@ -133,6 +184,20 @@ namespace LiveChat.Tests
         }
 
         [Fact]
+        public void SavedSettingComesBackForTheAgent()
+        {
+            TestSystemSetting setting = (TestSystemSetting)Serializer.ConvertToObject(service.LC_GetSetting(Guid.Empty, 10001, 2), typeof(TestSystemSetting));
+            Assert.False(setting.AutoResponsion.Value);
+            setting.AutoResponsion = true;
+            setting.AutoResponsionGreeting = "Hello";
+
+            Assert.Equal("", service.LC_SaveSetting(Guid.Empty, 10001, 2, Serializer.ConvertToString(setting)));
+            setting = (TestSystemSetting)Serializer.ConvertToObject(service.LC_GetSetting(Guid.Empty, 10001, 1), typeof(TestSystemSetting));
+            Assert.True(setting.AutoResponsion.Value);
+            Assert.Equal("Hello", setting.AutoResponsionGreeting);
+        }
+
+        [Fact]
         public void PasswordResetByAdministratorsUserId()
         {
             LiveChatWSSoapClient ws = new LiveChatWSSoapClient(Binding(), new EndpointAddress(webRoot.Replace("/livechat/", "/LiveChatCP/") + "LiveChat.asmx"));
@@ -141,8 +206,7 @@ namespace LiveChat.Tests
             Assert.Equal(0, ws.resetLiveChatPassword("10001", 1, "agent", out message));
             Assert.Equal("INACCURACY", message);
             Assert.Equal(1, ws.resetLiveChatPassword("10001", 1, "admin", out message));
-            TestCompany company = (TestCompany)Serializer.ConvertToObject(service.LC_GetCompany(Guid.Empty, 10001, 2), typeof(TestCompany));
-            Assert.Equal(0, company.ServiceType);
+            Assert.Equal("INVALIDPASSWORD", service.LC_ChangePassWord(Guid.Empty, 10001, 2, "secret", "secret9"));
         }
     }
 }
