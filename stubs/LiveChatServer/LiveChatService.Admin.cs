@@ -71,10 +71,18 @@ namespace LiveChat.Server
                 groups.Columns.Add("UserCount", typeof(int));
                 foreach (DataRow group in groups.Rows)
                 {
-                    group["UserCount"] = store.Data.Tables["Users"].Select("CompanyId=" + companyid + " and ','+GroupIdList+',' like '%," + group["GroupId"] + ",%'").Length;
+                    group["UserCount"] = UserCount((int)group["GroupId"]);
                 }
                 return Xml(groups);
             }
+        }
+
+        /// <summary>
+        /// The group's agents and supervisors.
+        /// </summary>
+        private int UserCount(int groupId)
+        {
+            return store.Data.Tables["Users"].Select("RoleId<>1 and ','+GroupIdList+',' like '%," + groupId + ",%'").Length;
         }
 
         /// <summary>
@@ -119,7 +127,7 @@ namespace LiveChat.Server
                 store.Save();
                 DataTable saved = Rows("Groups", "Groups", "GroupId=" + group["GroupId"], "", GroupColumns);
                 saved.Columns.Add("UserCount", typeof(int));
-                saved.Rows[0]["UserCount"] = store.Data.Tables["Users"].Select("','+GroupIdList+',' like '%," + group["GroupId"] + ",%'").Length;
+                saved.Rows[0]["UserCount"] = UserCount((int)group["GroupId"]);
                 xml = Xml(saved);
                 return true;
             }

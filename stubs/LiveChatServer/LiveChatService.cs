@@ -2,9 +2,10 @@
  * Stand-in for the LiveChat server's data web service (LiveChatService.asmx), which is not part of
  * this repository. The contract holds only the operations that the client calls, named as in the
  * client's LCUserService/Reference.cs (same namespace and actions, sync only); every answer is read
- * from the store and every save written to it. This part holds the shared helpers, the company's
- * settings, the administrator's operations and the passwords; the agent's and the supervisor's
- * operations are in the other LiveChatService.*.cs parts.
+ * from the store and every save written to it. This part holds the shared helpers and the company's
+ * record and settings; LiveChatService.Admin.cs the administrator's groups, users, knowledge base,
+ * system log and the password change; the agent's and the supervisor's operations are in the other
+ * LiveChatService.*.cs parts.
  */
 using System;
 using System.Collections.Generic;
