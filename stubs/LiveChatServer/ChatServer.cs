@@ -3,7 +3,9 @@
  * 127.0.0.1 and speaks the client's framing: MessageClass's tags, text encoded by the Coder that
  * TcpCli uses. It answers Logon from the users file with the Connected reply and then WebRoot,
  * answers SocketTest, closes the connection on Logout and relays UserChat to the logged-on user
- * that it names. Every reply is built with MessageClass; other requests are only logged.
+ * that it names; it keeps each user's status and tells supervisors and administrators of agents
+ * who come and go. Visitors and chats are routed by ChatRouter. Every reply is built with
+ * MessageClass.
  */
 using System;
 using System.Collections.Generic;
@@ -25,6 +27,11 @@ namespace LiveChat.Server
         private Coder coder = new Coder(Coder.EncodingMothord.Unicode);
         private string webRoot;
         private TcpListener listener;
+        /// <summary>
+        /// AutoUserIds of the users a supervisor or administrator disabled.
+        /// </summary>
+        private List<int> disabled = new List<int>();
+        private ChatRouter router;
 
         /// <summary>
         /// usersFile: one user a line, "company id,user id,password,user type"; blank lines and
@@ -40,6 +47,20 @@ namespace LiveChat.Server
                 }
             }
             this.webRoot = webRoot;
+            router = new ChatRouter(this);
+        }
+
+        public ChatRouter Router
+        {
+            get { return router; }
+        }
+
+        /// <summary>
+        /// The company of the first user: the one the console's visitors visit.
+        /// </summary>
+        public int CompanyId
+        {
+            get { return int.Parse(users[0][0]); }
         }
 
         public int Port
@@ -123,11 +144,17 @@ namespace LiveChat.Server
             }
             finally
             {
+                TestLiveUser user;
                 lock (sessions)
                 {
+                    sessions.TryGetValue(client, out user);
                     sessions.Remove(client);
                 }
                 client.Close();
+                if (user != null)
+                {
+                    Left(user);
+                }
             }
         }
 
@@ -137,7 +164,7 @@ namespace LiveChat.Server
         private bool Handle(Socket client, string message)
         {
             // Index 0 is the command, index n+1 the value of the builder's placeholder {n}.
-            string[] p = message.Split(new string[] { MessageClass.MessageSplitTag }, 9, StringSplitOptions.None);
+            string[] p = message.Split(new string[] { MessageClass.MessageSplitTag }, StringSplitOptions.None);
             Console.WriteLine("{0} {1}", client.RemoteEndPoint, p[0]);
             switch (p[0])
             {
@@ -151,6 +178,27 @@ namespace LiveChat.Server
                     return false;
                 case "UserChat":
                     Relay(client, p);
+                    break;
+                case "Reconnect":
+                    Reconnect(client, int.Parse(p[1]), int.Parse(p[2]), p[3], p[4]);
+                    break;
+                case "UserChangeStatus":
+                    ChangeStatus(int.Parse(p[1]), int.Parse(p[2]), (UserStastus)Enum.Parse(typeof(UserStastus), p[3], true));
+                    break;
+                case "ChangeLanguage":
+                    ForUser(int.Parse(p[1]), int.Parse(p[2]), user => user.Language = p[3]);
+                    break;
+                case "ExitUser":
+                case "DisableUser":
+                    Operate(p[0], int.Parse(p[1]), int.Parse(p[2]), int.Parse(p[3]));
+                    break;
+                default:
+                    TestLiveUser sender;
+                    lock (sessions)
+                    {
+                        sender = sessions[client];
+                    }
+                    router.Handle(sender, p);
                     break;
             }
             return true;
@@ -169,16 +217,8 @@ namespace LiveChat.Server
                         result = LogonResult.InvalidPassword;
                         break;
                     }
-                    result = LogonResult.Successed;
-                    user = new TestLiveUser();
-                    user.CompanyId = companyId;
-                    user.AutoUserId = i + 1;
-                    user.UserId = userId;
-                    user.UserName = userId;
-                    user.UserType = (UserType)Enum.Parse(typeof(UserType), users[i][3], true);
-                    user.LogonTime = DateTime.Now;
-                    user.Status = invisible ? UserStastus.Invisible : UserStastus.Online;
-                    user.AuthCode = Guid.NewGuid();
+                    result = disabled.Contains(i + 1) ? LogonResult.AccountDisabled : LogonResult.Successed;
+                    user = result == LogonResult.Successed ? NewUser(i, invisible ? UserStastus.Invisible : UserStastus.Online) : null;
                     break;
                 }
             }
@@ -193,6 +233,204 @@ namespace LiveChat.Server
             }
             Send(client, MessageClass.GetLogonResultMessage(user.UserType, result, "", Serializer.ConvertToString(user)));
             Send(client, MessageClass.GetWebRootMessage(webRoot));
+            if (user.UserType == UserType.ServiceUser)
+            {
+                string connected = MessageClass.GetServiceLogonMessage(UserType.ServiceUser, LogonResult.Successed, "True", user.AutoUserId.ToString());
+                SendToType(companyId, UserType.MonitorUser, connected);
+                SendToType(companyId, UserType.Administrator, connected);
+                router.SendVisitors(user);
+            }
+        }
+
+        /// <summary>
+        /// The logged-on user of the n-th line (from 0) of the users file. MaxChatingCount and
+        /// PowerId let the agent console take chats and answer offline messages.
+        /// </summary>
+        private TestLiveUser NewUser(int i, UserStastus status)
+        {
+            TestLiveUser user = new TestLiveUser();
+            user.CompanyId = int.Parse(users[i][0]);
+            user.AutoUserId = i + 1;
+            user.UserId = users[i][1];
+            user.UserName = users[i][1];
+            user.UserType = (UserType)Enum.Parse(typeof(UserType), users[i][3], true);
+            user.LogonTime = DateTime.Now;
+            user.Status = status;
+            user.AuthCode = Guid.NewGuid();
+            user.MaxChatingCount = 6;
+            user.PowerId = 3;
+            return user;
+        }
+
+        /// <summary>
+        /// Reconnect values: company, AutoUserId, password, status. A known user and password bind
+        /// the new connection to the user again; the reply carries a new AuthCode.
+        /// </summary>
+        private void Reconnect(Socket client, int companyId, int autoUserId, string password, string status)
+        {
+            int i = autoUserId - 1;
+            if (i < 0 || i >= users.Count || users[i][0] != companyId.ToString() || users[i][2] != password || disabled.Contains(autoUserId))
+            {
+                Send(client, MessageClass.GetSystemInfoMessage("INVALIDPASSWORD"));
+                return;
+            }
+            TestLiveUser user = NewUser(i, (UserStastus)Enum.Parse(typeof(UserStastus), status, true));
+            lock (sessions)
+            {
+                sessions[client] = user;
+            }
+            Send(client, MessageClass.GetReconnectMessage(companyId, autoUserId, user.AuthCode.ToString(), user.Status));
+        }
+
+        /// <summary>
+        /// A user logged out or the connection dropped: the agent's chats end, and supervisors and
+        /// administrators hear of it.
+        /// </summary>
+        private void Left(TestLiveUser user)
+        {
+            router.UserLeft(user);
+            if (user.UserType == UserType.ServiceUser)
+            {
+                string logout = MessageClass.GetServiceLogoutMessage(user.CompanyId, user.AutoUserId);
+                SendToType(user.CompanyId, UserType.MonitorUser, logout);
+                SendToType(user.CompanyId, UserType.Administrator, logout);
+            }
+        }
+
+        /// <summary>
+        /// UserChangeStatus values: company, AutoUserId, status, log flag. Requests go only to
+        /// Online agents; hidden or offline agents lose their chats.
+        /// </summary>
+        private void ChangeStatus(int companyId, int autoUserId, UserStastus status)
+        {
+            TestLiveUser user = FindUser(companyId, autoUserId);
+            if (user == null)
+            {
+                return;
+            }
+            user.Status = status;
+            if (status == UserStastus.Invisible || status == UserStastus.Offline)
+            {
+                router.UserLeft(user);
+            }
+        }
+
+        /// <summary>
+        /// ExitUser and DisableUser values: company, supervisor, target user. The target agent is
+        /// logged out (its chats end) or also disabled; supervisors and administrators are told.
+        /// </summary>
+        private void Operate(string word, int companyId, int operatorId, int targetId)
+        {
+            TestLiveUser sender = FindUser(companyId, operatorId);
+            TestLiveUser target = FindUser(companyId, targetId);
+            string logonName = sender == null ? "" : sender.UserId;
+            string message = word == "ExitUser"
+                ? MessageClass.GetExitUserMessage(companyId, UserType.MonitorUser, logonName, operatorId, targetId, false)
+                : MessageClass.GetDisableUserMessage(companyId, UserType.MonitorUser, logonName, operatorId, targetId, false);
+            if (word == "DisableUser")
+            {
+                lock (sessions)
+                {
+                    disabled.Add(targetId);
+                }
+            }
+            SendTo(companyId, targetId, message);
+            SendToType(companyId, UserType.MonitorUser, message);
+            SendToType(companyId, UserType.Administrator, message);
+            if (target != null)
+            {
+                router.UserLeft(target);
+            }
+            Console.WriteLine("{0} {1} by {2}", word, targetId, logonName);
+        }
+
+        private void ForUser(int companyId, int autoUserId, Action<TestLiveUser> change)
+        {
+            TestLiveUser user = FindUser(companyId, autoUserId);
+            if (user != null)
+            {
+                change(user);
+            }
+        }
+
+        /// <summary>
+        /// The logged-on user of the company with that AutoUserId, null when none.
+        /// </summary>
+        public TestLiveUser FindUser(int companyId, int autoUserId)
+        {
+            lock (sessions)
+            {
+                foreach (TestLiveUser user in sessions.Values)
+                {
+                    if (user != null && user.CompanyId == companyId && user.AutoUserId == autoUserId)
+                    {
+                        return user;
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The logged-on users of the company whose type is one of those given.
+        /// </summary>
+        public List<TestLiveUser> FindUsers(int companyId, params UserType[] types)
+        {
+            List<TestLiveUser> found = new List<TestLiveUser>();
+            lock (sessions)
+            {
+                foreach (TestLiveUser user in sessions.Values)
+                {
+                    if (user != null && user.CompanyId == companyId && Array.IndexOf(types, user.UserType) >= 0)
+                    {
+                        found.Add(user);
+                    }
+                }
+            }
+            return found;
+        }
+
+        /// <summary>
+        /// Sends to each connection of the company's user with that AutoUserId.
+        /// </summary>
+        public void SendTo(int companyId, int autoUserId, string message)
+        {
+            SendWhere(user => user.CompanyId == companyId && user.AutoUserId == autoUserId, message);
+        }
+
+        /// <summary>
+        /// Sends to each logged-on user of the company of that type.
+        /// </summary>
+        public void SendToType(int companyId, UserType type, string message)
+        {
+            SendWhere(user => user.CompanyId == companyId && user.UserType == type, message);
+        }
+
+        /// <summary>
+        /// Sends to every logged-on user.
+        /// </summary>
+        public void SendToAll(string message)
+        {
+            SendWhere(user => true, message);
+        }
+
+        private void SendWhere(Predicate<TestLiveUser> to, string message)
+        {
+            List<Socket> targets = new List<Socket>();
+            lock (sessions)
+            {
+                foreach (KeyValuePair<Socket, TestLiveUser> session in sessions)
+                {
+                    if (session.Value != null && to(session.Value))
+                    {
+                        targets.Add(session.Key);
+                    }
+                }
+            }
+            foreach (Socket target in targets)
+            {
+                Send(target, message);
+            }
         }
 
         /// <summary>
