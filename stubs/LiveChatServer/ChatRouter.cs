@@ -15,6 +15,7 @@ namespace LiveChat.Server
     public class ChatRouter
     {
         private ChatServer server;
+        private ChatRecorder recorder;
         private object sync = new object();
         /// <summary>
         /// The visitors by the name typed on the console.
@@ -27,9 +28,10 @@ namespace LiveChat.Server
         private int visitorCount;
         private int chatCount;
 
-        public ChatRouter(ChatServer server)
+        public ChatRouter(ChatServer server, ChatRecorder recorder)
         {
             this.server = server;
+            this.recorder = recorder;
         }
 
         /// <summary>
@@ -106,11 +108,13 @@ namespace LiveChat.Server
                     visitor.Ip = "127.0.0." + (++visitorCount);
                     visitor.Url = url;
                     visitors[name] = visitor;
+                    recorder.Visit(co, visitor);
                     // JoinVisitor's parser URL-decodes the name, location and title.
                     server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorLogonMessage(co, 1, visitor.Id, Uri.EscapeDataString(name), "", DateTime.Now, url, "", "", "", visitor.Ip, 1, Uri.EscapeDataString(visitor.Location), Uri.EscapeDataString(url)));
                     return;
                 }
                 visitor.Url = url;
+                recorder.Visit(co, visitor);
                 server.SendToType(co, UserType.ServiceUser, VisitorData(co, visitor));
                 if (visitor.Chat != null && visitor.Chat.Accepted)
                 {
@@ -192,7 +196,36 @@ namespace LiveChat.Server
                 string message = MessageClass.GetVisitorSendMessage(chat.CompanyId, 1, chat.Visitor.Id, chat.AgentId, chat.Id, DateTime.Now, "black", 12, false, 0, "0" + text);
                 server.SendTo(chat.CompanyId, chat.AgentId, message);
                 ToWatchers(chat, message);
+                if (chat.Accepted)
+                {
+                    recorder.Line(chat.Id, "v", 0, "0" + text);
+                }
             }
+        }
+
+        /// <summary>
+        /// A visitor leaves a message while no agent chats: it is stored for the agents' offline
+        /// messages, and the agents get the number of unreplied ones.
+        /// </summary>
+        public void LeaveMessage(string name, string text)
+        {
+            int co = server.CompanyId;
+            bool known;
+            lock (sync)
+            {
+                known = visitors.ContainsKey(name);
+            }
+            if (!known)
+            {
+                Browse(name, "");
+            }
+            int count;
+            lock (sync)
+            {
+                count = recorder.OfflineMessage(co, visitors[name], text);
+            }
+            server.SendToType(co, UserType.ServiceUser, MessageClass.UnreplyOfflineMessageCount(count));
+            Console.WriteLine("{0} left a message; {1} unreplied", name, count);
         }
 
         /// <summary>
@@ -218,6 +251,7 @@ namespace LiveChat.Server
                 }
                 server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(co, visitor.Id, 7, 0, false, "", ""));
                 visitors.Remove(name);
+                recorder.Left(visitor);
             }
         }
 
@@ -293,6 +327,7 @@ namespace LiveChat.Server
                 chat.Start = DateTime.Now;
                 server.SendToType(co, UserType.MonitorUser, MessageClass.Monitor_ServiceStartChatMessage(co, agentId, chat.Id, ""));
                 server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(co, visitorId, 6, agentId, false, "", ""));
+                recorder.Started(chat);
                 Console.WriteLine("to {0}: agent {1} accepted chat {2}", visitor.Name, agentId, chat.ChatId);
             }
         }
@@ -312,6 +347,7 @@ namespace LiveChat.Server
                 }
                 Console.WriteLine("to {0}: {1}", chat.Visitor.Name, text.Substring(1));
                 ToWatchers(chat, MessageClass.GetServiceChatMessage(co, agentId, chatSessionId, isAutoReply, color, size, text));
+                recorder.Line(chatSessionId, isAutoReply ? "r" : "s", agentId, text);
             }
         }
 
@@ -464,6 +500,7 @@ namespace LiveChat.Server
                 {
                     server.SendTo(co, monitorId, message);
                 }
+                recorder.Line(chatSessionId, "m", monitorId, text);
                 Console.WriteLine("supervisor {0} in chat {1}: {2}", monitorId, chat.ChatId, text.Substring(1));
             }
         }
@@ -523,10 +560,14 @@ namespace LiveChat.Server
         }
 
         /// <summary>
-        /// Forgets a request or chat.
+        /// Forgets a request or chat; an accepted chat's end is recorded.
         /// </summary>
         private void End(Chat chat)
         {
+            if (chat.Accepted)
+            {
+                recorder.Ended(chat);
+            }
             chats.Remove(chat.Id);
             if (chat.Visitor.Chat == chat)
             {

@@ -1,14 +1,15 @@
 /*
  * Stand-in for the LiveChat server's TCP side, which is not part of this repository. It listens on
  * 127.0.0.1 and speaks the client's framing: MessageClass's tags, text encoded by the Coder that
- * TcpCli uses. It answers Logon from the users file with the Connected reply and then WebRoot,
+ * TcpCli uses. It answers Logon from the store's users with the Connected reply and then WebRoot,
  * answers SocketTest, closes the connection on Logout and relays UserChat to the logged-on user
  * that it names; it keeps each user's status and tells supervisors and administrators of agents
- * who come and go. Visitors and chats are routed by ChatRouter. Every reply is built with
- * MessageClass.
+ * who come and go. Visitors and chats are routed by ChatRouter, the words on the store are answered
+ * by StoreRequests. Every reply is built with MessageClass.
  */
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -19,7 +20,7 @@ namespace LiveChat.Server
 {
     public class ChatServer
     {
-        private List<string[]> users = new List<string[]>();
+        private Store store;
         /// <summary>
         /// Every open connection, with its user once it has logged on.
         /// </summary>
@@ -27,27 +28,18 @@ namespace LiveChat.Server
         private Coder coder = new Coder(Coder.EncodingMothord.Unicode);
         private string webRoot;
         private TcpListener listener;
-        /// <summary>
-        /// AutoUserIds of the users a supervisor or administrator disabled.
-        /// </summary>
-        private List<int> disabled = new List<int>();
         private ChatRouter router;
+        private StoreRequests requests;
 
         /// <summary>
-        /// usersFile: one user a line, "company id,user id,password,user type"; blank lines and
-        /// lines starting with # are skipped. The n-th user gets AutoUserId n.
+        /// store: the users (table Users) that may log on.
         /// </summary>
-        public ChatServer(string usersFile, string webRoot)
+        public ChatServer(Store store, string webRoot)
         {
-            foreach (string line in File.ReadAllLines(usersFile))
-            {
-                if (line.Trim().Length > 0 && !line.Trim().StartsWith("#"))
-                {
-                    users.Add(Array.ConvertAll(line.Split(','), field => field.Trim()));
-                }
-            }
+            this.store = store;
             this.webRoot = webRoot;
-            router = new ChatRouter(this);
+            router = new ChatRouter(this, new ChatRecorder(store));
+            requests = new StoreRequests(this, store);
         }
 
         public ChatRouter Router
@@ -56,11 +48,17 @@ namespace LiveChat.Server
         }
 
         /// <summary>
-        /// The company of the first user: the one the console's visitors visit.
+        /// The first company of the store: the one the console's visitors visit.
         /// </summary>
         public int CompanyId
         {
-            get { return int.Parse(users[0][0]); }
+            get
+            {
+                lock (store.Lock)
+                {
+                    return (int)store.Data.Tables["Company"].Rows[0]["CompanyId"];
+                }
+            }
         }
 
         public int Port
@@ -185,9 +183,6 @@ namespace LiveChat.Server
                 case "UserChangeStatus":
                     ChangeStatus(int.Parse(p[1]), int.Parse(p[2]), (UserStastus)Enum.Parse(typeof(UserStastus), p[3], true));
                     break;
-                case "ChangeLanguage":
-                    ForUser(int.Parse(p[1]), int.Parse(p[2]), user => user.Language = p[3]);
-                    break;
                 case "ExitUser":
                 case "DisableUser":
                     Operate(p[0], int.Parse(p[1]), int.Parse(p[2]), int.Parse(p[3]));
@@ -198,7 +193,10 @@ namespace LiveChat.Server
                     {
                         sender = sessions[client];
                     }
-                    router.Handle(sender, p);
+                    if (!router.Handle(sender, p))
+                    {
+                        requests.Handle(sender, p);
+                    }
                     break;
             }
             return true;
@@ -208,18 +206,19 @@ namespace LiveChat.Server
         {
             LogonResult result = LogonResult.InvalidUserID;
             TestLiveUser user = null;
-            for (int i = 0; i < users.Count; i++)
+            lock (store.Lock)
             {
-                if (users[i][0] == companyId.ToString() && users[i][1] == userId)
+                foreach (DataRow row in store.Data.Tables["Users"].Select("CompanyId=" + companyId))
                 {
-                    if (users[i][2] != password)
+                    if ((string)row["UserId"] == userId)
                     {
-                        result = LogonResult.InvalidPassword;
+                        result = (string)row["UserPassword"] != password ? LogonResult.InvalidPassword : !(bool)row["Enabled"] ? LogonResult.AccountDisabled : LogonResult.Successed;
+                        if (result == LogonResult.Successed)
+                        {
+                            user = LogonUser(row, invisible);
+                        }
                         break;
                     }
-                    result = disabled.Contains(i + 1) ? LogonResult.AccountDisabled : LogonResult.Successed;
-                    user = result == LogonResult.Successed ? NewUser(i, invisible ? UserStastus.Invisible : UserStastus.Online) : null;
-                    break;
                 }
             }
             if (user == null)
@@ -243,38 +242,26 @@ namespace LiveChat.Server
         }
 
         /// <summary>
-        /// The logged-on user of the n-th line (from 0) of the users file. MaxChatingCount and
-        /// PowerId let the agent console take chats and answer offline messages.
-        /// </summary>
-        private TestLiveUser NewUser(int i, UserStastus status)
-        {
-            TestLiveUser user = new TestLiveUser();
-            user.CompanyId = int.Parse(users[i][0]);
-            user.AutoUserId = i + 1;
-            user.UserId = users[i][1];
-            user.UserName = users[i][1];
-            user.UserType = (UserType)Enum.Parse(typeof(UserType), users[i][3], true);
-            user.LogonTime = DateTime.Now;
-            user.Status = status;
-            user.AuthCode = Guid.NewGuid();
-            user.MaxChatingCount = 6;
-            user.PowerId = 3;
-            return user;
-        }
-
-        /// <summary>
         /// Reconnect values: company, AutoUserId, password, status. A known user and password bind
         /// the new connection to the user again; the reply carries a new AuthCode.
         /// </summary>
         private void Reconnect(Socket client, int companyId, int autoUserId, string password, string status)
         {
-            int i = autoUserId - 1;
-            if (i < 0 || i >= users.Count || users[i][0] != companyId.ToString() || users[i][2] != password || disabled.Contains(autoUserId))
+            TestLiveUser user = null;
+            lock (store.Lock)
+            {
+                DataRow row = store.Data.Tables["Users"].Rows.Find(autoUserId);
+                if (row != null && (int)row["CompanyId"] == companyId && (string)row["UserPassword"] == password && (bool)row["Enabled"])
+                {
+                    user = LogonUser(row, false);
+                    user.Status = (UserStastus)Enum.Parse(typeof(UserStastus), status, true);
+                }
+            }
+            if (user == null)
             {
                 Send(client, MessageClass.GetSystemInfoMessage("INVALIDPASSWORD"));
                 return;
             }
-            TestLiveUser user = NewUser(i, (UserStastus)Enum.Parse(typeof(UserStastus), status, true));
             lock (sessions)
             {
                 sessions[client] = user;
@@ -329,10 +316,7 @@ namespace LiveChat.Server
                 : MessageClass.GetDisableUserMessage(companyId, UserType.MonitorUser, logonName, operatorId, targetId, false);
             if (word == "DisableUser")
             {
-                lock (sessions)
-                {
-                    disabled.Add(targetId);
-                }
+                requests.SetEnabled(targetId, false);
             }
             SendTo(companyId, targetId, message);
             SendToType(companyId, UserType.MonitorUser, message);
@@ -342,15 +326,6 @@ namespace LiveChat.Server
                 router.UserLeft(target);
             }
             Console.WriteLine("{0} {1} by {2}", word, targetId, logonName);
-        }
-
-        private void ForUser(int companyId, int autoUserId, Action<TestLiveUser> change)
-        {
-            TestLiveUser user = FindUser(companyId, autoUserId);
-            if (user != null)
-            {
-                change(user);
-            }
         }
 
         /// <summary>
@@ -431,6 +406,41 @@ namespace LiveChat.Server
             {
                 Send(target, message);
             }
+        }
+
+        /// <summary>
+        /// The logon's user data from the user's row: role, rights, groups, language and chat limits.
+        /// </summary>
+        private TestLiveUser LogonUser(DataRow row, bool invisible)
+        {
+            TestLiveUser user = new TestLiveUser();
+            user.CompanyId = (int)row["CompanyId"];
+            user.AutoUserId = (int)row["AutoUserId"];
+            user.UserId = (string)row["UserId"];
+            user.UserName = (string)row["UserName"];
+            user.RoleId = (long)row["RoleId"];
+            user.UserType = user.RoleId == 4 ? UserType.ServiceUser : user.RoleId == 2 ? UserType.MonitorUser : UserType.Administrator;
+            user.PowerId = (long)row["PowerId"];
+            user.Language = (string)row["Language"];
+            user.MaxChatingCount = (int)row["MaxConnection"];
+            user.MaxWaitingCount = (int)row["QueueLength"];
+            List<int> groups = new List<int>();
+            List<string> names = new List<string>();
+            foreach (string id in ((string)row["GroupIdList"]).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                DataRow group = store.Data.Tables["Groups"].Rows.Find(int.Parse(id));
+                if (group != null)
+                {
+                    groups.Add(int.Parse(id));
+                    names.Add((string)group["GroupName"]);
+                }
+            }
+            user.UserGroups = groups.ToArray();
+            user.UserGroupsName = names.ToArray();
+            user.LogonTime = DateTime.Now;
+            user.Status = invisible ? UserStastus.Invisible : UserStastus.Online;
+            user.AuthCode = Guid.NewGuid();
+            return user;
         }
 
         /// <summary>

@@ -19,7 +19,8 @@ namespace LiveChat.Server
 
         /// <summary>
         /// Runs one command line:
-        /// browse name url, visitor name, say name text, leave name, update [url], knowledge.
+        /// browse name url, visitor name, say name text, leave name, message name text, update [url],
+        /// knowledge.
         /// </summary>
         public void Execute(string line)
         {
@@ -37,7 +38,7 @@ namespace LiveChat.Server
             }
             if (name == null)
             {
-                Console.WriteLine("commands: browse <name> <url>, visitor <name>, say <name> <text>, leave <name>, update [url], knowledge");
+                Console.WriteLine("commands: browse <name> <url>, visitor <name>, say <name> <text>, leave <name>, message <name> <text>, update [url], knowledge");
                 return;
             }
             switch (p[0])
@@ -53,6 +54,9 @@ namespace LiveChat.Server
                     break;
                 case "leave":
                     server.Router.Leave(name);
+                    break;
+                case "message":
+                    server.Router.LeaveMessage(name, rest);
                     break;
             }
         }

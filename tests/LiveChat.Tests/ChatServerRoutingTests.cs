@@ -19,6 +19,7 @@ namespace LiveChat.Tests
         private const int Timeout = 15000;
         private const int Company = 10001;
         private string usersFile = Path.GetTempFileName();
+        private Store store;
         private ChatServer server;
         private ConsoleCommands console;
         private TcpCli peer;
@@ -28,7 +29,8 @@ namespace LiveChat.Tests
         {
             // AutoUserIds: agent 1, boss 2, agent2 3.
             File.WriteAllLines(usersFile, new[] { "10001,agent,a,ServiceUser", "10001,boss,b,MonitorUser", "10001,agent2,c,ServiceUser" });
-            server = new ChatServer(usersFile, "http://127.0.0.1/livechat/");
+            store = new Store(usersFile + ".xml", usersFile);
+            server = new ChatServer(store, "http://127.0.0.1/livechat/");
             server.Start(0);
             console = new ConsoleCommands(server);
         }
@@ -42,6 +44,7 @@ namespace LiveChat.Tests
             }
             server.Stop();
             File.Delete(usersFile);
+            File.Delete(usersFile + ".xml");
         }
 
         /// <summary>
@@ -107,6 +110,22 @@ namespace LiveChat.Tests
             throw new TimeoutException("no " + word);
         }
 
+        /// <summary>
+        /// The recorded lines of the chat, as sender letter and content.
+        /// </summary>
+        private string Recorded(Guid chat)
+        {
+            lock (store.Lock)
+            {
+                string lines = "";
+                foreach (System.Data.DataRow row in store.Data.Tables["ChatMessages"].Select("ChatSessionId='" + chat + "'", "LogId"))
+                {
+                    lines += row["Sender"] + ":" + row["Content"] + "|";
+                }
+                return lines;
+            }
+        }
+
         private static T Wait<T>(BlockingCollection<T> received)
         {
             T item;
@@ -126,35 +145,32 @@ namespace LiveChat.Tests
             UserMessageProcessor.OnReceiveVisitorChatMessage += (s, e) => lines.Add(e);
             UserMessageProcessor.OnChatEnd += (s, e) => ends.Add(e);
             UserMessageProcessor.OnUpdate += (s, e) => updates.Add(e);
-            StringWriter visitorSees = new StringWriter();
-            TextWriter output = Console.Out;
-            Console.SetOut(TextWriter.Synchronized(visitorSees));
-            try
+            console.Execute("visitor Ann");
+            MessageEventArgs request = Wait(requests);
+            TestVisitor visitor = (TestVisitor)request.MyParams[0];
+            Guid chat = (Guid)request.MyParams[1];
+            Assert.Equal("Ann", visitor.VisitorName);
+            LCUser.Send(MessageClass.GetAcceptRequestMessage(Company, LCUser.AutoUserId, visitor.VisitorId));
+            Assert.True(SpinWait.SpinUntil(() => { lock (store.Lock) return store.Data.Tables["Chats"].Rows.Find(chat) != null; }, Timeout), "the chat is not recorded");
+
+            console.Execute("say Ann hello there");
+            UserMessageEventArgs line = Wait(lines);
+            Assert.Equal("0hello there", line.Message);
+            Assert.Equal(chat, line.ChatSessionId);
+            LCUser.Send(MessageClass.GetServiceChatMessage(Company, LCUser.AutoUserId, chat, false, "black", 12, "0how can I help?"));
+            Assert.True(SpinWait.SpinUntil(() => Recorded(chat) == "v:0hello there|s:0how can I help?|", Timeout), Recorded(chat));
+
+            console.Execute("leave Ann");
+            ChatSessionEventArgs end = Wait(ends);
+            Assert.Equal(chat, end.ChatSessionId);
+            Assert.Equal(visitor.VisitorId, end.VisitorId);
+            lock (store.Lock)
             {
-                console.Execute("visitor Ann");
-                MessageEventArgs request = Wait(requests);
-                TestVisitor visitor = (TestVisitor)request.MyParams[0];
-                Guid chat = (Guid)request.MyParams[1];
-                Assert.Equal("Ann", visitor.VisitorName);
-                LCUser.Send(MessageClass.GetAcceptRequestMessage(Company, LCUser.AutoUserId, visitor.VisitorId));
-
-                console.Execute("say Ann hello there");
-                UserMessageEventArgs line = Wait(lines);
-                Assert.Equal("0hello there", line.Message);
-                Assert.Equal(chat, line.ChatSessionId);
-                LCUser.Send(MessageClass.GetServiceChatMessage(Company, LCUser.AutoUserId, chat, false, "black", 12, "0how can I help?"));
-                Assert.True(SpinWait.SpinUntil(() => visitorSees.ToString().Contains("to Ann: how can I help?"), Timeout), "the visitor sees no line");
-
-                console.Execute("leave Ann");
-                ChatSessionEventArgs end = Wait(ends);
-                Assert.Equal(chat, end.ChatSessionId);
-                Assert.Equal(visitor.VisitorId, end.VisitorId);
+                System.Data.DataRow recorded = store.Data.Tables["Chats"].Rows.Find(chat);
+                Assert.Equal(LCUser.AutoUserId, recorded["AutoUserId"]);
+                Assert.Equal("Ann", recorded["VisitorName"]);
+                Assert.True((bool)recorded["IsChatEnd"]);
             }
-            finally
-            {
-                Console.SetOut(output);
-            }
-
             console.Execute("update http://127.0.0.1/update/");
             Assert.Equal("http://127.0.0.1/update/", Wait(updates).MyMessage);
         }
