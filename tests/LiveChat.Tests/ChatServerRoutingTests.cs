@@ -27,8 +27,8 @@ namespace LiveChat.Tests
 
         public ChatServerRoutingTests()
         {
-            // AutoUserIds: agent 1, boss 2, agent2 3.
-            File.WriteAllLines(usersFile, new[] { "10001,agent,a,ServiceUser", "10001,boss,b,MonitorUser", "10001,agent2,c,ServiceUser" });
+            // AutoUserIds: agent 1, boss 2, agent2 3, root 4.
+            File.WriteAllLines(usersFile, new[] { "10001,agent,a,ServiceUser", "10001,boss,b,MonitorUser", "10001,agent2,c,ServiceUser", "10001,root,d,Administrator" });
             store = new Store(usersFile + ".xml", usersFile);
             server = new ChatServer(store, "http://127.0.0.1/livechat/");
             server.Start(0);
@@ -238,6 +238,75 @@ namespace LiveChat.Tests
             UserMessageProcessor.OnReceiveVisitorChatMessage += (s, e) => lines.Add(e);
             console.Execute("say Cy thanks");
             Assert.Equal(newChat, Wait(lines).ChatSessionId);
+        }
+
+        [Fact]
+        public void AgentHearsOfOfflineMessagesAndDownloadsTheKnowledge()
+        {
+            lock (store.Lock)
+            {
+                store.Data.Tables["KnowledgeDirectories"].Rows.Add(1, Company, DBNull.Value, "Shipping", DateTime.Now);
+                store.Data.Tables["Knowledge"].Rows.Add(1, Company, 1, "When", "In two days", "", false, true, 4, "root", DateTime.Now);
+                store.Data.Tables["Knowledge"].Rows.Add(2, Company, 1, "Unchecked", "-", "", false, false, 4, "root", DateTime.Now);
+            }
+            LogOn("agent", "a");
+            BlockingCollection<MessageEventArgs> counts = new BlockingCollection<MessageEventArgs>();
+            BlockingCollection<DefaultEventArgs> downloads = new BlockingCollection<DefaultEventArgs>();
+            UserMessageProcessor.OnReceivedUnreplyMessageCount += (s, e) => counts.Add(e);
+            UserMessageProcessor.DownloadKnowledgeEvent += (s, e) => downloads.Add(e);
+
+            console.Execute("message Dee please call me back");
+            Assert.Equal(1, (int)Wait(counts).MyParams[0]);
+            lock (store.Lock)
+            {
+                Assert.Equal("please call me back", store.Data.Tables["OfflineMessages"].Rows[0]["Content"]);
+            }
+
+            LCUser.Send(MessageClass.GetDownKnowledgeMessage(Company, LCUser.AutoUserId));
+            DefaultEventArgs download = Wait(downloads);
+            Assert.True(download.IsSuccess);
+            System.Data.DataSet knowledge = (System.Data.DataSet)Serializer.ConvertToObject(download.MyMessage, typeof(System.Data.DataSet));
+            Assert.Equal("Shipping", knowledge.Tables["dir"].Rows[0]["DirectoryName"]);
+            Assert.Equal(1, knowledge.Tables["item"].Rows.Count);
+            Assert.Equal("In two days", knowledge.Tables["item"].Rows[0]["Content"]);
+        }
+
+        [Fact]
+        public void AdministratorsOperationsChangeTheStoreAndAreAnswered()
+        {
+            lock (store.Lock)
+            {
+                store.Data.Tables["KnowledgeDirectories"].Rows.Add(1, Company, DBNull.Value, "Top", DateTime.Now);
+                store.Data.Tables["KnowledgeDirectories"].Rows.Add(2, Company, 1, "Below", DateTime.Now);
+                store.Data.Tables["Knowledge"].Rows.Add(1, Company, 2, "Q", "A", "", false, true, 4, "root", DateTime.Now);
+            }
+            LogOn("root", "d");
+            BlockingCollection<UserEventArgs> users = new BlockingCollection<UserEventArgs>();
+            BlockingCollection<DefaultEventArgs> knowledge = new BlockingCollection<DefaultEventArgs>();
+            UserMessageProcessor.OnUserEvent += (s, e) => users.Add(e);
+            UserMessageProcessor.OnKnowledgeOperate += (s, e) => knowledge.Add(e);
+            PeerLogOn("agent", "a");
+
+            LCUser.Send(MessageClass.Get_EnableUserMessage(Company, LCUser.AutoUserId, 1, false));
+            UserEventArgs enabled = Wait(users);
+            Assert.Equal("EnableUserResult", enabled.MessageCode);
+            Assert.True(enabled.Result);
+            Assert.False(enabled.Enable);
+            Assert.Equal("1", PeerGets("DisableService")[6]);
+
+            // A directory cannot move into its own subdirectory.
+            LCUser.Send(MessageClass.Get_MoveKnowledgeMessage(Company, LCUser.AutoUserId, 2, "1", ""));
+            DefaultEventArgs moved = Wait(knowledge);
+            Assert.Equal("MoveKnowledgeResult", moved.Code);
+            Assert.Equal("1", moved.MyMessage);
+            LCUser.Send(MessageClass.Get_DeleteKnowledgeMessage(Company, LCUser.AutoUserId, "1", ""));
+            Assert.True(Wait(knowledge).IsSuccess);
+            lock (store.Lock)
+            {
+                Assert.False((bool)store.Data.Tables["Users"].Rows.Find(1)["Enabled"]);
+                Assert.Equal(0, store.Data.Tables["KnowledgeDirectories"].Rows.Count);
+                Assert.Equal(0, store.Data.Tables["Knowledge"].Rows.Count);
+            }
         }
     }
 }
