@@ -30,6 +30,7 @@ namespace LiveChat.Server
         private TcpListener listener;
         private ChatRouter router;
         private StoreRequests requests;
+        private HistoryExport export;
 
         /// <summary>
         /// store: the users (table Users) that may log on.
@@ -40,6 +41,7 @@ namespace LiveChat.Server
             this.webRoot = webRoot;
             router = new ChatRouter(this, new ChatRecorder(store));
             requests = new StoreRequests(this, store);
+            export = new HistoryExport(store, webRoot);
         }
 
         public ChatRouter Router
@@ -76,6 +78,7 @@ namespace LiveChat.Server
         public void Stop()
         {
             listener.Stop();
+            export.Stop();
             lock (sessions)
             {
                 foreach (Socket client in new List<Socket>(sessions.Keys))
@@ -182,6 +185,9 @@ namespace LiveChat.Server
                     break;
                 case "UserChangeStatus":
                     ChangeStatus(int.Parse(p[1]), int.Parse(p[2]), (UserStastus)Enum.Parse(typeof(UserStastus), p[3], true));
+                    break;
+                case "GetChatHistoryToDownload":
+                    Send(client, MessageClass.ReturnChatHistoryUrlMessage(true, export.Export(int.Parse(p[1]), p[3], p[4], DateTime.Parse(p[5]), DateTime.Parse(p[6]), bool.Parse(p[7]))));
                     break;
                 case "ExitUser":
                 case "DisableUser":

@@ -30,7 +30,10 @@ namespace LiveChat.Tests
             // AutoUserIds: agent 1, boss 2, agent2 3, root 4.
             File.WriteAllLines(usersFile, new[] { "10001,agent,a,ServiceUser", "10001,boss,b,MonitorUser", "10001,agent2,c,ServiceUser", "10001,root,d,Administrator" });
             store = new Store(usersFile + ".xml", usersFile);
-            server = new ChatServer(store, "http://127.0.0.1/livechat/");
+            System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            server = new ChatServer(store, "http://127.0.0.1:" + ((System.Net.IPEndPoint)free.LocalEndpoint).Port + "/livechat/");
+            free.Stop();
             server.Start(0);
             console = new ConsoleCommands(server);
         }
@@ -204,6 +207,20 @@ namespace LiveChat.Tests
             LCUser.Send(MessageClass.GetMonitorChatMessage(Company, LCUser.AutoUserId, chat, "orange", 12, "0a supervisor here"));
             Assert.Equal("m", Wait(lines).Sender);
             Assert.Equal("0a supervisor here", PeerGets("MonitorChat")[7]);
+
+            // The export of the agent's chats, downloaded from its URL as the export window does.
+            BlockingCollection<DefaultEventArgs> exports = new BlockingCollection<DefaultEventArgs>();
+            UserMessageProcessor.DownloadHistoryEvent += (s, e) => exports.Add(e);
+            LCUser.Send(MessageClass.GetChatHisitorDownloadMessage(Company, LCUser.AutoUserId, "user", "1", new DateTime(1900, 1, 1), new DateTime(2199, 12, 31), true, 0, 1));
+            DefaultEventArgs export = Wait(exports);
+            Assert.True(export.IsSuccess);
+            string file = Path.GetTempFileName();
+            new System.Net.WebClient().DownloadFile(export.MyMessage, file);
+            System.Data.DataSet history = (System.Data.DataSet)Serializer.ConvertFileToObject(file, typeof(System.Data.DataSet));
+            File.Delete(file);
+            Assert.Equal(chat.ToString(), history.Tables["List"].Rows[0]["SessionId"]);
+            Assert.Equal("agent", history.Tables["List"].Rows[0]["UserId"]);
+            Assert.Equal(3, history.Tables["ChatLogs"].Rows.Count);
         }
 
         [Fact]
