@@ -1,7 +1,8 @@
 /*
  * Part of the LiveChat server stand-in (see ChatServer.cs): the words the consoles send that read
  * or change the store: the administrator's operations on groups, users and knowledge, the agent's
- * knowledge download, password, language and offline-message replies. Each answer is built with
+ * knowledge download, password, language and offline-message replies. The administrator's
+ * operations and password changes are written to the system log. Each answer is built with
  * MessageClass.
  */
 using System;
@@ -35,7 +36,9 @@ namespace LiveChat.Server
             switch (p[0])
             {
                 case "UpdatePassword":
-                    Reply(sender, MessageClass.GetSystemInfoMessage(UpdatePassword(int.Parse(p[2]), p[3], p[4]) ? "UPDATEPASSWORDSUCCEED" : "INVALIDPASSWORD"));
+                    bool changed = UpdatePassword(int.Parse(p[2]), p[3], p[4]);
+                    Log(sender, "SystemManagement", "Password", changed ? "ChangePasswordSuccess" : "ChangePasswordFail", "");
+                    Reply(sender, MessageClass.GetSystemInfoMessage(changed ? "UPDATEPASSWORDSUCCEED" : "INVALIDPASSWORD"));
                     break;
                 case "ChangeLanguage":
                     sender.Language = p[3];
@@ -52,13 +55,23 @@ namespace LiveChat.Server
                     {
                         Change("Groups", id, row => row["Deleted"] = true);
                     }
+                    Log(sender, "UserAdminModule", "Group", "DeleteGroupSuccess", p[3]);
                     Reply(sender, MessageClass.Get_DeleteGroupResultMessage(true, p[3]));
                     break;
                 case "SetDefaultGroup":
-                    Reply(sender, MessageClass.Get_ReturnSetDefaultGroupMessage(SetDefaultGroup(sender.CompanyId, int.Parse(p[3])), int.Parse(p[3])));
+                    bool set = SetDefaultGroup(sender.CompanyId, int.Parse(p[3]));
+                    if (set)
+                    {
+                        Log(sender, "UserAdminModule", "Group", "SetDefaultGroupSuccess", p[3]);
+                    }
+                    Reply(sender, MessageClass.Get_ReturnSetDefaultGroupMessage(set, int.Parse(p[3])));
                     break;
                 case "DeleteUser":
                     bool deleted = Change("Users", int.Parse(p[3]), row => row.Delete());
+                    if (deleted)
+                    {
+                        Log(sender, "UserAdminModule", "User", "DeleteUserSuccess", p[3]);
+                    }
                     Reply(sender, MessageClass.Get_ReturnDeleteUserMessage(deleted, int.Parse(p[3]), deleted ? "" : "no such user"));
                     break;
                 case "EnableUser":
@@ -66,10 +79,13 @@ namespace LiveChat.Server
                     break;
                 case "DeleteKnowledge":
                     DeleteKnowledge(Ids(p[3]), Ids(p[4]));
+                    Log(sender, "KnowledgeAdminModule", p[3].Length > 0 ? "KnowledgeDirectory" : "Knowledge", p[3].Length > 0 ? "DeleteKnowledgeDirectorySuccess" : "DeleteKnowledgeSuccess", p[3] + ";" + p[4]);
                     Reply(sender, MessageClass.Return_DeleteKnowledgeMessage(true, ""));
                     break;
                 case "MoveKnowledge":
-                    Reply(sender, MessageClass.Return_MoveKnowledgeMessage(true, MoveKnowledge(int.Parse(p[3]), Ids(p[4]), Ids(p[5]))));
+                    string refused = MoveKnowledge(int.Parse(p[3]), Ids(p[4]), Ids(p[5]));
+                    Log(sender, "KnowledgeAdminModule", p[4].Length > 0 ? "KnowledgeDirectory" : "Knowledge", p[4].Length > 0 ? "MoveKnowledgeDirectorySuccess" : "MoveKnowledgeSuccess", p[4] + ";" + p[5]);
+                    Reply(sender, MessageClass.Return_MoveKnowledgeMessage(true, refused));
                     break;
                 default:
                     return false;
@@ -83,6 +99,18 @@ namespace LiveChat.Server
         public bool SetEnabled(int autoUserId, bool enabled)
         {
             return Change("Users", autoUserId, row => row["Enabled"] = enabled);
+        }
+
+        /// <summary>
+        /// A row of the system log for what the user did.
+        /// </summary>
+        private void Log(TestLiveUser user, string module, string subModule, string operation, string newData)
+        {
+            lock (store.Lock)
+            {
+                store.Data.Tables["SystemLog"].Rows.Add(store.NextId("SystemLog"), user.CompanyId, user.AutoUserId, user.UserId, user.UserName, module, subModule, operation, "", newData, DateTime.Now);
+                store.Save();
+            }
         }
 
         private void Reply(TestLiveUser sender, string message)
@@ -214,6 +242,10 @@ namespace LiveChat.Server
         private void EnableUser(TestLiveUser sender, int targetId, bool enable)
         {
             bool found = SetEnabled(targetId, enable);
+            if (found)
+            {
+                Log(sender, "UserAdminModule", "User", enable ? "EnableUser" : "DisableUser", targetId.ToString());
+            }
             Reply(sender, MessageClass.Get_ReturnEnableUserMessage(found, targetId, enable, found ? "" : "no such user"));
             if (found && !enable)
             {

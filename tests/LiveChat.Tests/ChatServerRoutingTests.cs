@@ -323,6 +323,7 @@ namespace LiveChat.Tests
                 Assert.False((bool)store.Data.Tables["Users"].Rows.Find(1)["Enabled"]);
                 Assert.Equal(0, store.Data.Tables["KnowledgeDirectories"].Rows.Count);
                 Assert.Equal(0, store.Data.Tables["Knowledge"].Rows.Count);
+                Assert.Single(store.Data.Tables["SystemLog"].Select("Operation='DisableUser' and NewData='1'"));
             }
         }
     }
