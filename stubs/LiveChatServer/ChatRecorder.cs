@@ -1,10 +1,12 @@
 /*
- * Part of the LiveChat server stand-in (see ChatServer.cs): writes what the visitors and chats do
- * into the store (tables Visitors, Tracks, Chats, ChatMessages, OfflineMessages), where the web
- * services read the chat histories, statistics and offline messages.
+ * Part of the LiveChat server stand-in (see ChatServer.cs): writes what the users, visitors and
+ * chats do into the store (the users' LogonStatus and last logon, tables Logons, Visitors, Tracks,
+ * Chats, ChatMessages, OfflineMessages), where the web services read the users' states, online
+ * times, chat histories, statistics and offline messages.
  */
 using System;
 using System.Data;
+using LiveChat.Entities;
 
 namespace LiveChat.Server
 {
@@ -15,6 +17,78 @@ namespace LiveChat.Server
         public ChatRecorder(Store store)
         {
             this.store = store;
+        }
+
+        /// <summary>
+        /// A user logged on (or reconnected) from that address: its LogonStatus is its status + 1
+        /// (0 is logged out), and its logon time is kept.
+        /// </summary>
+        public void LoggedOn(TestLiveUser user, string ip)
+        {
+            lock (store.Lock)
+            {
+                DataRow row = store.Data.Tables["Users"].Rows.Find(user.AutoUserId);
+                if (row != null)
+                {
+                    row["LogonStatus"] = (int)user.Status + 1;
+                    row["LastLoginTime"] = user.LogonTime.ToString();
+                    row["LastLoginIP"] = ip;
+                }
+                store.Data.Tables["Logons"].Rows.Add(store.NextId("Logons"), user.CompanyId, user.AutoUserId, user.LogonTime, DBNull.Value);
+                store.Save();
+            }
+        }
+
+        /// <summary>
+        /// At start nobody is logged on, whatever the store kept from the last run.
+        /// </summary>
+        public void AllLoggedOut()
+        {
+            lock (store.Lock)
+            {
+                foreach (DataRow row in store.Data.Tables["Users"].Rows)
+                {
+                    row["LogonStatus"] = 0;
+                }
+                foreach (DataRow logon in store.Data.Tables["Logons"].Select("LogoutTime is null"))
+                {
+                    logon["LogoutTime"] = logon["LogonTime"];
+                }
+                store.Save();
+            }
+        }
+
+        public void StatusChanged(TestLiveUser user)
+        {
+            lock (store.Lock)
+            {
+                DataRow row = store.Data.Tables["Users"].Rows.Find(user.AutoUserId);
+                if (row != null)
+                {
+                    row["LogonStatus"] = (int)user.Status + 1;
+                    store.Save();
+                }
+            }
+        }
+
+        /// <summary>
+        /// A user logged out or dropped: LogonStatus 0 and the end of its open logons.
+        /// </summary>
+        public void LoggedOut(TestLiveUser user)
+        {
+            lock (store.Lock)
+            {
+                DataRow row = store.Data.Tables["Users"].Rows.Find(user.AutoUserId);
+                if (row != null)
+                {
+                    row["LogonStatus"] = 0;
+                }
+                foreach (DataRow logon in store.Data.Tables["Logons"].Select("AutoUserId=" + user.AutoUserId + " and LogoutTime is null"))
+                {
+                    logon["LogoutTime"] = DateTime.Now;
+                }
+                store.Save();
+            }
         }
 
         /// <summary>

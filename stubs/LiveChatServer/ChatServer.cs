@@ -29,6 +29,7 @@ namespace LiveChat.Server
         private string webRoot;
         private TcpListener listener;
         private ChatRouter router;
+        private ChatRecorder recorder;
         private StoreRequests requests;
         private HistoryExport export;
 
@@ -39,7 +40,9 @@ namespace LiveChat.Server
         {
             this.store = store;
             this.webRoot = webRoot;
-            router = new ChatRouter(this, new ChatRecorder(store));
+            recorder = new ChatRecorder(store);
+            recorder.AllLoggedOut();
+            router = new ChatRouter(this, recorder);
             requests = new StoreRequests(this, store);
             export = new HistoryExport(store, webRoot);
         }
@@ -236,6 +239,7 @@ namespace LiveChat.Server
             {
                 sessions[client] = user;
             }
+            recorder.LoggedOn(user, ((IPEndPoint)client.RemoteEndPoint).Address.ToString());
             Send(client, MessageClass.GetLogonResultMessage(user.UserType, result, "", Serializer.ConvertToString(user)));
             Send(client, MessageClass.GetWebRootMessage(webRoot));
             if (user.UserType == UserType.ServiceUser)
@@ -272,6 +276,7 @@ namespace LiveChat.Server
             {
                 sessions[client] = user;
             }
+            recorder.LoggedOn(user, ((IPEndPoint)client.RemoteEndPoint).Address.ToString());
             Send(client, MessageClass.GetReconnectMessage(companyId, autoUserId, user.AuthCode.ToString(), user.Status));
         }
 
@@ -282,6 +287,7 @@ namespace LiveChat.Server
         private void Left(TestLiveUser user)
         {
             router.UserLeft(user);
+            recorder.LoggedOut(user);
             if (user.UserType == UserType.ServiceUser)
             {
                 string logout = MessageClass.GetServiceLogoutMessage(user.CompanyId, user.AutoUserId);
@@ -302,6 +308,7 @@ namespace LiveChat.Server
                 return;
             }
             user.Status = status;
+            recorder.StatusChanged(user);
             if (status == UserStastus.Invisible || status == UserStastus.Offline)
             {
                 router.UserLeft(user);

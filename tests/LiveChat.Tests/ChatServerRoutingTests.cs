@@ -233,6 +233,8 @@ namespace LiveChat.Tests
             UserMessageProcessor.OnReceiveVisitorChatRequest += (s, e) => requests.Add(e);
             // agent2 is busy, so the visitor's request goes to the first agent.
             LCUser.Send(MessageClass.GetUserStatusChangeMessage(Company, LCUser.AutoUserId, UserStastus.Busy, false));
+            // The state the supervisor's and administrator's lists show: status + 1 while logged on.
+            Assert.True(SpinWait.SpinUntil(() => { lock (store.Lock) return (int)store.Data.Tables["Users"].Rows.Find(3)["LogonStatus"] == 3; }, Timeout), "no status kept");
             PeerLogOn("agent", "a");
             console.Execute("visitor Cy");
             string[] request = PeerGets("SendRequest");
