@@ -147,7 +147,10 @@ namespace LiveChat.Server
             Chat chat = new Chat();
             lock (sync)
             {
-                visitor = visitors[name];
+                if (!visitors.TryGetValue(name, out visitor))
+                {
+                    return;
+                }
                 if (visitor.Blacklisted)
                 {
                     Console.WriteLine("{0} is on the blacklist: refused", name);
