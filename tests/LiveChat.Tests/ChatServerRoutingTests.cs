@@ -260,6 +260,50 @@ namespace LiveChat.Tests
         }
 
         [Fact]
+        public void SupervisorBreaksAChatAndABlacklistedVisitorIsRefused()
+        {
+            LogOn("agent", "a");
+            BlockingCollection<MessageEventArgs> requests = new BlockingCollection<MessageEventArgs>();
+            BlockingCollection<ChatSessionEventArgs> ends = new BlockingCollection<ChatSessionEventArgs>();
+            BlockingCollection<ChatSessionEventArgs> blacklisted = new BlockingCollection<ChatSessionEventArgs>();
+            UserMessageProcessor.OnReceiveVisitorChatRequest += (s, e) => requests.Add(e);
+            UserMessageProcessor.OnChatEnd += (s, e) => ends.Add(e);
+            UserMessageProcessor.OnAddToBlackList += (s, e) => blacklisted.Add(e);
+            PeerLogOn("boss", "b");
+            console.Execute("visitor Eve");
+            MessageEventArgs request = Wait(requests);
+            Guid visitor = ((TestVisitor)request.MyParams[0]).VisitorId, chat = (Guid)request.MyParams[1];
+            LCUser.Send(MessageClass.GetAcceptRequestMessage(Company, LCUser.AutoUserId, visitor));
+            PeerGets("StartChat");
+
+            peer.Send(MessageClass.GetBreakChatMessage(Company, 2, chat));
+            ChatSessionEventArgs broken = Wait(ends);
+            Assert.Equal("BreakChat", broken.Tag);
+            Assert.Equal(chat, broken.ChatSessionId);
+            Assert.Equal(2, broken.AutoUserId);
+
+            console.Execute("visitor Eve");
+            chat = (Guid)Wait(requests).MyParams[1];
+            LCUser.Send(MessageClass.AddToBlackList(Company, UserType.ServiceUser, "agent", LCUser.AutoUserId, visitor, chat));
+            Assert.Equal(visitor, Wait(blacklisted).VisitorId);
+            Assert.Equal(visitor.ToString(), PeerGets("AddToBlackList")[6]);
+            console.Execute("visitor Eve");
+            MessageEventArgs refused;
+            Assert.False(requests.TryTake(out refused, 3000), "a blacklisted visitor's request went through");
+        }
+
+        [Fact]
+        public void DroppedAgentReconnects()
+        {
+            LogOn("agent", "a");
+            BlockingCollection<DefaultEventArgs> reconnects = new BlockingCollection<DefaultEventArgs>();
+            UserMessageProcessor.OnReconnect += (s, e) => reconnects.Add(e);
+            UserMessageProcessor.Reconnect();
+            Assert.NotEqual(Guid.Empty, Wait(reconnects).MyGuid);
+            Assert.NotNull(server.FindUser(Company, 1));
+        }
+
+        [Fact]
         public void AgentHearsOfOfflineMessagesAndDownloadsTheKnowledge()
         {
             lock (store.Lock)
