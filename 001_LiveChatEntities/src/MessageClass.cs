@@ -243,7 +243,7 @@ namespace LiveChat.Entities
         /// </summary>
         private static string _LogonResultBase = ("Connected" + MessageSplitTag + "{0}" + MessageSplitTag + "{1}" + MessageSplitTag + "{2}" + MessageSplitTag + "{3}" + MessageEnd + MessageEndTag);
         private static string _LogonResultBase2 = ("ServiceConnected" + MessageSplitTag + "{0}" + MessageSplitTag + "{1}" + MessageSplitTag + "{2}" + MessageSplitTag + "{3}" + MessageEnd + MessageEndTag);
-        private static string _ChangeLanguageBase = ("ChangeLanguage" + MessageSplitTag + "{0}" + MessageSplitTag + "{1}" + MessageSplitTag + "{2}" + MessageSplitTag + "{3}" + MessageEnd + MessageEndTag);
+        private static string _ChangeLanguageBase = ("ChangeLanguage" + MessageSplitTag + "{0}" + MessageSplitTag + "{1}" + MessageSplitTag + "{2}" + MessageEnd + MessageEndTag);
         private static string _ChangePasswordBase = ("ChangePassword" + MessageSplitTag + "{0}" + MessageSplitTag + "{1}" + MessageSplitTag + "{2}" + MessageSplitTag + "{3}" + MessageSplitTag + "{4}" + MessageEnd + MessageEndTag);
         /// <summary>
         /// Logout and ServiceLogout both take a company id and a user id and differ only in the

@@ -304,7 +304,7 @@ namespace LiveChat.Tests
         }
 
         [Fact]
-        public void AgentHearsOfOfflineMessagesAndDownloadsTheKnowledge()
+        public void AgentHearsOfOfflineMessagesDownloadsTheKnowledgeAndChangesLanguage()
         {
             lock (store.Lock)
             {
@@ -332,6 +332,9 @@ namespace LiveChat.Tests
             Assert.Equal("Shipping", knowledge.Tables["dir"].Rows[0]["DirectoryName"]);
             Assert.Equal(1, knowledge.Tables["item"].Rows.Count);
             Assert.Equal("In two days", knowledge.Tables["item"].Rows[0]["Content"]);
+
+            LCUser.Send(MessageClass.GetChangeLanguageMessage(Company, LCUser.AutoUserId, "zh-TW"));
+            Assert.True(SpinWait.SpinUntil(() => { lock (store.Lock) return (string)store.Data.Tables["Users"].Rows.Find(1)["Language"] == "zh-TW"; }, Timeout), "no language kept");
         }
 
         [Fact]
