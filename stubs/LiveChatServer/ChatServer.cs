@@ -252,8 +252,9 @@ namespace LiveChat.Server
         }
 
         /// <summary>
-        /// Reconnect values: company, AutoUserId, password, status. A known user and password bind
-        /// the new connection to the user again; the reply carries a new AuthCode.
+        /// Reconnect values: company, AutoUserId, password, status. A known, enabled user and its
+        /// password bind the new connection to the user again; the reply carries a new AuthCode.
+        /// Others get no reply, and the client gives up after its retries.
         /// </summary>
         private void Reconnect(Socket client, int companyId, int autoUserId, string password, string status)
         {
@@ -269,7 +270,6 @@ namespace LiveChat.Server
             }
             if (user == null)
             {
-                Send(client, MessageClass.GetSystemInfoMessage("INVALIDPASSWORD"));
                 return;
             }
             lock (sessions)
