@@ -46,6 +46,8 @@ namespace LiveChat.Tests
                 peer.Close();
             }
             server.Stop();
+            // The server writes each logout into the store file: wait for them before deleting it.
+            SpinWait.SpinUntil(() => { lock (store.Lock) return store.Data.Tables["Users"].Select("LogonStatus<>0").Length == 0; }, Timeout);
             File.Delete(usersFile);
             File.Delete(usersFile + ".xml");
         }
