@@ -78,6 +78,9 @@ namespace LiveChat.Server
                 case "StartMonitor":
                     Watch(new Guid(p[3]), int.Parse(p[4]));
                     break;
+                case "StopMonitor":
+                    StopWatching(new Guid(p[3]), int.Parse(p[2]));
+                    break;
                 case "MonitorChat":
                     MonitorChat(int.Parse(p[1]), int.Parse(p[2]), new Guid(p[3]), p[5], int.Parse(p[6]), p[7]);
                     break;
@@ -479,6 +482,21 @@ namespace LiveChat.Server
                 if (chats.TryGetValue(chatSessionId, out chat) && !chat.Watchers.Contains(monitorId))
                 {
                     chat.Watchers.Add(monitorId);
+                }
+            }
+        }
+
+        /// <summary>
+        /// StopMonitor (the monitor zone's End Monitor): the supervisor gets no more of the chat.
+        /// </summary>
+        private void StopWatching(Guid chatSessionId, int monitorId)
+        {
+            lock (sync)
+            {
+                Chat chat;
+                if (chats.TryGetValue(chatSessionId, out chat))
+                {
+                    chat.Watchers.Remove(monitorId);
                 }
             }
         }

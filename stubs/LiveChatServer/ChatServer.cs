@@ -43,8 +43,8 @@ namespace LiveChat.Server
             recorder = new ChatRecorder(store);
             recorder.AllLoggedOut();
             router = new ChatRouter(this, recorder);
-            requests = new StoreRequests(this, store);
             export = new HistoryExport(store, webRoot);
+            requests = new StoreRequests(this, store, export);
         }
 
         public ChatRouter Router

@@ -1,7 +1,8 @@
 /*
  * Part of the LiveChat server stand-in (see ChatServer.cs): the supervisor's export of recorded
  * chats. GetChatHistoryToDownload gets the URL of a DataSet XML file (tables List and ChatLogs),
- * served over HTTP under the web root's ChatHistory/ from the first export on.
+ * served over HTTP under the web root's ChatHistory/ from the first export on; the agent's knowledge
+ * download is served there too.
  */
 using System;
 using System.Collections.Generic;
@@ -67,10 +68,18 @@ namespace LiveChat.Server
                     }
                 }
             }
+            return Publish(Serializer.ConvertToString(export));
+        }
+
+        /// <summary>
+        /// The URL under which the text is served from now on (also the agent's knowledge file).
+        /// </summary>
+        public string Publish(string text)
+        {
             string file = Guid.NewGuid() + ".xml";
             lock (files)
             {
-                files[file] = Serializer.ConvertToString(export);
+                files[file] = text;
                 if (listener == null)
                 {
                     listener = new HttpListener();

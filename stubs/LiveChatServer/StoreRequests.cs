@@ -16,11 +16,13 @@ namespace LiveChat.Server
     {
         private ChatServer server;
         private Store store;
+        private HistoryExport files;
 
-        public StoreRequests(ChatServer server, Store store)
+        public StoreRequests(ChatServer server, Store store, HistoryExport files)
         {
             this.server = server;
             this.store = store;
+            this.files = files;
         }
 
         /// <summary>
@@ -45,7 +47,7 @@ namespace LiveChat.Server
                     Change("Users", int.Parse(p[2]), row => row["Language"] = p[3]);
                     break;
                 case "GetDownKnowledge":
-                    Reply(sender, MessageClass.ReturnDownKnowledgeMessage(true, Knowledge(sender.CompanyId, sender.AutoUserId)));
+                    Reply(sender, MessageClass.ReturnDownKnowledgeMessage(true, files.Publish(Knowledge(sender.CompanyId, sender.AutoUserId))));
                     break;
                 case "ReplyOfflineMessage":
                     ReplyOfflineMessage(sender.AutoUserId, new Guid(p[3]), p[4]);

@@ -209,6 +209,11 @@ namespace LiveChat.Tests
             LCUser.Send(MessageClass.GetMonitorChatMessage(Company, LCUser.AutoUserId, chat, "orange", 12, "0a supervisor here"));
             Assert.Equal("m", Wait(lines).Sender);
             Assert.Equal("0a supervisor here", PeerGets("MonitorChat")[7]);
+            // End Monitor: the visitor's later lines no longer reach the supervisor.
+            LCUser.Send(MessageClass.GetStopMonitorMessage(Company, LCUser.AutoUserId, chat));
+            Thread.Sleep(500);
+            console.Execute("say Bob hello?");
+            Assert.False(visitorLines.TryTake(out _, 1000));
 
             // The export of the agent's chats, downloaded from its URL as the export window does.
             BlockingCollection<DefaultEventArgs> exports = new BlockingCollection<DefaultEventArgs>();
@@ -222,7 +227,7 @@ namespace LiveChat.Tests
             File.Delete(file);
             Assert.Equal(chat.ToString(), history.Tables["List"].Rows[0]["SessionId"]);
             Assert.Equal("agent", history.Tables["List"].Rows[0]["UserId"]);
-            Assert.Equal(3, history.Tables["ChatLogs"].Rows.Count);
+            Assert.Equal(4, history.Tables["ChatLogs"].Rows.Count);
         }
 
         [Fact]
@@ -330,7 +335,7 @@ namespace LiveChat.Tests
             LCUser.Send(MessageClass.GetDownKnowledgeMessage(Company, LCUser.AutoUserId));
             DefaultEventArgs download = Wait(downloads);
             Assert.True(download.IsSuccess);
-            System.Data.DataSet knowledge = (System.Data.DataSet)Serializer.ConvertToObject(download.MyMessage, typeof(System.Data.DataSet));
+            System.Data.DataSet knowledge = (System.Data.DataSet)Serializer.ConvertToObject(new System.Net.WebClient { Encoding = System.Text.Encoding.UTF8 }.DownloadString(download.MyMessage), typeof(System.Data.DataSet));
             Assert.Equal("Shipping", knowledge.Tables["dir"].Rows[0]["DirectoryName"]);
             Assert.Equal(1, knowledge.Tables["item"].Rows.Count);
             Assert.Equal("In two days", knowledge.Tables["item"].Rows[0]["Content"]);
