@@ -42,6 +42,9 @@ namespace LiveChat.Server
 
         [OperationContract(Action = "http://www.lc.elratra.com/LC_MonitorGetLocationStatistics", ReplyAction = "*")]
         string LC_MonitorGetLocationStatistics(Guid authcode, int gls_cid, int gls_uid, int gls_pagesize, int gls_curpage);
+
+        [OperationContract(Action = "http://www.lc.elratra.com/LC_GetMonitorSystemLog", ReplyAction = "*")]
+        string LC_GetMonitorSystemLog(Guid authcode, int gsl_cid, int gsl_uid, bool gsl_forExport, int gsl_pagesize, int gsl_curpage, DateTime gsl_starttime, DateTime gsl_endtime, string gsl_filter, string gsl_keyword);
     }
 
     public partial class LiveChatService
@@ -398,6 +401,14 @@ namespace LiveChat.Server
                 page.DefaultView.Sort = "Count, LocationName desc";
                 return chats.Length == 0 ? "" : Xml(page.DefaultView.ToTable());
             }
+        }
+
+        /// <summary>
+        /// The company's system log, as the administrator's LC_GetSystemLog gives it.
+        /// </summary>
+        public string LC_GetMonitorSystemLog(Guid authcode, int gsl_cid, int gsl_uid, bool gsl_forExport, int gsl_pagesize, int gsl_curpage, DateTime gsl_starttime, DateTime gsl_endtime, string gsl_filter, string gsl_keyword)
+        {
+            return LC_GetSystemLog(authcode, gsl_cid, gsl_uid, gsl_forExport, gsl_pagesize, gsl_curpage, gsl_starttime, gsl_endtime, gsl_filter, gsl_keyword);
         }
     }
 }

@@ -102,6 +102,19 @@ namespace LiveChat.Tests
         }
 
         [Fact]
+        public void SettingSavedComesBackToTheAgent()
+        {
+            TestSystemSetting setting = (TestSystemSetting)Serializer.ConvertToObject(service.LC_GetSetting(Guid.Empty, 10001, 1), typeof(TestSystemSetting));
+            setting.AutoResponsion = true;
+            setting.AutoResponsionGreeting = "Welcome";
+
+            Assert.Equal("", service.LC_SaveSetting(Guid.Empty, 10001, 2, Serializer.ConvertToString(setting)));
+            TestSystemSetting read = (TestSystemSetting)Serializer.ConvertToObject(service.LC_GetSetting(Guid.Empty, 10001, 1), typeof(TestSystemSetting));
+            Assert.True(read.AutoResponsion.Value);
+            Assert.Equal("Welcome", read.AutoResponsionGreeting);
+        }
+
+        [Fact]
         public void VisitorCardSavedByTheAgentComesBack()
         {
             DataSet form = new DataSet();
