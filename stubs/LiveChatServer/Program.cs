@@ -4,7 +4,8 @@
  * before the client with the port (the client's ASYNCSocketPort setting, 5222 by default) and,
  * optionally, the web root URL to hand out and serve the web services under (default
  * http://127.0.0.1:8081/livechat/). Its data is kept in store.xml beside the program; at first
- * start its users are read from users.txt beside the program.
+ * start its users are read from users.txt beside the program. Visitors and notices are typed on
+ * its console (see ConsoleCommands).
  */
 using System;
 using System.IO;
@@ -27,6 +28,12 @@ namespace LiveChat.Server
             server.Start(int.Parse(args[0]));
             Console.WriteLine("LiveChat server stand-in listening on 127.0.0.1:{0}", server.Port);
             new WebServer(store, webRoot).Start();
+            ConsoleCommands commands = new ConsoleCommands(server);
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                commands.Execute(line);
+            }
             Thread.Sleep(Timeout.Infinite);
         }
     }
