@@ -79,6 +79,21 @@ namespace LiveChat.Server
             }
         }
 
+        /// <summary>
+        /// The visitor rated the chat (SatisfactionId 1 very satisfied … 4 unsatisfied) with a comment.
+        /// </summary>
+        public void Rated(Guid chatSessionId, int satisfactionId, string comment)
+        {
+            lock (store.Lock)
+            {
+                DataRow row = store.Data.Tables["Chats"].Rows.Find(chatSessionId);
+                row["SatisfactionId"] = satisfactionId;
+                row["SC_Comment"] = comment;
+                row["SatisfactionTime"] = DateTime.Now;
+                store.Save();
+            }
+        }
+
         public void Ended(Chat chat)
         {
             lock (store.Lock)

@@ -204,6 +204,24 @@ namespace LiveChat.Server
         }
 
         /// <summary>
+        /// A visitor rates the chat: "1" very satisfied … "4" unsatisfied, then an optional comment.
+        /// </summary>
+        public void Rate(string name, string text)
+        {
+            lock (sync)
+            {
+                Chat chat = visitors.ContainsKey(name) ? visitors[name].Chat : null;
+                string[] p = text.Split(new char[] { ' ' }, 2);
+                if (chat == null || !chat.Accepted)
+                {
+                    Console.WriteLine("{0} has no chat", name);
+                    return;
+                }
+                recorder.Rated(chat.Id, int.Parse(p[0]), p.Length > 1 ? p[1] : "");
+            }
+        }
+
+        /// <summary>
         /// A visitor leaves a message while no agent chats: it is stored for the agents' offline
         /// messages, and the agents get the number of unreplied ones.
         /// </summary>

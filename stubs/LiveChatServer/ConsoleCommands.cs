@@ -19,8 +19,8 @@ namespace LiveChat.Server
 
         /// <summary>
         /// Runs one command line:
-        /// browse name url, visitor name, say name text, leave name, message name text, update [url],
-        /// knowledge.
+        /// browse name url, visitor name, say name text, rate name 1-4 [comment], leave name, message
+        /// name text, update [url], knowledge.
         /// </summary>
         public void Execute(string line)
         {
@@ -38,7 +38,7 @@ namespace LiveChat.Server
             }
             if (name == null)
             {
-                Console.WriteLine("commands: browse <name> <url>, visitor <name>, say <name> <text>, leave <name>, message <name> <text>, update [url], knowledge");
+                Console.WriteLine("commands: browse <name> <url>, visitor <name>, say <name> <text>, rate <name> <1-4> [comment], leave <name>, message <name> <text>, update [url], knowledge");
                 return;
             }
             switch (p[0])
@@ -51,6 +51,9 @@ namespace LiveChat.Server
                     break;
                 case "say":
                     server.Router.Say(name, rest);
+                    break;
+                case "rate":
+                    server.Router.Rate(name, rest);
                     break;
                 case "leave":
                     server.Router.Leave(name);
