@@ -40,7 +40,6 @@ namespace LiveChat.Server
             this.webRoot = webRoot;
             router = new ChatRouter(this, new ChatRecorder(store));
             requests = new StoreRequests(this, store);
-            LoggedOff(null);
         }
 
         public ChatRouter Router
@@ -231,7 +230,6 @@ namespace LiveChat.Server
             {
                 sessions[client] = user;
             }
-            LoggedOn(user, client);
             Send(client, MessageClass.GetLogonResultMessage(user.UserType, result, "", Serializer.ConvertToString(user)));
             Send(client, MessageClass.GetWebRootMessage(webRoot));
             if (user.UserType == UserType.ServiceUser)
@@ -268,46 +266,7 @@ namespace LiveChat.Server
             {
                 sessions[client] = user;
             }
-            LoggedOn(user, client);
             Send(client, MessageClass.GetReconnectMessage(companyId, autoUserId, user.AuthCode.ToString(), user.Status));
-        }
-
-        /// <summary>
-        /// Keeps who is logged on in the store, where the web services read it: a logon opens a row
-        /// of Logons and marks the user logged on.
-        /// </summary>
-        private void LoggedOn(TestLiveUser user, Socket client)
-        {
-            lock (store.Lock)
-            {
-                store.Data.Tables["Logons"].Rows.Add(store.NextId("Logons"), user.CompanyId, user.AutoUserId, DateTime.Now, DBNull.Value);
-                DataRow row = store.Data.Tables["Users"].Rows.Find(user.AutoUserId);
-                row["LogonStatus"] = 1;
-                row["LastLoginTime"] = DateTime.Now.ToString();
-                row["LastLoginIP"] = ((IPEndPoint)client.RemoteEndPoint).Address.ToString();
-                store.Save();
-            }
-        }
-
-        /// <summary>
-        /// Closes the user's open logons (every user's, for null: when the server starts, nobody is
-        /// logged on) and marks the user logged off.
-        /// </summary>
-        private void LoggedOff(TestLiveUser user)
-        {
-            lock (store.Lock)
-            {
-                foreach (DataRow logon in store.Data.Tables["Logons"].Select("LogoutTime is null" + (user == null ? "" : " and AutoUserId=" + user.AutoUserId)))
-                {
-                    logon["LogoutTime"] = user == null ? logon["LogonTime"] : DateTime.Now;
-                    DataRow row = store.Data.Tables["Users"].Rows.Find(logon["AutoUserId"]);
-                    if (row != null)
-                    {
-                        row["LogonStatus"] = 0;
-                    }
-                }
-                store.Save();
-            }
         }
 
         /// <summary>
@@ -316,7 +275,6 @@ namespace LiveChat.Server
         /// </summary>
         private void Left(TestLiveUser user)
         {
-            LoggedOff(user);
             router.UserLeft(user);
             if (user.UserType == UserType.ServiceUser)
             {
