@@ -29,7 +29,9 @@ namespace LiveChat.Server
         private string webRoot;
         private TcpListener listener;
         private ChatRouter router;
+        private ChatRecorder recorder;
         private StoreRequests requests;
+        private HistoryExport export;
 
         /// <summary>
         /// store: the users (table Users) that may log on.
@@ -38,8 +40,11 @@ namespace LiveChat.Server
         {
             this.store = store;
             this.webRoot = webRoot;
-            router = new ChatRouter(this, new ChatRecorder(store));
+            recorder = new ChatRecorder(store);
+            recorder.AllLoggedOut();
+            router = new ChatRouter(this, recorder);
             requests = new StoreRequests(this, store);
+            export = new HistoryExport(store, webRoot);
         }
 
         public ChatRouter Router
@@ -76,6 +81,7 @@ namespace LiveChat.Server
         public void Stop()
         {
             listener.Stop();
+            export.Stop();
             lock (sessions)
             {
                 foreach (Socket client in new List<Socket>(sessions.Keys))
@@ -183,6 +189,9 @@ namespace LiveChat.Server
                 case "UserChangeStatus":
                     ChangeStatus(int.Parse(p[1]), int.Parse(p[2]), (UserStastus)Enum.Parse(typeof(UserStastus), p[3], true));
                     break;
+                case "GetChatHistoryToDownload":
+                    Send(client, MessageClass.ReturnChatHistoryUrlMessage(true, export.Export(int.Parse(p[1]), p[3], p[4], DateTime.Parse(p[5]), DateTime.Parse(p[6]), bool.Parse(p[7]))));
+                    break;
                 case "ExitUser":
                 case "DisableUser":
                     Operate(p[0], int.Parse(p[1]), int.Parse(p[2]), int.Parse(p[3]));
@@ -230,6 +239,7 @@ namespace LiveChat.Server
             {
                 sessions[client] = user;
             }
+            recorder.LoggedOn(user, ((IPEndPoint)client.RemoteEndPoint).Address.ToString());
             Send(client, MessageClass.GetLogonResultMessage(user.UserType, result, "", Serializer.ConvertToString(user)));
             Send(client, MessageClass.GetWebRootMessage(webRoot));
             if (user.UserType == UserType.ServiceUser)
@@ -242,8 +252,9 @@ namespace LiveChat.Server
         }
 
         /// <summary>
-        /// Reconnect values: company, AutoUserId, password, status. A known user and password bind
-        /// the new connection to the user again; the reply carries a new AuthCode.
+        /// Reconnect values: company, AutoUserId, password, status. A known, enabled user and its
+        /// password bind the new connection to the user again; the reply carries a new AuthCode.
+        /// Others get no reply, and the client gives up after its retries.
         /// </summary>
         private void Reconnect(Socket client, int companyId, int autoUserId, string password, string status)
         {
@@ -259,13 +270,13 @@ namespace LiveChat.Server
             }
             if (user == null)
             {
-                Send(client, MessageClass.GetSystemInfoMessage("INVALIDPASSWORD"));
                 return;
             }
             lock (sessions)
             {
                 sessions[client] = user;
             }
+            recorder.LoggedOn(user, ((IPEndPoint)client.RemoteEndPoint).Address.ToString());
             Send(client, MessageClass.GetReconnectMessage(companyId, autoUserId, user.AuthCode.ToString(), user.Status));
         }
 
@@ -276,6 +287,7 @@ namespace LiveChat.Server
         private void Left(TestLiveUser user)
         {
             router.UserLeft(user);
+            recorder.LoggedOut(user);
             if (user.UserType == UserType.ServiceUser)
             {
                 string logout = MessageClass.GetServiceLogoutMessage(user.CompanyId, user.AutoUserId);
@@ -296,6 +308,7 @@ namespace LiveChat.Server
                 return;
             }
             user.Status = status;
+            recorder.StatusChanged(user);
             if (status == UserStastus.Invisible || status == UserStastus.Offline)
             {
                 router.UserLeft(user);

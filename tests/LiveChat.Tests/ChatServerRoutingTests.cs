@@ -27,10 +27,13 @@ namespace LiveChat.Tests
 
         public ChatServerRoutingTests()
         {
-            // AutoUserIds: agent 1, boss 2, agent2 3.
-            File.WriteAllLines(usersFile, new[] { "10001,agent,a,ServiceUser", "10001,boss,b,MonitorUser", "10001,agent2,c,ServiceUser" });
+            // AutoUserIds: agent 1, boss 2, agent2 3, root 4.
+            File.WriteAllLines(usersFile, new[] { "10001,agent,a,ServiceUser", "10001,boss,b,MonitorUser", "10001,agent2,c,ServiceUser", "10001,root,d,Administrator" });
             store = new Store(usersFile + ".xml", usersFile);
-            server = new ChatServer(store, "http://127.0.0.1/livechat/");
+            System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            server = new ChatServer(store, "http://127.0.0.1:" + ((System.Net.IPEndPoint)free.LocalEndpoint).Port + "/livechat/");
+            free.Stop();
             server.Start(0);
             console = new ConsoleCommands(server);
         }
@@ -43,6 +46,8 @@ namespace LiveChat.Tests
                 peer.Close();
             }
             server.Stop();
+            // The server writes each logout into the store file: wait for them before deleting it.
+            SpinWait.SpinUntil(() => { lock (store.Lock) return store.Data.Tables["Users"].Select("LogonStatus<>0").Length == 0; }, Timeout);
             File.Delete(usersFile);
             File.Delete(usersFile + ".xml");
         }
@@ -204,6 +209,20 @@ namespace LiveChat.Tests
             LCUser.Send(MessageClass.GetMonitorChatMessage(Company, LCUser.AutoUserId, chat, "orange", 12, "0a supervisor here"));
             Assert.Equal("m", Wait(lines).Sender);
             Assert.Equal("0a supervisor here", PeerGets("MonitorChat")[7]);
+
+            // The export of the agent's chats, downloaded from its URL as the export window does.
+            BlockingCollection<DefaultEventArgs> exports = new BlockingCollection<DefaultEventArgs>();
+            UserMessageProcessor.DownloadHistoryEvent += (s, e) => exports.Add(e);
+            LCUser.Send(MessageClass.GetChatHisitorDownloadMessage(Company, LCUser.AutoUserId, "user", "1", new DateTime(1900, 1, 1), new DateTime(2199, 12, 31), true, 0, 1));
+            DefaultEventArgs export = Wait(exports);
+            Assert.True(export.IsSuccess);
+            string file = Path.GetTempFileName();
+            new System.Net.WebClient().DownloadFile(export.MyMessage, file);
+            System.Data.DataSet history = (System.Data.DataSet)Serializer.ConvertFileToObject(file, typeof(System.Data.DataSet));
+            File.Delete(file);
+            Assert.Equal(chat.ToString(), history.Tables["List"].Rows[0]["SessionId"]);
+            Assert.Equal("agent", history.Tables["List"].Rows[0]["UserId"]);
+            Assert.Equal(3, history.Tables["ChatLogs"].Rows.Count);
         }
 
         [Fact]
@@ -216,6 +235,8 @@ namespace LiveChat.Tests
             UserMessageProcessor.OnReceiveVisitorChatRequest += (s, e) => requests.Add(e);
             // agent2 is busy, so the visitor's request goes to the first agent.
             LCUser.Send(MessageClass.GetUserStatusChangeMessage(Company, LCUser.AutoUserId, UserStastus.Busy, false));
+            // The state the supervisor's and administrator's lists show: status + 1 while logged on.
+            Assert.True(SpinWait.SpinUntil(() => { lock (store.Lock) return (int)store.Data.Tables["Users"].Rows.Find(3)["LogonStatus"] == 3; }, Timeout), "no status kept");
             PeerLogOn("agent", "a");
             console.Execute("visitor Cy");
             string[] request = PeerGets("SendRequest");
@@ -238,6 +259,123 @@ namespace LiveChat.Tests
             UserMessageProcessor.OnReceiveVisitorChatMessage += (s, e) => lines.Add(e);
             console.Execute("say Cy thanks");
             Assert.Equal(newChat, Wait(lines).ChatSessionId);
+        }
+
+        [Fact]
+        public void SupervisorBreaksAChatAndABlacklistedVisitorIsRefused()
+        {
+            LogOn("agent", "a");
+            BlockingCollection<MessageEventArgs> requests = new BlockingCollection<MessageEventArgs>();
+            BlockingCollection<ChatSessionEventArgs> ends = new BlockingCollection<ChatSessionEventArgs>();
+            BlockingCollection<ChatSessionEventArgs> blacklisted = new BlockingCollection<ChatSessionEventArgs>();
+            UserMessageProcessor.OnReceiveVisitorChatRequest += (s, e) => requests.Add(e);
+            UserMessageProcessor.OnChatEnd += (s, e) => ends.Add(e);
+            UserMessageProcessor.OnAddToBlackList += (s, e) => blacklisted.Add(e);
+            PeerLogOn("boss", "b");
+            console.Execute("visitor Eve");
+            MessageEventArgs request = Wait(requests);
+            Guid visitor = ((TestVisitor)request.MyParams[0]).VisitorId, chat = (Guid)request.MyParams[1];
+            LCUser.Send(MessageClass.GetAcceptRequestMessage(Company, LCUser.AutoUserId, visitor));
+            PeerGets("StartChat");
+
+            peer.Send(MessageClass.GetBreakChatMessage(Company, 2, chat));
+            ChatSessionEventArgs broken = Wait(ends);
+            Assert.Equal("BreakChat", broken.Tag);
+            Assert.Equal(chat, broken.ChatSessionId);
+            Assert.Equal(2, broken.AutoUserId);
+
+            console.Execute("visitor Eve");
+            chat = (Guid)Wait(requests).MyParams[1];
+            LCUser.Send(MessageClass.AddToBlackList(Company, UserType.ServiceUser, "agent", LCUser.AutoUserId, visitor, chat));
+            Assert.Equal(visitor, Wait(blacklisted).VisitorId);
+            Assert.Equal(visitor.ToString(), PeerGets("AddToBlackList")[6]);
+            console.Execute("visitor Eve");
+            MessageEventArgs refused;
+            Assert.False(requests.TryTake(out refused, 3000), "a blacklisted visitor's request went through");
+        }
+
+        [Fact]
+        public void DroppedAgentReconnects()
+        {
+            LogOn("agent", "a");
+            BlockingCollection<DefaultEventArgs> reconnects = new BlockingCollection<DefaultEventArgs>();
+            UserMessageProcessor.OnReconnect += (s, e) => reconnects.Add(e);
+            UserMessageProcessor.Reconnect();
+            Assert.NotEqual(Guid.Empty, Wait(reconnects).MyGuid);
+            Assert.NotNull(server.FindUser(Company, 1));
+        }
+
+        [Fact]
+        public void AgentHearsOfOfflineMessagesDownloadsTheKnowledgeAndChangesLanguage()
+        {
+            lock (store.Lock)
+            {
+                store.Data.Tables["KnowledgeDirectories"].Rows.Add(1, Company, DBNull.Value, "Shipping", DateTime.Now);
+                store.Data.Tables["Knowledge"].Rows.Add(1, Company, 1, "When", "In two days", "", false, true, 4, "root", DateTime.Now);
+                store.Data.Tables["Knowledge"].Rows.Add(2, Company, 1, "Unchecked", "-", "", false, false, 4, "root", DateTime.Now);
+            }
+            LogOn("agent", "a");
+            BlockingCollection<MessageEventArgs> counts = new BlockingCollection<MessageEventArgs>();
+            BlockingCollection<DefaultEventArgs> downloads = new BlockingCollection<DefaultEventArgs>();
+            UserMessageProcessor.OnReceivedUnreplyMessageCount += (s, e) => counts.Add(e);
+            UserMessageProcessor.DownloadKnowledgeEvent += (s, e) => downloads.Add(e);
+
+            console.Execute("message Dee please call me back");
+            Assert.Equal(1, (int)Wait(counts).MyParams[0]);
+            lock (store.Lock)
+            {
+                Assert.Equal("please call me back", store.Data.Tables["OfflineMessages"].Rows[0]["Content"]);
+            }
+
+            LCUser.Send(MessageClass.GetDownKnowledgeMessage(Company, LCUser.AutoUserId));
+            DefaultEventArgs download = Wait(downloads);
+            Assert.True(download.IsSuccess);
+            System.Data.DataSet knowledge = (System.Data.DataSet)Serializer.ConvertToObject(download.MyMessage, typeof(System.Data.DataSet));
+            Assert.Equal("Shipping", knowledge.Tables["dir"].Rows[0]["DirectoryName"]);
+            Assert.Equal(1, knowledge.Tables["item"].Rows.Count);
+            Assert.Equal("In two days", knowledge.Tables["item"].Rows[0]["Content"]);
+
+            LCUser.Send(MessageClass.GetChangeLanguageMessage(Company, LCUser.AutoUserId, "zh-TW"));
+            Assert.True(SpinWait.SpinUntil(() => { lock (store.Lock) return (string)store.Data.Tables["Users"].Rows.Find(1)["Language"] == "zh-TW"; }, Timeout), "no language kept");
+        }
+
+        [Fact]
+        public void AdministratorsOperationsChangeTheStoreAndAreAnswered()
+        {
+            lock (store.Lock)
+            {
+                store.Data.Tables["KnowledgeDirectories"].Rows.Add(1, Company, DBNull.Value, "Top", DateTime.Now);
+                store.Data.Tables["KnowledgeDirectories"].Rows.Add(2, Company, 1, "Below", DateTime.Now);
+                store.Data.Tables["Knowledge"].Rows.Add(1, Company, 2, "Q", "A", "", false, true, 4, "root", DateTime.Now);
+            }
+            LogOn("root", "d");
+            BlockingCollection<UserEventArgs> users = new BlockingCollection<UserEventArgs>();
+            BlockingCollection<DefaultEventArgs> knowledge = new BlockingCollection<DefaultEventArgs>();
+            UserMessageProcessor.OnUserEvent += (s, e) => users.Add(e);
+            UserMessageProcessor.OnKnowledgeOperate += (s, e) => knowledge.Add(e);
+            PeerLogOn("agent", "a");
+
+            LCUser.Send(MessageClass.Get_EnableUserMessage(Company, LCUser.AutoUserId, 1, false));
+            UserEventArgs enabled = Wait(users);
+            Assert.Equal("EnableUserResult", enabled.MessageCode);
+            Assert.True(enabled.Result);
+            Assert.False(enabled.Enable);
+            Assert.Equal("1", PeerGets("DisableService")[6]);
+
+            // A directory cannot move into its own subdirectory.
+            LCUser.Send(MessageClass.Get_MoveKnowledgeMessage(Company, LCUser.AutoUserId, 2, "1", ""));
+            DefaultEventArgs moved = Wait(knowledge);
+            Assert.Equal("MoveKnowledgeResult", moved.Code);
+            Assert.Equal("1", moved.MyMessage);
+            LCUser.Send(MessageClass.Get_DeleteKnowledgeMessage(Company, LCUser.AutoUserId, "1", ""));
+            Assert.True(Wait(knowledge).IsSuccess);
+            lock (store.Lock)
+            {
+                Assert.False((bool)store.Data.Tables["Users"].Rows.Find(1)["Enabled"]);
+                Assert.Equal(0, store.Data.Tables["KnowledgeDirectories"].Rows.Count);
+                Assert.Equal(0, store.Data.Tables["Knowledge"].Rows.Count);
+                Assert.Single(store.Data.Tables["SystemLog"].Select("Operation='DisableUser' and NewData='1'"));
+            }
         }
     }
 }
