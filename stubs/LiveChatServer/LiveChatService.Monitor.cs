@@ -1,8 +1,8 @@
 /*
  * Stand-in for the LiveChat server's data web service, the supervisor's part: the groups and agents
  * with who is logged on, the agents' chats and chat logs, the chat history, and the data center's
- * statistics, all read from the store (its chats and chat messages as the TCP side records them, its
- * logons). Statistics are computed over the dates and agents that the request names.
+ * statistics, all read from the store (its users' logon states, logons, chats and chat messages as
+ * the TCP side records them). Statistics are computed over the dates and agents that the request names.
  */
 using System;
 using System.Collections.Generic;
@@ -50,8 +50,8 @@ namespace LiveChat.Server
     public partial class LiveChatService
     {
         /// <summary>
-        /// The company's groups and users; LogonStatus 1 and onlineusers (comma list of AutoUserIds)
-        /// for the users with an open logon. gid 0 = all groups.
+        /// The company's groups and users, with onlineusers the comma list of the AutoUserIds of
+        /// those logged on (LogonStatus, kept by the TCP side, not 0). gid 0 = all groups.
         /// </summary>
         public string LC_MonitorGetGroupUsers(out string onlineusers, Guid authcode, int mggu_cid, int mggu_uid, int mggu_gid)
         {
@@ -61,30 +61,14 @@ namespace LiveChat.Server
                 DataTable groups = Rows("GroupListEntity", "Groups", "CompanyId=" + mggu_cid + " and Deleted=false" + (mggu_gid == 0 ? "" : " and GroupId=" + mggu_gid), "GroupId", "GroupId", "GroupName");
                 DataTable users = Rows("UserListEntity", "Users", "CompanyId=" + mggu_cid + inGroup, "AutoUserId", "AutoUserId", "UserId", "UserName", "RoleId", "GroupIdList",
                     "LogonStatus", "Enabled", "Email", "LastLoginTime", "LastLoginIP");
-                List<string> online = Online(mggu_cid);
-                foreach (DataRow user in users.Rows)
+                List<string> online = new List<string>();
+                foreach (DataRow user in users.Select("LogonStatus<>0"))
                 {
-                    user["LogonStatus"] = online.Contains(user["AutoUserId"].ToString()) ? 1 : 0;
+                    online.Add(user["AutoUserId"].ToString());
                 }
                 onlineusers = string.Join(",", online.ToArray());
                 return Xml(groups, users);
             }
-        }
-
-        /// <summary>
-        /// AutoUserIds of the company's users with a logon that has not ended.
-        /// </summary>
-        private List<string> Online(int companyId)
-        {
-            List<string> online = new List<string>();
-            foreach (DataRow logon in store.Data.Tables["Logons"].Select("CompanyId=" + companyId + " and LogoutTime is null"))
-            {
-                if (!online.Contains(logon["AutoUserId"].ToString()))
-                {
-                    online.Add(logon["AutoUserId"].ToString());
-                }
-            }
-            return online;
         }
 
         /// <summary>
