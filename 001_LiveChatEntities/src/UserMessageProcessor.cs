@@ -1667,8 +1667,6 @@ namespace LiveChat.Entities
                 LCUser.TCPClient.ConnectedServer += new NetEvent(Reconnect_ConnectedServer);
                 // 服务器来消息的处理
                 LCUser.TCPClient.ReceivedDatagram += new NetEvent(LCUser_Client_ReceivedDatagram);
-                // 连接断开后的处理
-                LCUser.TCPClient.DisConnectedServer += new NetEvent(LCUser_Client_DisConnectedServer);
 
                 LCUser.TCPClient.Connect(LCUser.ServerIP, LCUser.ServerPort);
             }

@@ -801,6 +801,7 @@ namespace LiveChat.UserControls
                         pop.IsOpen = true;
                         if (panel != null)
                         {
+                            LC_GetData();
                             panel.BindData();
                         }
                     }

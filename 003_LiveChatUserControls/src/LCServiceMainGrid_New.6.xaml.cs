@@ -103,7 +103,7 @@ namespace LiveChat.UserControls
             }
         }
 
-        private void MenuBar_OnChangeStatus(object sender, UserEventArgs e)
+        public void MenuBar_OnChangeStatus(object sender, UserEventArgs e)
         {
             if (e.Status == UserStastus.Hidden)
             {

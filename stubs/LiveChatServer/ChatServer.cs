@@ -123,6 +123,7 @@ namespace LiveChat.Server
             Coder decoder = new Coder(Coder.EncodingMothord.Unicode);
             byte[] buffer = new byte[TcpCli.DefaultBufferSize];
             string text = "";
+            bool loggedOut = false;
             try
             {
                 int read;
@@ -135,6 +136,7 @@ namespace LiveChat.Server
                         string message = pieces[i].Trim();
                         if (message.EndsWith(MessageClass.MessageEnd) && !Handle(client, message.Substring(0, message.Length - MessageClass.MessageEnd.Length)))
                         {
+                            loggedOut = true;
                             return;
                         }
                     }
@@ -157,7 +159,7 @@ namespace LiveChat.Server
                 client.Close();
                 if (user != null)
                 {
-                    Left(user);
+                    Left(user, loggedOut);
                 }
             }
         }
@@ -247,6 +249,8 @@ namespace LiveChat.Server
                 string connected = MessageClass.GetServiceLogonMessage(UserType.ServiceUser, LogonResult.Successed, "True", user.AutoUserId.ToString());
                 SendToType(companyId, UserType.MonitorUser, connected);
                 SendToType(companyId, UserType.Administrator, connected);
+                // Chats left by a connection that dropped and never reconnected end.
+                router.UserLeft(user);
                 router.SendVisitors(user);
             }
         }
@@ -254,7 +258,7 @@ namespace LiveChat.Server
         /// <summary>
         /// Reconnect values: company, AutoUserId, password, status. A known, enabled user and its
         /// password bind the new connection to the user again; the reply carries a new AuthCode.
-        /// Others get no reply, and the client gives up after its retries.
+        /// Others get no reply and their chats end; the client gives up after its retries.
         /// </summary>
         private void Reconnect(Socket client, int companyId, int autoUserId, string password, string status)
         {
@@ -270,6 +274,7 @@ namespace LiveChat.Server
             }
             if (user == null)
             {
+                router.UserLeft(new TestLiveUser { CompanyId = companyId, AutoUserId = autoUserId, UserType = UserType.ServiceUser });
                 return;
             }
             lock (sessions)
@@ -281,12 +286,15 @@ namespace LiveChat.Server
         }
 
         /// <summary>
-        /// A user logged out or the connection dropped: the agent's chats end, and supervisors and
-        /// administrators hear of it.
+        /// A user logged out or the connection dropped: supervisors and administrators hear of it.
+        /// The agent's chats end at a logout; across a drop they wait for its Reconnect.
         /// </summary>
-        private void Left(TestLiveUser user)
+        private void Left(TestLiveUser user, bool loggedOut)
         {
-            router.UserLeft(user);
+            if (loggedOut)
+            {
+                router.UserLeft(user);
+            }
             recorder.LoggedOut(user);
             if (user.UserType == UserType.ServiceUser)
             {

@@ -27,8 +27,8 @@ namespace LiveChat.Tests
 
         public ChatServerRoutingTests()
         {
-            // AutoUserIds: agent 1, boss 2, agent2 3, root 4.
-            File.WriteAllLines(usersFile, new[] { "10001,agent,a,ServiceUser", "10001,boss,b,MonitorUser", "10001,agent2,c,ServiceUser", "10001,root,d,Administrator" });
+            // The shipped users.txt; AutoUserIds: agent 1, monitor 2, admin 3, agent2 4.
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "users.txt"), usersFile, true);
             store = new Store(usersFile + ".xml", usersFile);
             System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             free.Start();
@@ -141,7 +141,7 @@ namespace LiveChat.Tests
         [Fact]
         public void AgentTakesAVisitorsChatTalksSeesTheVisitorLeaveAndGetsTheUpdate()
         {
-            LogOn("agent", "a");
+            LogOn("agent", "agentpass");
             BlockingCollection<MessageEventArgs> requests = new BlockingCollection<MessageEventArgs>();
             BlockingCollection<UserMessageEventArgs> lines = new BlockingCollection<UserMessageEventArgs>();
             BlockingCollection<ChatSessionEventArgs> ends = new BlockingCollection<ChatSessionEventArgs>();
@@ -183,14 +183,14 @@ namespace LiveChat.Tests
         [Fact]
         public void SupervisorWatchingAChatGetsItsLinesAndTalksIntoIt()
         {
-            LogOn("boss", "b");
+            LogOn("monitor", "monitorpass");
             BlockingCollection<ChatSessionEventArgs> starts = new BlockingCollection<ChatSessionEventArgs>();
             BlockingCollection<UserMessageEventArgs> visitorLines = new BlockingCollection<UserMessageEventArgs>();
             BlockingCollection<UserMessageEventArgs> lines = new BlockingCollection<UserMessageEventArgs>();
             UserMessageProcessor.OnChatStart += (s, e) => starts.Add(e);
             UserMessageProcessor.OnReceiveVisitorChatMessage += (s, e) => visitorLines.Add(e);
             UserMessageProcessor.OnUserMessage += (s, e) => lines.Add(e);
-            PeerLogOn("agent", "a");
+            PeerLogOn("agent", "agentpass");
             console.Execute("visitor Bob");
             string[] request = PeerGets("SendRequest");
             peer.Send(MessageClass.GetAcceptRequestMessage(Company, 1, new Guid(request[3])));
@@ -233,7 +233,7 @@ namespace LiveChat.Tests
         [Fact]
         public void SecondAgentTakesATransferredChat()
         {
-            LogOn("agent2", "c");
+            LogOn("agent2", "agent2pass");
             BlockingCollection<TransferEventArgs> transfers = new BlockingCollection<TransferEventArgs>();
             BlockingCollection<MessageEventArgs> requests = new BlockingCollection<MessageEventArgs>();
             UserMessageProcessor.OnTransferChat += (s, e) => transfers.Add(e);
@@ -241,8 +241,8 @@ namespace LiveChat.Tests
             // agent2 is busy, so the visitor's request goes to the first agent.
             LCUser.Send(MessageClass.GetUserStatusChangeMessage(Company, LCUser.AutoUserId, UserStastus.Busy, false));
             // The state the supervisor's and administrator's lists show: status + 1 while logged on.
-            Assert.True(SpinWait.SpinUntil(() => { lock (store.Lock) return (int)store.Data.Tables["Users"].Rows.Find(3)["LogonStatus"] == 3; }, Timeout), "no status kept");
-            PeerLogOn("agent", "a");
+            Assert.True(SpinWait.SpinUntil(() => { lock (store.Lock) return (int)store.Data.Tables["Users"].Rows.Find(4)["LogonStatus"] == 3; }, Timeout), "no status kept");
+            PeerLogOn("agent", "agentpass");
             console.Execute("visitor Cy");
             string[] request = PeerGets("SendRequest");
             Guid visitor = new Guid(request[3]), chat = new Guid(request[6]), newChat = Guid.NewGuid();
@@ -269,14 +269,14 @@ namespace LiveChat.Tests
         [Fact]
         public void SupervisorBreaksAChatAndABlacklistedVisitorIsRefused()
         {
-            LogOn("agent", "a");
+            LogOn("agent", "agentpass");
             BlockingCollection<MessageEventArgs> requests = new BlockingCollection<MessageEventArgs>();
             BlockingCollection<ChatSessionEventArgs> ends = new BlockingCollection<ChatSessionEventArgs>();
             BlockingCollection<ChatSessionEventArgs> blacklisted = new BlockingCollection<ChatSessionEventArgs>();
             UserMessageProcessor.OnReceiveVisitorChatRequest += (s, e) => requests.Add(e);
             UserMessageProcessor.OnChatEnd += (s, e) => ends.Add(e);
             UserMessageProcessor.OnAddToBlackList += (s, e) => blacklisted.Add(e);
-            PeerLogOn("boss", "b");
+            PeerLogOn("monitor", "monitorpass");
             console.Execute("visitor Eve");
             MessageEventArgs request = Wait(requests);
             Guid visitor = ((TestVisitor)request.MyParams[0]).VisitorId, chat = (Guid)request.MyParams[1];
@@ -299,19 +299,54 @@ namespace LiveChat.Tests
             Assert.False(requests.TryTake(out refused, 3000), "a blacklisted visitor's request went through");
         }
 
-        [Fact]
-        public void DroppedAgentReconnects()
+        /// <summary>
+        /// The server drops the agent's connection, as a network fault does.
+        /// </summary>
+        private void Drop()
         {
-            LogOn("agent", "a");
-            BlockingCollection<DefaultEventArgs> reconnects = new BlockingCollection<DefaultEventArgs>();
-            UserMessageProcessor.OnReconnect += (s, e) => reconnects.Add(e);
-            UserMessageProcessor.Reconnect();
-            Assert.NotEqual(Guid.Empty, Wait(reconnects).MyGuid);
-            Assert.NotNull(server.FindUser(Company, 1));
+            System.Collections.Generic.Dictionary<System.Net.Sockets.Socket, TestLiveUser> sessions = (System.Collections.Generic.Dictionary<System.Net.Sockets.Socket, TestLiveUser>)typeof(ChatServer).GetField("sessions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(server);
+            lock (sessions)
+            {
+                foreach (System.Net.Sockets.Socket client in sessions.Keys)
+                {
+                    client.Shutdown(System.Net.Sockets.SocketShutdown.Both);
+                }
+            }
+            Assert.True(SpinWait.SpinUntil(() => server.FindUser(Company, 1) == null, Timeout), "not dropped");
         }
 
         [Fact]
-        public void AgentHearsOfOfflineMessagesDownloadsTheKnowledgeAndChangesLanguage()
+        public void DroppedAgentReconnectsTwiceKeepsItsChatAndEndsItAtLogout()
+        {
+            LogOn("agent", "agentpass");
+            BlockingCollection<DefaultEventArgs> reconnects = new BlockingCollection<DefaultEventArgs>();
+            BlockingCollection<MessageEventArgs> requests = new BlockingCollection<MessageEventArgs>();
+            BlockingCollection<UserMessageEventArgs> lines = new BlockingCollection<UserMessageEventArgs>();
+            UserMessageProcessor.OnReconnect += (s, e) => reconnects.Add(e);
+            UserMessageProcessor.OnReceiveVisitorChatRequest += (s, e) => requests.Add(e);
+            UserMessageProcessor.OnReceiveVisitorChatMessage += (s, e) => lines.Add(e);
+            console.Execute("visitor Dan");
+            MessageEventArgs request = Wait(requests);
+            Guid chat = (Guid)request.MyParams[1];
+            LCUser.Send(MessageClass.GetAcceptRequestMessage(Company, LCUser.AutoUserId, ((TestVisitor)request.MyParams[0]).VisitorId));
+            Assert.True(SpinWait.SpinUntil(() => { lock (store.Lock) return store.Data.Tables["Chats"].Rows.Find(chat) != null; }, Timeout), "the chat is not recorded");
+
+            // As the console's heart beat does after each drop.
+            for (int drop = 1; drop <= 2; drop++)
+            {
+                Drop();
+                UserMessageProcessor.Reconnect();
+                Assert.NotEqual(Guid.Empty, Wait(reconnects).MyGuid);
+                console.Execute("say Dan still there?");
+                Assert.Equal(chat, Wait(lines).ChatSessionId);
+            }
+
+            LCUser.Logout();
+            Assert.True(SpinWait.SpinUntil(() => { lock (store.Lock) return (bool)store.Data.Tables["Chats"].Rows.Find(chat)["IsChatEnd"]; }, Timeout), "the chat did not end at logout");
+        }
+
+        [Fact]
+        public void AgentHearsOfOfflineMessagesDownloadsTheKnowledgeAndChangesLanguageAndPassword()
         {
             lock (store.Lock)
             {
@@ -319,7 +354,7 @@ namespace LiveChat.Tests
                 store.Data.Tables["Knowledge"].Rows.Add(1, Company, 1, "When", "In two days", "", false, true, 4, "root", DateTime.Now);
                 store.Data.Tables["Knowledge"].Rows.Add(2, Company, 1, "Unchecked", "-", "", false, false, 4, "root", DateTime.Now);
             }
-            LogOn("agent", "a");
+            LogOn("agent", "agentpass");
             BlockingCollection<MessageEventArgs> counts = new BlockingCollection<MessageEventArgs>();
             BlockingCollection<DefaultEventArgs> downloads = new BlockingCollection<DefaultEventArgs>();
             UserMessageProcessor.OnReceivedUnreplyMessageCount += (s, e) => counts.Add(e);
@@ -342,6 +377,11 @@ namespace LiveChat.Tests
 
             LCUser.Send(MessageClass.GetChangeLanguageMessage(Company, LCUser.AutoUserId, "zh-TW"));
             Assert.True(SpinWait.SpinUntil(() => { lock (store.Lock) return (string)store.Data.Tables["Users"].Rows.Find(1)["Language"] == "zh-TW"; }, Timeout), "no language kept");
+
+            // The shipped password passes the password change's rule (LCServiceModifyPassword.CheckInput).
+            Assert.Matches(@"^[a-zA-Z0-9]{6,14}$", LCUser.Password);
+            LCUser.Send(MessageClass.Get_UpdatePassMessage(Company, LCUser.AutoUserId, LCUser.Password, "newpass7"));
+            Assert.True(SpinWait.SpinUntil(() => { lock (store.Lock) return (string)store.Data.Tables["Users"].Rows.Find(1)["UserPassword"] == "newpass7"; }, Timeout), "no password kept");
         }
 
         [Fact]
@@ -353,12 +393,12 @@ namespace LiveChat.Tests
                 store.Data.Tables["KnowledgeDirectories"].Rows.Add(2, Company, 1, "Below", DateTime.Now);
                 store.Data.Tables["Knowledge"].Rows.Add(1, Company, 2, "Q", "A", "", false, true, 4, "root", DateTime.Now);
             }
-            LogOn("root", "d");
+            LogOn("admin", "adminpass");
             BlockingCollection<UserEventArgs> users = new BlockingCollection<UserEventArgs>();
             BlockingCollection<DefaultEventArgs> knowledge = new BlockingCollection<DefaultEventArgs>();
             UserMessageProcessor.OnUserEvent += (s, e) => users.Add(e);
             UserMessageProcessor.OnKnowledgeOperate += (s, e) => knowledge.Add(e);
-            PeerLogOn("agent", "a");
+            PeerLogOn("agent", "agentpass");
 
             LCUser.Send(MessageClass.Get_EnableUserMessage(Company, LCUser.AutoUserId, 1, false));
             UserEventArgs enabled = Wait(users);

@@ -2362,7 +2362,7 @@ namespace LiveChat.Client
         {
             if (mg != null)
             {
-                mg.GetServiceUserStatusProcess(UserStastus.Offline, true);
+                mg.MenuBar_OnChangeStatus(this, new UserEventArgs { Status = UserStastus.Invisible });
                 currentNotifyIconSource = new BitmapImage(new Uri("pack://application:,,,/LiveChat;component/Resources/offline.ico", UriKind.RelativeOrAbsolute));
                 NotifyIcon.Icon = currentNotifyIconSource;
                 UpdateNotifyTip();
