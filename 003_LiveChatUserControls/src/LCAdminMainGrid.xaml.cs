@@ -1741,7 +1741,10 @@ namespace LiveChat.UserControls
 
                 }
                 #endregion
-                UserManage.RefreshData(LCUser.AdminUserDataSet.Tables[0]);
+                if (UserManage != null)
+                {
+                    UserManage.RefreshData(LCUser.AdminUserDataSet.Tables[0]);
+                }
             }));
         }
         #endregion

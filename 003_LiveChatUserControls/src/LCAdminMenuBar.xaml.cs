@@ -267,6 +267,15 @@ namespace LiveChat.UserControls
             }
         }
 
+        private void Lb_Menu_Help_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            if (this.MainGrid != null)
+            {
+                this.MainGrid.GetHelp();
+                this.MainGrid.tabControl1.SelectedItem = this.MainGrid.Tbi_Help;
+            }
+        }
+
         private void Img_StatusButton_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             if (this.Menu_Status != null)

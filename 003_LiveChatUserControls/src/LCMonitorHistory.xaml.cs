@@ -488,12 +488,12 @@ namespace LiveChat.UserControls
                     isPrecise = false;
                     SearchColumn = SearchValue = "";
 
-                    if (Tb_SearchKeyWord1.Text.Trim() != string.Empty)
+                    if (Tb_KeyWord.Text.Trim() != string.Empty)
                     {
-                        if (CommonClass.ContainInvalidText(Tb_SearchKeyWord1.Text))
+                        if (CommonClass.ContainInvalidText(Tb_KeyWord.Text))
                         {
                             this.monitorMaingrid.ShowAlertBox(this.monitorMaingrid.GetDynamicString("ExceptionTitle_ContainInvalidText"), this.monitorMaingrid.GetDynamicString("ExceptionDescription_ContainInvalidText"), AlertType.Warning);
-                            this.Tb_SearchKeyWord1.Focus();
+                            this.Tb_KeyWord.Focus();
                             return;
                         }
 
@@ -502,32 +502,32 @@ namespace LiveChat.UserControls
                             case 0:
                                 isPrecise = false;
                                 SearchColumn = "username";
-                                SearchValue = CommonClass.TrimSpecialChar(Tb_SearchKeyWord1.Text.Trim());
+                                SearchValue = CommonClass.TrimSpecialChar(Tb_KeyWord.Text.Trim());
                                 break;
                             case 1:
                                 isPrecise = true;
                                 SearchColumn = "userid";
-                                SearchValue = CommonClass.TrimSpecialChar(Tb_SearchKeyWord1.Text.Trim());
+                                SearchValue = CommonClass.TrimSpecialChar(Tb_KeyWord.Text.Trim());
                                 break;
                             case 2:
                                 isPrecise = false;
                                 SearchColumn = "visitorname";
-                                SearchValue = CommonClass.TrimSpecialChar(Tb_SearchKeyWord1.Text.Trim());
+                                SearchValue = CommonClass.TrimSpecialChar(Tb_KeyWord.Text.Trim());
                                 break;
                             case 3:
                                 isPrecise = false;
                                 SearchColumn = "visitorip";
-                                SearchValue = CommonClass.TrimSpecialChar(Tb_SearchKeyWord1.Text.Trim());
+                                SearchValue = CommonClass.TrimSpecialChar(Tb_KeyWord.Text.Trim());
                                 break;
                             case 4:
                                 isPrecise = false;
                                 SearchColumn = "email";
-                                SearchValue = CommonClass.TrimSpecialChar(Tb_SearchKeyWord1.Text.Trim());
+                                SearchValue = CommonClass.TrimSpecialChar(Tb_KeyWord.Text.Trim());
                                 break;
                             case 5://chatid
                                 isPrecise = false;
                                 SearchColumn = "chatid";
-                                SearchValue = CommonClass.TrimSpecialChar(Tb_SearchKeyWord1.Text.Trim());
+                                SearchValue = CommonClass.TrimSpecialChar(Tb_KeyWord.Text.Trim());
                                 break;
                         }
                     }
@@ -1760,32 +1760,32 @@ namespace LiveChat.UserControls
                     case 0:
                         isprecise = false;
                         SearchColumn = "username";
-                        SearchValue = CommonClass.TrimSpecialChar(Tb_SearchKeyWord1.Text.Trim());
+                        SearchValue = CommonClass.TrimSpecialChar(Tb_KeyWord.Text.Trim());
                         break;
                     case 1:
                         isprecise = true;
                         SearchColumn = "userid";
-                        SearchValue = CommonClass.TrimSpecialChar(Tb_SearchKeyWord1.Text.Trim());
+                        SearchValue = CommonClass.TrimSpecialChar(Tb_KeyWord.Text.Trim());
                         break;
                     case 2:
                         isprecise = false;
                         SearchColumn = "visitorname";
-                        SearchValue = CommonClass.TrimSpecialChar(Tb_SearchKeyWord1.Text.Trim());
+                        SearchValue = CommonClass.TrimSpecialChar(Tb_KeyWord.Text.Trim());
                         break;
                     case 3:
                         isprecise = true;
                         SearchColumn = "visitorip";
-                        SearchValue = CommonClass.TrimSpecialChar(Tb_SearchKeyWord1.Text.Trim());
+                        SearchValue = CommonClass.TrimSpecialChar(Tb_KeyWord.Text.Trim());
                         break;
                     case 4:
                         isprecise = true;
                         SearchColumn = "email";
-                        SearchValue = CommonClass.TrimSpecialChar(Tb_SearchKeyWord1.Text.Trim());
+                        SearchValue = CommonClass.TrimSpecialChar(Tb_KeyWord.Text.Trim());
                         break;
                     case 5:
                         isprecise = false;
                         SearchColumn = "chatid";
-                        SearchValue = CommonClass.TrimSpecialChar(Tb_SearchKeyWord1.Text.Trim());
+                        SearchValue = CommonClass.TrimSpecialChar(Tb_KeyWord.Text.Trim());
                         break;
                 }
                 column = SearchColumn;

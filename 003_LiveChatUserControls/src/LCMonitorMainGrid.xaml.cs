@@ -685,6 +685,11 @@ namespace LiveChat.UserControls
 
         void UserMessageProcessor_OnUserEvent(object sender, UserEventArgs e)
         {
+            if (e.MessageCode == "EnableUserResult")
+            {
+                SetServiceValue(e.TargetAutoUserId, "Enabled", e.Enable);
+                InvokeUI(delegate() { BindServiceTree(); });
+            }
             if (e.MessageCode != "DisableService")
             {
                 return;

@@ -1119,7 +1119,6 @@ namespace LiveChat.UserControls
 
         private void Export()
         {
-            this.InitializeLang();
             this.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new ThreadStart(() => {
                 DataSet dataset = Serializer.ConvertFileToObject(this.SystemLog_FileName, typeof(DataSet)) as DataSet;
                 this.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new ThreadStart(() => {

@@ -40,7 +40,8 @@ namespace LiveChat.Server
         }
 
         /// <summary>
-        /// At start nobody is logged on, whatever the store kept from the last run.
+        /// At start nobody is logged on and no chat is open, whatever the store kept from the last
+        /// run: its open logons and chats ended at their start.
         /// </summary>
         public void AllLoggedOut()
         {
@@ -53,6 +54,11 @@ namespace LiveChat.Server
                 foreach (DataRow logon in store.Data.Tables["Logons"].Select("LogoutTime is null"))
                 {
                     logon["LogoutTime"] = logon["LogonTime"];
+                }
+                foreach (DataRow chat in store.Data.Tables["Chats"].Select("IsChatEnd=false"))
+                {
+                    chat["EndTime"] = chat["CreateTime"];
+                    chat["IsChatEnd"] = true;
                 }
                 store.Save();
             }

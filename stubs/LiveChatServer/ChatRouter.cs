@@ -270,7 +270,7 @@ namespace LiveChat.Server
                 {
                     string message = MessageClass.GetVisitorEndChatMessage(chat.Id, co, visitor.Id, chat.AgentId);
                     server.SendTo(co, chat.AgentId, message);
-                    ToWatchers(chat, message);
+                    server.SendToType(co, UserType.MonitorUser, message);
                     End(chat);
                 }
                 server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(co, visitor.Id, 7, 0, false, "", ""));
@@ -324,7 +324,7 @@ namespace LiveChat.Server
                     chat.Watchers.Remove(user.AutoUserId);
                     if (user.UserType == UserType.ServiceUser && chat.CompanyId == user.CompanyId && chat.AgentId == user.AutoUserId)
                     {
-                        ToWatchers(chat, MessageClass.GetServiceEndChatMessage(chat.Id, chat.CompanyId, chat.Visitor.Id, chat.AgentId));
+                        server.SendToType(chat.CompanyId, UserType.MonitorUser, MessageClass.GetServiceEndChatMessage(chat.Id, chat.CompanyId, chat.Visitor.Id, chat.AgentId));
                         server.SendToType(chat.CompanyId, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(chat.CompanyId, chat.Visitor.Id, 1, 0, false, "", ""));
                         Console.WriteLine("to {0}: agent {1} has left the chat", chat.Visitor.Name, user.UserId);
                         End(chat);
@@ -387,7 +387,7 @@ namespace LiveChat.Server
                 {
                     return;
                 }
-                ToWatchers(chat, MessageClass.GetServiceEndChatMessage(chatSessionId, co, visitorId, agentId));
+                server.SendToType(co, UserType.MonitorUser, MessageClass.GetServiceEndChatMessage(chatSessionId, co, visitorId, agentId));
                 server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(co, visitorId, 1, 0, false, "", ""));
                 Console.WriteLine("to {0}: the agent ended the chat", chat.Visitor.Name);
                 End(chat);

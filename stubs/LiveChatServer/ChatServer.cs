@@ -221,7 +221,7 @@ namespace LiveChat.Server
                 {
                     if ((string)row["UserId"] == userId)
                     {
-                        result = (string)row["UserPassword"] != password ? LogonResult.InvalidPassword : !(bool)row["Enabled"] ? LogonResult.AccountDisabled : LogonResult.Successed;
+                        result = !string.Equals((string)row["UserPassword"], password, StringComparison.OrdinalIgnoreCase) ? LogonResult.InvalidPassword : !(bool)row["Enabled"] ? LogonResult.AccountDisabled : LogonResult.Successed;
                         if (result == LogonResult.Successed)
                         {
                             user = LogonUser(row, invisible);
@@ -262,7 +262,7 @@ namespace LiveChat.Server
             lock (store.Lock)
             {
                 DataRow row = store.Data.Tables["Users"].Rows.Find(autoUserId);
-                if (row != null && (int)row["CompanyId"] == companyId && (string)row["UserPassword"] == password && (bool)row["Enabled"])
+                if (row != null && (int)row["CompanyId"] == companyId && string.Equals((string)row["UserPassword"], password, StringComparison.OrdinalIgnoreCase) && (bool)row["Enabled"])
                 {
                     user = LogonUser(row, false);
                     user.Status = (UserStastus)Enum.Parse(typeof(UserStastus), status, true);

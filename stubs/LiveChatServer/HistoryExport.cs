@@ -31,7 +31,7 @@ namespace LiveChat.Server
         }
 
         /// <summary>
-        /// The URL of the company's chats begun between start and end that match the search:
+        /// The URL of the company's chats begun from start to the end of end's day that match the search:
         /// column group or user (a list of ids), username, userid (the agent), visitorname,
         /// visitorip, email or chatid, equal to value when precise, else holding it; "" for all.
         /// </summary>
@@ -57,7 +57,7 @@ namespace LiveChat.Server
                     string userId = agent == null ? "" : (string)agent["UserId"];
                     string userName = agent == null ? "" : (string)agent["UserName"];
                     DateTime created = (DateTime)chat["CreateTime"];
-                    if (created < start || created > end || !Matches(column, value, isPrecise, ids, chat, userId, userName))
+                    if (created < start || created.Date > end || !Matches(column, value, isPrecise, ids, chat, userId, userName))
                     {
                         continue;
                     }

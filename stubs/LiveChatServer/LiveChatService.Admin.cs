@@ -240,7 +240,7 @@ namespace LiveChat.Server
                 {
                     return "";
                 }
-                if ((string)user["UserPassword"] != oldPassWord)
+                if (!string.Equals((string)user["UserPassword"], oldPassWord, StringComparison.OrdinalIgnoreCase))
                 {
                     Log(companyid, userid, "SystemManagement", "Password", "ChangePasswordFail", "", "");
                     store.Save();
@@ -255,9 +255,10 @@ namespace LiveChat.Server
 
         /// <summary>
         /// Browsing (gk_issearch false): the sub-directories of gk_did (0 the top) and its checked
-        /// items. Searching: the checked items changed in the period, of directory gk_did when it is
-        /// above 0, whose title (gk_filter Title) or key words (Keyword) hold one of the words of
-        /// gk_keyword (all items when it is empty). The item table comes first.
+        /// items. Searching: the checked items changed from gk_starttime to the end of gk_endtime's
+        /// day, of directory gk_did when it is above 0, whose title (gk_filter Title) or key words
+        /// (Keyword) hold one of the words of gk_keyword (all items when it is empty). The item
+        /// table comes first.
         /// </summary>
         public string LC_GetKnowledge(Guid authcode, int gk_cid, int gk_uid, int gk_did, bool gk_issearch, DateTime gk_starttime, DateTime gk_endtime, string gk_filter, string gk_keyword)
         {
@@ -275,7 +276,7 @@ namespace LiveChat.Server
                 {
                     string text = item[gk_filter == "Keyword" ? "KeyWord" : "Title"].ToString();
                     DateTime time = (DateTime)item["UpdateTime"];
-                    if (time < gk_starttime || time > gk_endtime || (words.Length > 0 && !Array.Exists(words, word => text.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0)))
+                    if (time < gk_starttime || time.Date > gk_endtime || (words.Length > 0 && !Array.Exists(words, word => text.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0)))
                     {
                         items.Rows.Remove(item);
                     }
@@ -418,9 +419,9 @@ namespace LiveChat.Server
         }
 
         /// <summary>
-        /// The company's log entries of the period, newest first; gsl_filter (Module, SubModule or
-        /// Operation) with gsl_keyword (resource keys, comma- or space-separated) keeps the entries
-        /// with one of those keys. Each row carries the total in RecordCount. For export all of them
+        /// The company's log entries from gsl_starttime to the end of gsl_endtime's day, newest
+        /// first; gsl_filter (Module, SubModule or Operation) with gsl_keyword (resource keys, comma-
+        /// or space-separated) keeps the entries with one of those keys. Each row carries the total in RecordCount. For export all of them
         /// in a ReturnSystemLog message, else page gsl_curpage (from 1) of gsl_pagesize rows.
         /// </summary>
         public string LC_GetSystemLog(Guid authcode, int gsl_cid, int gsl_uid, bool gsl_forExport, int gsl_pagesize, int gsl_curpage, DateTime gsl_starttime, DateTime gsl_endtime, string gsl_filter, string gsl_keyword)
@@ -434,7 +435,7 @@ namespace LiveChat.Server
                 foreach (DataRow entry in log.Select())
                 {
                     DateTime time = (DateTime)entry["CreateTime"];
-                    if (time < gsl_starttime || time > gsl_endtime || (byKey && Array.IndexOf(keys, entry[gsl_filter].ToString()) < 0))
+                    if (time < gsl_starttime || time.Date > gsl_endtime || (byKey && Array.IndexOf(keys, entry[gsl_filter].ToString()) < 0))
                     {
                         log.Rows.Remove(entry);
                     }

@@ -128,17 +128,17 @@ namespace LiveChat.Server
         }
 
         /// <summary>
-        /// The company's chats started between start and end whose column matches value (any when
-        /// column is ""): the agent's userid or username, the visitor's visitorname, visitorip or
-        /// email, or the chatid; exact when isPrecise, else a part. Newest first, one page as
-        /// CacheChatList; returncount = all that match.
+        /// The company's chats started from start to the end of end's day whose column matches value
+        /// (any when column is ""): the agent's userid or username, the visitor's visitorname,
+        /// visitorip or email, or the chatid; exact when isPrecise, else a part. Newest first, one
+        /// page as CacheChatList; returncount = all that match.
         /// </summary>
         public string LC_MonitorGetHistory(out int returncount, Guid authcode, int gch_cid, int gch_uid, string gch_column, string gch_value, DateTime gch_start, DateTime gch_end, bool gch_isPrecise, int gch_pagesize, int gch_curpage)
         {
             lock (store.Lock)
             {
                 DataTable list = HistoryTable("CacheChatList");
-                foreach (DataRow chat in store.Data.Tables["Chats"].Select("CompanyId=" + gch_cid + " and CreateTime>=#" + gch_start.ToString("s") + "# and CreateTime<=#" + gch_end.ToString("s") + "#", "CreateTime desc"))
+                foreach (DataRow chat in store.Data.Tables["Chats"].Select("CompanyId=" + gch_cid + " and CreateTime>=#" + gch_start.ToString("s") + "#", "CreateTime desc"))
                 {
                     DataRow agent = store.Data.Tables["Users"].Rows.Find(chat["AutoUserId"]);
                     string found = "";
@@ -151,7 +151,7 @@ namespace LiveChat.Server
                         case "email": found = chat["VisitorEmail"].ToString(); break;
                         case "chatid": found = chat["ChatId"].ToString(); break;
                     }
-                    if (gch_column == "" || (gch_isPrecise ? found.Equals(gch_value, StringComparison.OrdinalIgnoreCase) : found.ToLower().Contains(gch_value.ToLower())))
+                    if (((DateTime)chat["CreateTime"]).Date <= gch_end && (gch_column == "" || (gch_isPrecise ? found.Equals(gch_value, StringComparison.OrdinalIgnoreCase) : found.ToLower().Contains(gch_value.ToLower()))))
                     {
                         AddHistoryRow(list, chat, agent);
                     }
@@ -176,10 +176,13 @@ namespace LiveChat.Server
             return list;
         }
 
+        /// <summary>
+        /// An open chat's EndTime is now: the screens read a time from it.
+        /// </summary>
         private static void AddHistoryRow(DataTable list, DataRow chat, DataRow agent)
         {
             list.Rows.Add(chat["ChatSessionId"], chat["CreateTime"], chat["ChatId"], chat["VisitorName"], chat["VisitorEmail"], chat["VisitorIP"],
-                agent == null ? "" : agent["UserName"], chat["EndTime"] is DBNull ? "" : ((DateTime)chat["EndTime"]).ToString("s"), agent == null ? "" : agent["UserId"]);
+                agent == null ? "" : agent["UserName"], ((chat["EndTime"] as DateTime?) ?? DateTime.Now).ToString("s"), agent == null ? "" : agent["UserId"]);
         }
 
         /// <summary>

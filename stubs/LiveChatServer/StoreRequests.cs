@@ -153,7 +153,7 @@ namespace LiveChat.Server
             lock (store.Lock)
             {
                 DataRow row = store.Data.Tables["Users"].Rows.Find(autoUserId);
-                if (row == null || (string)row["UserPassword"] != oldPassword)
+                if (row == null || !string.Equals((string)row["UserPassword"], oldPassword, StringComparison.OrdinalIgnoreCase))
                 {
                     return false;
                 }

@@ -218,7 +218,7 @@ namespace LiveChat.Tests
             // The export of the agent's chats, downloaded from its URL as the export window does.
             BlockingCollection<DefaultEventArgs> exports = new BlockingCollection<DefaultEventArgs>();
             UserMessageProcessor.DownloadHistoryEvent += (s, e) => exports.Add(e);
-            LCUser.Send(MessageClass.GetChatHisitorDownloadMessage(Company, LCUser.AutoUserId, "user", "1", new DateTime(1900, 1, 1), new DateTime(2199, 12, 31), true, 0, 1));
+            LCUser.Send(MessageClass.GetChatHisitorDownloadMessage(Company, LCUser.AutoUserId, "user", "1", DateTime.Today, DateTime.Today, true, 0, 1));
             DefaultEventArgs export = Wait(exports);
             Assert.True(export.IsSuccess);
             string file = Path.GetTempFileName();
@@ -228,6 +228,12 @@ namespace LiveChat.Tests
             Assert.Equal(chat.ToString(), history.Tables["List"].Rows[0]["SessionId"]);
             Assert.Equal("agent", history.Tables["List"].Rows[0]["UserId"]);
             Assert.Equal(4, history.Tables["ChatLogs"].Rows.Count);
+
+            // The chat's end reaches the supervisor who no longer watches it, as its start did.
+            BlockingCollection<ChatSessionEventArgs> ends = new BlockingCollection<ChatSessionEventArgs>();
+            UserMessageProcessor.OnChatEnd += (s, e) => ends.Add(e);
+            console.Execute("leave Bob");
+            Assert.Equal(chat, Wait(ends).ChatSessionId);
         }
 
         [Fact]

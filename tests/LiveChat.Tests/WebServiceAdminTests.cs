@@ -141,7 +141,8 @@ namespace LiveChat.Tests
                 LCUser.ServerPort = chat.Port;
                 LCUser.CompanyId = 10001;
                 LCUser.UserId = "agent2";
-                LCUser.Password = "secret";
+                // Saved lower-cased, as the user form does; typed with a capital.
+                LCUser.Password = "Secret";
                 UserMessageProcessor.ClearEvents();
                 UserMessageProcessor.OnLogon += (s, e) => { result = e; done.Set(); };
                 UserMessageProcessor.OnConnectedServer += (s, e) => LCUser.Logon();
@@ -177,6 +178,7 @@ namespace LiveChat.Tests
             DataTable items = Read(service.LC_GetKnowledge(Guid.Empty, 10001, 2, dirId, false, DateTime.MinValue, DateTime.MaxValue, "", "")).Tables["KnowledgeListEntity"];
             Assert.Equal("Invoices", items.Rows[0]["Title"]);
             Assert.Equal("admin", items.Rows[0]["UserName"]);
+            Assert.Equal(1, Read(service.LC_GetKnowledge(Guid.Empty, 10001, 2, 0, true, DateTime.Today, DateTime.Today, "Title", "")).Tables["KnowledgeListEntity"].Rows.Count);
             Assert.Equal(0, service.LC_GetUncheckKnowledgeCount(Guid.Empty, 10001, 2));
             item.DirectoryId = 99;
             Assert.False(service.LC_ServiceSubmitKnowledge(out err, out op, Guid.Empty, 10001, 2, Serializer.ConvertToString(item)));

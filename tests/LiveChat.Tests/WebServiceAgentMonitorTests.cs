@@ -141,7 +141,7 @@ namespace LiveChat.Tests
 
             DateTime day = DateTime.Today;
             int count;
-            DataTable history = Read(service.LC_MonitorGetHistory(out count, Guid.Empty, 10001, 2, "userid", "agent", day, day.AddDays(1), true, 1, 1));
+            DataTable history = Read(service.LC_MonitorGetHistory(out count, Guid.Empty, 10001, 2, "userid", "agent", day, day, true, 1, 1));
             Assert.Equal(2, count);
             Assert.Equal("Bob", history.Rows[0]["VisitorName"]);
             DataRow performance = Read(service.LC_MonitorGetPerformance(Guid.Empty, 10001, 2, 0, day.Year, day.Month, day.Day, day.Month, day.Day, true)).Rows[0];
