@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using LiveChat.Entities;
 using LiveChat.Server;
@@ -310,12 +313,12 @@ namespace LiveChat.Tests
         /// </summary>
         private void Drop()
         {
-            System.Collections.Generic.Dictionary<System.Net.Sockets.Socket, TestLiveUser> sessions = (System.Collections.Generic.Dictionary<System.Net.Sockets.Socket, TestLiveUser>)typeof(ChatServer).GetField("sessions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(server);
+            Dictionary<Socket, TestLiveUser> sessions = (Dictionary<Socket, TestLiveUser>)typeof(ChatServer).GetField("sessions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
             lock (sessions)
             {
-                foreach (System.Net.Sockets.Socket client in sessions.Keys)
+                foreach (Socket client in sessions.Keys)
                 {
-                    client.Shutdown(System.Net.Sockets.SocketShutdown.Both);
+                    client.Shutdown(SocketShutdown.Both);
                 }
             }
             Assert.True(SpinWait.SpinUntil(() => server.FindUser(Company, 1) == null, Timeout), "not dropped");
