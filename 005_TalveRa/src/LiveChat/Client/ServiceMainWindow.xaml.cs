@@ -1297,6 +1297,7 @@ namespace LiveChat.Client
                         currentNotifyIconSource = new BitmapImage(new Uri("pack://application:,,,/LiveChat;component/Resources/online.ico", UriKind.RelativeOrAbsolute));
                         break;
                     case UserStastus.Offline:
+                    case UserStastus.Invisible:
                         currentNotifyIconSource = new BitmapImage(new Uri("pack://application:,,,/LiveChat;component/Resources/offline.ico", UriKind.RelativeOrAbsolute));
                         break;
                     case UserStastus.Away:
@@ -2363,9 +2364,6 @@ namespace LiveChat.Client
             if (mg != null)
             {
                 mg.MenuBar_OnChangeStatus(this, new UserEventArgs { Status = UserStastus.Invisible });
-                currentNotifyIconSource = new BitmapImage(new Uri("pack://application:,,,/LiveChat;component/Resources/offline.ico", UriKind.RelativeOrAbsolute));
-                NotifyIcon.Icon = currentNotifyIconSource;
-                UpdateNotifyTip();
             }
         }
 
