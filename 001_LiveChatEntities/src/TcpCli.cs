@@ -364,9 +364,13 @@ namespace LiveChat.Entities
                 {
                     ex = null;
                     
-                    // A receive that completes after the socket has been disposed marks the client
-                    // as disconnected and ends the loop.
-                    _isConnected = false;
+                    // A receive that completes after the session's socket has been disposed marks
+                    // the client as disconnected and ends the loop. One left on an older socket
+                    // that a reconnect replaced only ends, so the new connection stays usable.
+                    if (_session != null && iar.AsyncState == _session.ClientSocket)
+                    {
+                        _isConnected = false;
+                    }
                 }
             }
             catch (Exception ex)

@@ -257,7 +257,8 @@ namespace LiveChat.Server
 
         /// <summary>
         /// Reconnect values: company, AutoUserId, password, status. A known, enabled user and its
-        /// password bind the new connection to the user again; the reply carries a new AuthCode.
+        /// password bind the new connection to the user again; the reply carries a new AuthCode,
+        /// and supervisors and administrators hear that an agent is back, as at its logon.
         /// Others get no reply and their chats end; the client gives up after its retries.
         /// </summary>
         private void Reconnect(Socket client, int companyId, int autoUserId, string password, string status)
@@ -283,6 +284,12 @@ namespace LiveChat.Server
             }
             recorder.LoggedOn(user, ((IPEndPoint)client.RemoteEndPoint).Address.ToString());
             Send(client, MessageClass.GetReconnectMessage(companyId, autoUserId, user.AuthCode.ToString(), user.Status));
+            if (user.UserType == UserType.ServiceUser)
+            {
+                string connected = MessageClass.GetServiceLogonMessage(UserType.ServiceUser, LogonResult.Successed, "True", user.AutoUserId.ToString());
+                SendToType(companyId, UserType.MonitorUser, connected);
+                SendToType(companyId, UserType.Administrator, connected);
+            }
         }
 
         /// <summary>

@@ -309,16 +309,19 @@ namespace LiveChat.Tests
         }
 
         /// <summary>
-        /// The server drops the agent's connection, as a network fault does.
+        /// The server drops the agent's connection, and no other, as a network fault does.
         /// </summary>
         private void Drop()
         {
             Dictionary<Socket, TestLiveUser> sessions = (Dictionary<Socket, TestLiveUser>)typeof(ChatServer).GetField("sessions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
             lock (sessions)
             {
-                foreach (Socket client in sessions.Keys)
+                foreach (KeyValuePair<Socket, TestLiveUser> session in sessions)
                 {
-                    client.Shutdown(SocketShutdown.Both);
+                    if (session.Value.AutoUserId == 1)
+                    {
+                        session.Key.Shutdown(SocketShutdown.Both);
+                    }
                 }
             }
             Assert.True(SpinWait.SpinUntil(() => server.FindUser(Company, 1) == null, Timeout), "not dropped");
@@ -339,6 +342,7 @@ namespace LiveChat.Tests
             Guid chat = (Guid)request.MyParams[1];
             LCUser.Send(MessageClass.GetAcceptRequestMessage(Company, LCUser.AutoUserId, ((TestVisitor)request.MyParams[0]).VisitorId));
             Assert.True(SpinWait.SpinUntil(() => { lock (store.Lock) return store.Data.Tables["Chats"].Rows.Find(chat) != null; }, Timeout), "the chat is not recorded");
+            PeerLogOn("monitor", "monitorpass");
 
             // As the console's heart beat does after each drop.
             for (int drop = 1; drop <= 2; drop++)
@@ -346,6 +350,8 @@ namespace LiveChat.Tests
                 Drop();
                 UserMessageProcessor.Reconnect();
                 Assert.NotEqual(Guid.Empty, Wait(reconnects).MyGuid);
+                Assert.Equal("1", PeerGets("ServiceLogout")[2]);
+                Assert.Equal("1", PeerGets("ServiceConnected")[4]);
                 console.Execute("say Dan still there?");
                 Assert.Equal(chat, Wait(lines).ChatSessionId);
             }
