@@ -246,9 +246,7 @@ namespace LiveChat.Server
             Send(client, MessageClass.GetWebRootMessage(webRoot));
             if (user.UserType == UserType.ServiceUser)
             {
-                string connected = MessageClass.GetServiceLogonMessage(UserType.ServiceUser, LogonResult.Successed, "True", user.AutoUserId.ToString());
-                SendToType(companyId, UserType.MonitorUser, connected);
-                SendToType(companyId, UserType.Administrator, connected);
+                Connected(user);
                 // Chats left by a connection that dropped and never reconnected end.
                 router.UserLeft(user);
                 router.SendVisitors(user);
@@ -286,10 +284,18 @@ namespace LiveChat.Server
             Send(client, MessageClass.GetReconnectMessage(companyId, autoUserId, user.AuthCode.ToString(), user.Status));
             if (user.UserType == UserType.ServiceUser)
             {
-                string connected = MessageClass.GetServiceLogonMessage(UserType.ServiceUser, LogonResult.Successed, "True", user.AutoUserId.ToString());
-                SendToType(companyId, UserType.MonitorUser, connected);
-                SendToType(companyId, UserType.Administrator, connected);
+                Connected(user);
             }
+        }
+
+        /// <summary>
+        /// Supervisors and administrators hear that the agent is connected.
+        /// </summary>
+        private void Connected(TestLiveUser user)
+        {
+            string connected = MessageClass.GetServiceLogonMessage(UserType.ServiceUser, LogonResult.Successed, "True", user.AutoUserId.ToString());
+            SendToType(user.CompanyId, UserType.MonitorUser, connected);
+            SendToType(user.CompanyId, UserType.Administrator, connected);
         }
 
         /// <summary>
