@@ -61,21 +61,22 @@ namespace LiveChat.Entities
                 {
                     Directory.CreateDirectory(LogDirectorPath);
                 }
+                DateTime now = System.DateTime.Now;
                 if (CreateDayPath)
                 {
-                    if (!Directory.Exists(LogDirectorPath + @"\" + System.DateTime.Now.ToString("yyyyMMdd")))
+                    if (!Directory.Exists(LogDirectorPath + @"\" + now.ToString("yyyyMMdd")))
                     {
-                        Directory.CreateDirectory(LogDirectorPath + @"\" + System.DateTime.Now.ToString("yyyyMMdd"));
+                        Directory.CreateDirectory(LogDirectorPath + @"\" + now.ToString("yyyyMMdd"));
                     }
                 }
 
-                string FilePath = LogDirectorPath + @"\" + System.DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
+                string FilePath = LogDirectorPath + @"\" + now.ToString("yyyy-MM-dd") + ".txt";
                 if (CreateDayPath)
                 {
                     // With CreateDayPath set, the file sits in a yyyyMMdd folder and is named
                     // yyyyMMdd_HH, so each hour gets its own file. Without it there is one
                     // yyyy-MM-dd file per day.
-                    FilePath = LogDirectorPath + @"\" + System.DateTime.Now.ToString("yyyyMMdd") + @"\" + System.DateTime.Now.ToString("yyyyMMdd_HH") + ".txt";
+                    FilePath = LogDirectorPath + @"\" + now.ToString("yyyyMMdd") + @"\" + now.ToString("yyyyMMdd_HH") + ".txt";
                 }
                 FileInfo objFile = new FileInfo(FilePath);
                 if (!objFile.Exists)
