@@ -290,9 +290,10 @@ namespace LiveChat.Entities
                 // Joining happens outside the lock because each exiting worker takes that same
                 // lock to decrement startedCount; holding it here would leave both threads
                 // waiting. A null slot means the thread already cleared its own entry.
-                if (threads[i] != null)
+                Thread thread = threads[i];
+                if (thread != null)
                 {
-                    threads[i].Join();
+                    thread.Join();
                     // Clearing the slot here leaves a second call, such as the one from Dispose,
                     // with nothing left to join.
                     threads[i] = null;
@@ -532,15 +533,30 @@ namespace LiveChat.Entities
                 {
                     // Clearing this slot lets StopThreads skip a thread that has already exited
                     // instead of joining it.
-                    threads[myThreadNumber] = null;
+                    int mySlot = threads.IndexOf(Thread.CurrentThread);
+                    if (mySlot >= 0)
+                    {
+                        threads[mySlot] = null;
+                    }
                 }
 
                 // set thread count
-                lock (threads)
+                bool decremented = false;
+                while (!decremented)
                 {
-                    // Decrementing here keeps ThreadCount at the number of live workers; the idle
-                    // flags stay in place.
-                    startedCount--;
+                    try
+                    {
+                        lock (threads)
+                        {
+                            // Decrementing here keeps ThreadCount at the number of live workers; the idle
+                            // flags stay in place.
+                            startedCount--;
+                            decremented = true;
+                        }
+                    }
+                    catch (ThreadInterruptedException)
+                    {
+                    }
                 }
             }
         }
