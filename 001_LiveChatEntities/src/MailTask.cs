@@ -36,7 +36,7 @@ namespace LiveChat.Entities
                 LiveChat.ToolKit.MailPoster poster = new MailPoster();
                 poster.Send(replayMail);
             }
-            catch
+            catch (Exception ex)
             {
                 // Each failure uses up one retry, sleeps sleepTime (10 s) and then recurses. With
                 // 3 retries the mail is tried at most 4 times.
@@ -45,6 +45,10 @@ namespace LiveChat.Entities
                     retryTimes--;
                     System.Threading.Thread.Sleep(sleepTime);
                     Send();
+                }
+                else
+                {
+                    UserErrorLog.Log(ex, "MailTask Send() Exception");
                 }
             }
         }
