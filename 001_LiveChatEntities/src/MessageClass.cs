@@ -497,7 +497,7 @@ namespace LiveChat.Entities
 
         public static string GetVisitorTrackMessage(int companyid, int websiteid, Guid visitorid, DateTime visittime, string url, string title, string referrer)
         {
-            return string.Format(_VisitorTrackBase, new object[] { companyid, websiteid, visitorid, visittime, url, title, referrer });
+            return string.Format(_VisitorTrackBase, new object[] { companyid, websiteid, visitorid, visittime, url, title, referrer, "" });
         }
 
         /// <summary>
@@ -774,7 +774,7 @@ namespace LiveChat.Entities
 
         public static string GetChangePasswordMessage(int companyid, int userid, string oldpassword, string newpassword)
         {
-            return string.Format(_ChangePasswordBase, new object[] { companyid, userid, oldpassword, newpassword });
+            return string.Format(_ChangePasswordBase, new object[] { companyid, userid, oldpassword, newpassword, "" });
         }
 
         /// <summary>
