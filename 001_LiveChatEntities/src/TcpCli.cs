@@ -265,6 +265,10 @@ namespace LiveChat.Entities
             catch (Exception ex)
             {
                 LiveChat.Entities.UserErrorLog.Log(ex,"TcpCli Connected() Exception");
+                if (!_isConnected)
+                {
+                    ((Socket)iar.AsyncState).Close();
+                }
             }
         }
         protected virtual void RecvData(IAsyncResult iar)
@@ -274,11 +278,12 @@ namespace LiveChat.Entities
                 Socket remote = (Socket)iar.AsyncState;
                 int recv = remote.EndReceive(iar);
                 // A zero-byte read means the server closed the connection normally. No new receive
-                // is posted, so the loop ends here. IsConnected is reset only when a
+                // is posted, so the loop ends here. IsConnected is reset whether or not a
                 // DisConnectedServer handler is attached.
                 if (recv == 0)
                 {
                     _session.TypeOfExit = Session.ExitType.NormalExit;
+                    _isConnected = false;
                     if (DisConnectedServer != null)
                     {
                         DisConnectedServer(this, new NetEventArgs(_session));
@@ -351,8 +356,18 @@ namespace LiveChat.Entities
                 else
                 {
                     // Other socket errors are logged a second time and no new receive is posted,
-                    // so receiving stops without a disconnect event.
+                    // so receiving stops; on the session's own socket the client is marked as
+                    // disconnected, while one left on a socket that a reconnect replaced only ends.
                     LiveChat.Entities.UserErrorLog.Log( "[错误]","throw ex");
+                    if (_session != null && iar.AsyncState == _session.ClientSocket)
+                    {
+                        _isConnected = false;
+                        _session.TypeOfExit = Session.ExitType.ExceptionExit;
+                        if (DisConnectedServer != null)
+                        {
+                            DisConnectedServer(this, new NetEventArgs(_session));
+                        }
+                    }
 
                 }
 
