@@ -1659,6 +1659,7 @@ namespace LiveChat.Entities
             {
                 // 去除现有事件
                 LCUser.TCPClient.ConnectedServer -= new NetEvent(LCUser_Client_ConnectedServer);
+                LCUser.TCPClient.ConnectedServer -= new NetEvent(Reconnect_ConnectedServer);
                 LCUser.TCPClient.DisConnectedServer -= new NetEvent(LCUser_Client_DisConnectedServer);
                 LCUser.TCPClient.ReceivedDatagram -= new NetEvent(LCUser_Client_ReceivedDatagram);
                 LCUser.TCPClient.Close();

@@ -356,6 +356,23 @@ namespace LiveChat.Tests
                 Assert.Equal(chat, Wait(lines).ChatSessionId);
             }
 
+            // A reconnect that fails while the server is away, then one that succeeds, as the heart beat's:
+            // the agent reconnects once, and supervisors hear of it once, before its next message.
+            int port = LCUser.ServerPort;
+            LCUser.ServerPort = 1;
+            UserMessageProcessor.Reconnect();
+            LCUser.ServerPort = port;
+            UserMessageProcessor.Reconnect();
+            Wait(reconnects);
+            LCUser.Send(MessageClass.GetUserChatMessage(Company, LCUser.AutoUserId, Guid.NewGuid(), false, "agent", false, 2, "back"));
+            int connected = 0;
+            string message;
+            while (peerInbox.TryTake(out message, Timeout) && !message.StartsWith("UserChat"))
+            {
+                connected += message.StartsWith("ServiceConnected") ? 1 : 0;
+            }
+            Assert.Equal(1, connected);
+
             LCUser.Logout();
             Assert.True(SpinWait.SpinUntil(() => { lock (store.Lock) return (bool)store.Data.Tables["Chats"].Rows.Find(chat)["IsChatEnd"]; }, Timeout), "the chat did not end at logout");
         }
