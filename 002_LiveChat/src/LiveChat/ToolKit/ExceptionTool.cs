@@ -46,6 +46,12 @@ namespace LiveChat.ToolKit
                 try
                 {
                     SaveInDatabase(ex);
+                }
+                catch
+                {
+                }
+                try
+                {
                     SaveInTextFile(ex);
                 }
                 catch
@@ -59,7 +65,7 @@ namespace LiveChat.ToolKit
         {
             if (string.IsNullOrEmpty(tableName) || tableName.IndexOf('[') != -1 || tableName.IndexOf(']') != -1)
             {
-                return;
+                throw new ConfigurationErrorsException("ExceptionTableName is missing or invalid.");
             }
 
             string sql = "INSERT INTO [" + tableName + "] ([Source], [Time], [Message], [StackTrace]) VALUES (@Source, @Time, @Message, @StackTrace)";
