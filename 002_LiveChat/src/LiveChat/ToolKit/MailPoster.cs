@@ -68,25 +68,26 @@ namespace LiveChat.ToolKit
             {
                 foreach (string to in mail.To)
                 {
-                    MailMessage message = new MailMessage(mail.From, to, mail.Subject, mail.Body);
-
-                    message.IsBodyHtml = mail.IsBodyHtml;
-                    message.BodyEncoding = mail.Encoding;
-
-                    //添加附件
-                    if (mail.Attachments != null)
+                    using (MailMessage message = new MailMessage(mail.From, to, mail.Subject, mail.Body))
                     {
-                        foreach (string att in mail.Attachments)
+                        message.IsBodyHtml = mail.IsBodyHtml;
+                        message.BodyEncoding = mail.Encoding;
+
+                        //添加附件
+                        if (mail.Attachments != null)
                         {
-                            Attachment attachment = new Attachment(att);
-                            message.Attachments.Add(attachment);
+                            foreach (string att in mail.Attachments)
+                            {
+                                Attachment attachment = new Attachment(att);
+                                message.Attachments.Add(attachment);
+                            }
                         }
-                    }
 
-                    if (!TrySendMail(client, message))
-                    {
-                        client.EnableSsl = true;
-                        TrySendMail(client, message);
+                        if (!TrySendMail(client, message))
+                        {
+                            client.EnableSsl = true;
+                            TrySendMail(client, message);
+                        }
                     }
                 }
             }
