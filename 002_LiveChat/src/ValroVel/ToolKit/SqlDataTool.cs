@@ -52,11 +52,17 @@ namespace LiveChat.ToolKit
                 this.Connection.Open();
             }
 
-            int retval = sqlCmd.ExecuteNonQuery();
-
-            if (!isOpen)
+            int retval;
+            try
             {
-                this.Connection.Close();
+                retval = sqlCmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                if (!isOpen)
+                {
+                    this.Connection.Close();
+                }
             }
 
             return retval;
@@ -162,11 +168,17 @@ namespace LiveChat.ToolKit
                 this.Connection.Open();
             }
 
-            object retval = sqlCmd.ExecuteScalar();
-
-            if (!isOpen)
+            object retval;
+            try
             {
-                this.Connection.Close();
+                retval = sqlCmd.ExecuteScalar();
+            }
+            finally
+            {
+                if (!isOpen)
+                {
+                    this.Connection.Close();
+                }
             }
 
             return retval;
