@@ -51,6 +51,12 @@ namespace LiveChat.UserControls
             {
                 Image.Width = BitmapImage.Width;
                 Image.Height = BitmapImage.Height;
+
+                Image.MaxHeight = Image.Height;
+                Image.MinHeight = Image.Height;
+
+                Image.MaxWidth = Image.Width;
+                Image.MinWidth = Image.Width;
             }
         }
 
