@@ -566,7 +566,7 @@ namespace LiveChat.UserControls
                         {
                             url = url + "/";
                         }
-                        url = url + "GetFile.aspx?FileId=" + id + "&FileName=" + name;
+                        url = url + "GetFile.aspx?FileId=" + Uri.EscapeDataString(id) + "&FileName=" + Uri.EscapeDataString(name);
 
                         WriteFileLink
                             (
@@ -932,7 +932,7 @@ namespace LiveChat.UserControls
             htmlString = Regex.Replace(htmlString, brTagStr, "\n");
             htmlString = Regex.Replace(htmlString, BRTagStr, "\n");
             htmlString = Regex.Replace(htmlString, brTag2Str, "\n");
-            htmlString = Regex.Replace(htmlString, BRTag2Str, " ");
+            htmlString = Regex.Replace(htmlString, BRTag2Str, "\n");
             return htmlString;
         }
 
