@@ -817,7 +817,7 @@ namespace LiveChat.UserControls
             {
                 smtp = Tb_SMTP.Text.Trim() + ":" + Tb_Port.Text.Trim();
             }
-            Mail testMailObj = new Mail(Tb_SMTP.Text.Trim(), Tb_UserName.Text.Trim(), Tb_Password.Password.Trim(), Tb_Email.Text.Trim(), new string[] { Tb_Email.Text.Trim() }, AdminMainGrid.GetDynamicString("A_EmailTitleTest"), AdminMainGrid.GetDynamicString("A_EmailTitleTestInfo"));
+            Mail testMailObj = new Mail(smtp, Tb_UserName.Text.Trim(), Tb_Password.Password.Trim(), Tb_Email.Text.Trim(), new string[] { Tb_Email.Text.Trim() }, AdminMainGrid.GetDynamicString("A_EmailTitleTest"), AdminMainGrid.GetDynamicString("A_EmailTitleTestInfo"));
             try
             {
                 MailPoster mailPoster = new MailPoster();
@@ -1387,8 +1387,8 @@ namespace LiveChat.UserControls
         public void RefreshForLanguage()
         {
             InitLanguage();
-            BindData();
             BindProvince();
+            BindData();
         }
         /// <summary>
         /// 初始化窗口中的所有控件的多语言
