@@ -236,6 +236,10 @@ namespace LiveChat.UserControls
                 {
                     MyRow = userDataSet.Tables[0].NewRow();
                 }
+                else
+                {
+                    MyRow.BeginEdit();
+                }
 
                 MyRow["UserId"] = Tb_UserID.Text;
                 MyRow["UserName"] = CommonClass.AssembleLanguageString(Tb_UserName.Text.Trim(), Tb_UserName_CHT.Text.Trim(), Tb_UserName_EN.Text.Trim());
@@ -283,6 +287,10 @@ namespace LiveChat.UserControls
                 string info = "";
                 if (ParentWindow.AdminMainGrid.SaveUser(userDataSet, MyDataId, out info))
                 {
+                    if (MyDataId > 0)
+                    {
+                        MyRow.EndEdit();
+                    }
                     ParentWindow.AdminMainGrid.LC_GetGroups(0);
                     adminMainGrid.ShowAlertBox(ParentWindow, adminMainGrid.GetDynamicString("S_Str_OperationSucceed"), adminMainGrid.GetDynamicString("S_Str_OperationSucceed"), AlertType.Information);
                     if (!isAddContinu)
@@ -313,6 +321,10 @@ namespace LiveChat.UserControls
                 }
                 else
                 {
+                    if (MyDataId > 0)
+                    {
+                        MyRow.CancelEdit();
+                    }
                     ParentWindow.AdminMainGrid.LC_GetGroups(0);
                     if (info != "")
                     {
