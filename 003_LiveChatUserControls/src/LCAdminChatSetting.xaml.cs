@@ -270,7 +270,10 @@ namespace LiveChat.UserControls
             catch (Exception ex)
             {
                 //设置失败
-                AdminMainGrid.ShowAlertBox("LCAdminChatSetting", "BindData", AdminMainGrid.GetDynamicString("A_InitDataFail"), AdminMainGrid.GetDynamicString("A_InitDataFailInfo"), ex, AlertType.Error);
+                if (AdminMainGrid != null)
+                    AdminMainGrid.ShowAlertBox("LCAdminChatSetting", "BindData", AdminMainGrid.GetDynamicString("A_InitDataFail"), AdminMainGrid.GetDynamicString("A_InitDataFailInfo"), ex, AlertType.Error);
+                else
+                    UserErrorLog.Log(ex, "BindData");
             }
             //事件绑定
             BindEvent();
@@ -350,7 +353,10 @@ namespace LiveChat.UserControls
             catch (Exception ex)
             {
                 //设置失败
-                AdminMainGrid.ShowAlertBox("LCAdminChatSetting", "BindPicture", AdminMainGrid.GetDynamicString("A_SetImageFail"), AdminMainGrid.GetDynamicString("A_SetImageFailInfo"), ex, AlertType.Error);
+                if (AdminMainGrid != null)
+                    AdminMainGrid.ShowAlertBox("LCAdminChatSetting", "BindPicture", AdminMainGrid.GetDynamicString("A_SetImageFail"), AdminMainGrid.GetDynamicString("A_SetImageFailInfo"), ex, AlertType.Error);
+                else
+                    UserErrorLog.Log(ex, "BindPicture");
             }
         }
         /// <summary>
