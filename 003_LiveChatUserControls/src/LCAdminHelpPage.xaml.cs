@@ -57,7 +57,7 @@ namespace LiveChat.UserControls
 
         public string GetFileAbsoluteUrl(string file)
         {
-            string tempPath = System.Environment.CommandLine.Substring(1, System.Environment.CommandLine.IndexOf('\"', 1) - 1);
+            string tempPath = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
             tempPath = tempPath.Substring(0, tempPath.LastIndexOf("\\"));
             return tempPath + "\\" + file;
         }
