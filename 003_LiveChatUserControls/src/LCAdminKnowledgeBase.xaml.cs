@@ -216,14 +216,12 @@ namespace LiveChat.UserControls
                 intCount = 0;
                 string selectedRowsIds = "";
 
-                for (int i = 0; i < LV_KnowledgeBase.Items.Count; i++)
+                foreach (object selItem in LV_KnowledgeBase.SelectedItems)
                 {
-                    ListViewItem item = GetListViewItem(i, LV_KnowledgeBase);
-                    if (item == null)
+                    DataRowView drv = selItem as DataRowView;
+                    if (drv == null)
                         continue;
-                    if (item.IsSelected)
                     {
-                        DataRowView drv = (DataRowView)item.Content;
                         int myid = 0;
                         if (int.TryParse(drv["KId"].ToString(), out myid))
                         {
@@ -444,6 +442,7 @@ namespace LiveChat.UserControls
                         }
                         else
                         {
+                            myobj.MouseLeftButtonUp -= new MouseButtonEventHandler(tb_MouseLeftButtonUp);
                             myobj.MouseLeftButtonUp += new MouseButtonEventHandler(tb_MouseLeftButtonUp);
                             myobj.TextDecorations = Lb_KnowledgeRoot.TextDecorations;
                             myobj.Foreground = Lb_KnowledgeRoot.Foreground;
