@@ -1286,6 +1286,7 @@ namespace LiveChat.UserControls
             catch (Exception ex)
             {
                 UserErrorLog.Log(ex, "LC_SaveCompany()");
+                ShowAlertBox("LCAdminMainGrid", "LC_SaveCompany", GetDynamicString("A_SaveCompanyFail"), GetDynamicString("A_SaveCompanyFail"), ex, AlertType.Error);
             }
         }
         #endregion
@@ -1862,7 +1863,7 @@ namespace LiveChat.UserControls
                     {
                         LC_GetGroups(0);
 
-                        GetGroupData = false;
+                        GetGroupData = LCUser.AdminGroupDataSet == null;
                     }
                     catch
                     {
@@ -2022,9 +2023,11 @@ namespace LiveChat.UserControls
             try
             {
                 IFormatter formatter = new BinaryFormatter();
-                Stream stream = new FileStream(GetFileAbsoluteUrl(@"\config\China.dat"), FileMode.Open, FileAccess.Read, FileShare.Read);
-                Location_China = (Dictionary<string, string[]>)formatter.Deserialize(stream);
-                stream.Close();
+                using (Stream stream = new FileStream(GetFileAbsoluteUrl(@"\config\China.dat"), FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    Location_China = (Dictionary<string, string[]>)formatter.Deserialize(stream);
+                    stream.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -2039,7 +2042,7 @@ namespace LiveChat.UserControls
         /// <returns></returns>
         public string GetFileAbsoluteUrl(string file)
         {
-            string path = Environment.CommandLine.Substring(1, Environment.CommandLine.IndexOf('"', 1) - 1);//路径
+            string path = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;//路径
             path = path.Substring(0, path.LastIndexOf(@"\"));
             return path + @"\" + file;
         }
