@@ -484,7 +484,7 @@ namespace LiveChat.UserControls
                    {
                        try
                        {
-                           InitLanguage();
+                           LCUserLanguage.SetLanguage(LCUser.ClientLanugage, false);
 
                            if (!string.IsNullOrEmpty(LCUser.UserName))
                            {
