@@ -9,6 +9,7 @@ using LiveChat.CustomControls;
 using System.Data;
 using System.Windows.Controls.Primitives;
 using System.ServiceModel;
+using System.Globalization;
 namespace LiveChat.UserControls
 {
     /// <summary>
@@ -152,7 +153,10 @@ namespace LiveChat.UserControls
             }
             catch (Exception ex)
             {
-                AdminMainGrid.ShowAlertBox(this.GetType().Name, "BindData", AdminMainGrid.GetDynamicString("A_InitDataFail"), AdminMainGrid.GetDynamicString("A_InitDataFailInfo"), ex, AlertType.Error);
+                if (AdminMainGrid != null)
+                    AdminMainGrid.ShowAlertBox(this.GetType().Name, "BindData", AdminMainGrid.GetDynamicString("A_InitDataFail"), AdminMainGrid.GetDynamicString("A_InitDataFailInfo"), ex, AlertType.Error);
+                else
+                    UserErrorLog.Log(ex, "BindData");
             }
             BindEvent();
         }
@@ -246,7 +250,7 @@ namespace LiveChat.UserControls
                     {
                         strWhere += "AutoUserId='" + item["AutoUserId"].ToString().Replace("'", "''") + "' or ";
                     }
-                    strDelWhere = " WHERE CreateTime<'" + dt + "'";
+                    strDelWhere = " WHERE CreateTime<'" + dt.ToString("s", CultureInfo.InvariantCulture) + "'";
                     if (dr.Length > 0 && strWhere.Trim().Remove(strWhere.Trim().Length - 2, 2) != "")
                     {
                         strDelWhere = strDelWhere + " and (" + strWhere.Trim().Remove(strWhere.Trim().Length - 2, 2) + ")";
@@ -329,7 +333,7 @@ namespace LiveChat.UserControls
                         strWhere += "GroupId='" + item["GroupId"].ToString().Replace("'", "''") + "' or ";
                     }
 
-                    strDelWhere = " WHERE CreateTime<'" + dt + "'";
+                    strDelWhere = " WHERE CreateTime<'" + dt.ToString("s", CultureInfo.InvariantCulture) + "'";
                     if (dr.Length > 0 && strWhere.Trim().Remove(strWhere.Trim().Length - 2, 2) != "")
                     {
                         strDelWhere = strDelWhere + " and (" + strWhere.Trim().Remove(strWhere.Trim().Length - 2, 2) + ")";
