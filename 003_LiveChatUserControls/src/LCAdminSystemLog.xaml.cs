@@ -373,7 +373,10 @@ namespace LiveChat.UserControls
                     ExportWindow.ShowDialog();
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                adminMainGrid.ShowAlertBox("LCAdminSystemLog", "ExportLog", adminMainGrid.GetDynamicString("A_ExportLog_Ex1"), adminMainGrid.GetDynamicString("A_ExportLog_Ex2"), ex, AlertType.Error);
+            }
         }
         private void Lb_First_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
@@ -397,13 +400,13 @@ namespace LiveChat.UserControls
         private void ChangeSystemLogPage(int page)
         {
             SetSystemLogPageing(false);
-            if (page <= 0)
-            {
-                page = 1;
-            }
             if (page > PageCount)
             {
                 page = PageCount;
+            }
+            if (page <= 0)
+            {
+                page = 1;
             }
             CurrentPage = page;
 
