@@ -359,7 +359,7 @@ namespace LiveChat.UserControls
 
                                 for (int k = 0; k < drItem.ItemArray.Length; k++)
                                 {
-                                    strRowValue += drItem.ItemArray[k].ToString().Replace(',', '，') + ",";
+                                    strRowValue += drItem.ItemArray[k].ToString().Replace(',', '，') + "\t\t";
                                 }
 
                                 sw.WriteLine(strRowValue);
@@ -404,10 +404,15 @@ namespace LiveChat.UserControls
         private void ConfigSchemeForExport()//don't modify
         {
             this.DataForExport.Columns.Clear();
-            for (int i = 0; i < LV_Selected.Items.Count; i++)
-            {
-                this.DataForExport.Columns.Add(new DataColumn(LV_Selected.Items[i].ToString(), typeof(string)));
-            }
+            this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(
+                delegate
+                {
+                    for (int i = 0; i < LV_Selected.Items.Count; i++)
+                    {
+                        this.DataForExport.Columns.Add(new DataColumn(LV_Selected.Items[i].ToString(), typeof(string)));
+                    }
+                }
+            ));
         }
         //获取数据
         private void ConfigCondition()//don't modify
@@ -647,13 +652,15 @@ namespace LiveChat.UserControls
             catch (Exception ex)
             {
                 AdminMainGrid.ShowAlertBox("LCAdminSystemLogExport", "AfterMutilParams", AdminMainGrid.GetDynamicString("A_ExportLog_Ex14"), AdminMainGrid.GetDynamicString("A_ExportLog_Ex15"), ex, AlertType.Error);
+                return;
             }
             try
             {
                 GoExpert();
             }
-            catch
+            catch (Exception ex)
             {
+                AdminMainGrid.ShowAlertBox("LCAdminSystemLogExport", "GoExpert", AdminMainGrid.GetDynamicString("A_ExportLog_Ex4"), AdminMainGrid.GetDynamicString("A_ExportLog_Ex5"), ex, AlertType.Error);
             }
         } 
 
@@ -661,7 +668,7 @@ namespace LiveChat.UserControls
 
         private string GetFileAbsoluteUrl(string file)
         {
-            string rightPath = Environment.CommandLine.Substring(1, Environment.CommandLine.IndexOf('\"', 1) - 1);
+            string rightPath = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
 
             rightPath = rightPath.Substring(0, rightPath.LastIndexOf("\\"));
 
@@ -671,28 +678,29 @@ namespace LiveChat.UserControls
         private void DownFile(string URL, string Filename)
         {
             HttpWebRequest Myrq = (HttpWebRequest)WebRequest.Create(URL);
-            HttpWebResponse myrp = (HttpWebResponse)Myrq.GetResponse();
-            long totalBytes = myrp.ContentLength;
-            Stream st = myrp.GetResponseStream();
-
-            Stream so = new FileStream(Filename, FileMode.Create);
-
-            long totalDownloadedByte = 0;
-            byte[] by = new byte[1024];
-            int osize = st.Read(by, 0, (int)by.Length);
-
-            while (osize > 0)
+            using (HttpWebResponse myrp = (HttpWebResponse)Myrq.GetResponse())
+            using (Stream st = myrp.GetResponseStream())
+            using (Stream so = new FileStream(Filename, FileMode.Create))
             {
-                totalDownloadedByte = osize + totalDownloadedByte;
-                double num=(double)totalDownloadedByte / (double)totalBytes;
-                ShowDownloadPrompt(AdminMainGrid.GetDynamicString("A_ExportLog_Ex16") + ((double)totalDownloadedByte / (double)totalBytes).ToString("0%"));
+                long totalBytes = myrp.ContentLength;
+
+                long totalDownloadedByte = 0;
+                byte[] by = new byte[1024];
+                int osize = st.Read(by, 0, (int)by.Length);
+
+                while (osize > 0)
+                {
+                    totalDownloadedByte = osize + totalDownloadedByte;
+                    double num=(double)totalDownloadedByte / (double)totalBytes;
+                    ShowDownloadPrompt(AdminMainGrid.GetDynamicString("A_ExportLog_Ex16") + (totalBytes > 0 ? ((double)totalDownloadedByte / (double)totalBytes).ToString("0%") : ""));
                 
-                WpfApplication.DoEvents(); //禁用卡死
-                so.Write(by, 0, osize);
-                osize = st.Read(by, 0, (int)by.Length);
+                    WpfApplication.DoEvents(); //禁用卡死
+                    so.Write(by, 0, osize);
+                    osize = st.Read(by, 0, (int)by.Length);
+                }
+                so.Close();
+                st.Close();
             }
-            so.Close();
-            st.Close();
         }
         #endregion
 
@@ -775,7 +783,11 @@ namespace LiveChat.UserControls
                 ConfigSchemeForExport();//don't modify
                 ConfigCondition();//don't modify
             }
-            catch
+            catch (Exception ex)
+            {
+                AdminMainGrid.ShowAlertBox("LCAdminSystemLogExport", "ExportInThread", AdminMainGrid.GetDynamicString("A_ExportLog_Ex7"), AdminMainGrid.GetDynamicString("A_ExportLog_Ex8"), ex, AlertType.Error);
+            }
+            finally
             {
                 isCompleted = true;
             }
