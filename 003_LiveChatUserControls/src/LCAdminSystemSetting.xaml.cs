@@ -103,7 +103,7 @@ namespace LiveChat.UserControls
             string strIPs = "";
             #region PageSelectSetting
 
-            if (PageSelectSetting != null && PageSelectSetting.SettingChanged && tabControl1.SelectedIndex == 0)
+            if (PageSelectSetting != null && PageSelectSetting.SettingChanged)
             {
                 tempSetting.WebStyle = PageSelectSetting.intColor; //用户显示风格
                 if (PageSelectSetting.NewPicture0 != null)
@@ -118,7 +118,7 @@ namespace LiveChat.UserControls
 
             #region VisitorSetting
 
-            if (VisitorSetting != null && VisitorSetting.SettingChanged && tabControl1.SelectedIndex == 2)
+            if (VisitorSetting != null && VisitorSetting.SettingChanged)
             {
                 int VisitorInfomation = 0;
                 VisitorInfomation += (VisitorSetting.Chk_VisitorName.IsChecked.Value ? 1 : 0);
@@ -195,7 +195,7 @@ namespace LiveChat.UserControls
 
             #region ChatSetting
 
-            if (ChatSetting != null && ChatSetting.SettingChanged && tabControl1.SelectedIndex == 1)
+            if (ChatSetting != null && ChatSetting.SettingChanged)
             {
                 if (CheckChatSetting())
                 {
@@ -254,7 +254,7 @@ namespace LiveChat.UserControls
 
             #region ServiceSetting
 
-            if (ServiceSetting != null && ServiceSetting.SettingChanged && tabControl1.SelectedIndex == 3)
+            if (ServiceSetting != null && ServiceSetting.SettingChanged)
             {
                 if (CheckServiceSetting())
                 {
@@ -321,15 +321,12 @@ namespace LiveChat.UserControls
 
             #region OtherSetting
 
-            if (OtherSetting != null && OtherSetting.SettingChanged && tabControl1.SelectedIndex == 4)
+            if (OtherSetting != null && OtherSetting.SettingChanged)
             {
                 if (CheckLangAndPassInput() && CheckCompanyProfile())
                 {
                     tempSetting.EnableKnowledgeVerify = OtherSetting.cb_KnowledgeCheck.SelectedIndex == 1 ? false : true;
 
-                    tempCompany.CompanyName = OtherSetting.Tb_CompanyName.Text.Trim();
-                    tempCompany.ContactName = OtherSetting.Tb_Contact.Text.Trim();
-                    tempCompany.ContactEmail = OtherSetting.Tb_Email.Text.Trim();
                     string resultString = AdminMainGrid.GetChangePassWordInfo(OtherSetting.Tb_OldPassword.Password.ToLower(), OtherSetting.Tb_NewPassword.Password.ToLower());
                     if (resultString == "INVALIDUSER")
                     {
@@ -348,6 +345,9 @@ namespace LiveChat.UserControls
                         OtherSetting.Tb_NewPasswordConfirm.Password = "";
                         OtherSetting.Tb_OldPassword.Focus();
                     }
+                    tempCompany.CompanyName = OtherSetting.Tb_CompanyName.Text.Trim();
+                    tempCompany.ContactName = OtherSetting.Tb_Contact.Text.Trim();
+                    tempCompany.ContactEmail = OtherSetting.Tb_Email.Text.Trim();
                     savedCompany = true;
                     savedSystemSetting = true;
                 }
@@ -373,14 +373,33 @@ namespace LiveChat.UserControls
                 AdminMainGrid.SavePageSetting(tempPageSetting);
             }
 
-            if (savedRejectedWords && AdminMainGrid.SaveRejectedWords(strWords) == "")
+            string saveError = "";
+            if (savedRejectedWords)
             {
-                LCUser.RejectedWords = tempRejectedWords;
+                saveError = AdminMainGrid.SaveRejectedWords(strWords);
+                if (saveError == "")
+                {
+                    LCUser.RejectedWords = tempRejectedWords;
+                }
             }
 
-            if (savedRejectedIPs && AdminMainGrid.SaveRejectedIPs(strIPs) == "")
+            if (savedRejectedIPs)
             {
-                LCUser.RejectedIPs = tempRejectedIPs;
+                string ipError = AdminMainGrid.SaveRejectedIPs(strIPs);
+                if (ipError == "")
+                {
+                    LCUser.RejectedIPs = tempRejectedIPs;
+                }
+                else
+                {
+                    saveError = ipError;
+                }
+            }
+
+            if (saveError != "")
+            {
+                AdminMainGrid.ShowAlertBox(GetDynamicString("Error_SaveSetting"), saveError, AlertType.Error);
+                return;
             }
 
             AdminMainGrid.ShowAlertBox(GetDynamicString("SaveSucceed"), GetDynamicString("SaveSucceed"), AlertType.Right);
