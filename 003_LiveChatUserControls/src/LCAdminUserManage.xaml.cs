@@ -608,7 +608,7 @@ namespace LiveChat.UserControls
                                 selectid = tempId;
                             }
                         }
-                        if (lvItem.IsFocused)
+                        if (lvItem.IsFocused && tempId > 0)
                         {
                             focusid = tempId;
                             break;
