@@ -122,7 +122,7 @@ namespace LiveChat.UserControls
 
             // Bits 1, 2, 4 and 8 map to vibrate, FAQ robot, comment and group selection. Example:
             // 10 = 2|8 checks the FAQ robot and group selection.
-            int functions = LCUser.Setting.VisitorFunctions ?? 0;
+            int functions = LCUser.Setting != null ? (LCUser.Setting.VisitorFunctions ?? 0) : 0;
             Chk_VisitorVibrate.IsChecked = (functions & 1) != 0;
             Chk_VisitorFAQRobot.IsChecked = (functions & 2) != 0;
             Chk_VisitorComment.IsChecked = (functions & 4) != 0;
