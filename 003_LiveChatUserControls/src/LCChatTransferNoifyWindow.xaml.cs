@@ -69,7 +69,7 @@ namespace LiveChat.UserControls
         {
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ContextIdle, (ThreadStart)delegate()
             {
-                if (this.contentborder.Child != null)
+                if (!isBindControls && this.contentborder.Child != null)
                 {
                     MessageContent = this.contentborder.FindName("Lb_MessageContent") as TextBlock;
                     TimerText = this.contentborder.FindName("Lb_Timer") as TextBlock;
