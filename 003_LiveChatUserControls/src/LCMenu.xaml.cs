@@ -20,6 +20,7 @@ namespace LiveChat.UserControls
         public LCMenuItem CurrentItem;
         public LCMenu()
         {
+            InitializeComponent();
         }
         /// <summary>
         /// 菜单命名方法
