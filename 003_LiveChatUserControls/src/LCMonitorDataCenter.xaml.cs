@@ -1174,6 +1174,7 @@ namespace LiveChat.UserControls
         {
             if (!Location_Loaded)
             {
+                Cb_PageSize2.SelectionChanged -= new SelectionChangedEventHandler(Cb_PageSize2_SelectionChanged);
                 Cb_PageSize2.SelectionChanged += new SelectionChangedEventHandler(Cb_PageSize2_SelectionChanged);
                 Cb_PageSize2.SelectedIndex = 0;
             }
@@ -1658,6 +1659,7 @@ namespace LiveChat.UserControls
         {
             if (!SystemLog_Loaded)
             {
+                SL_Cb_PageSize.SelectionChanged -= new SelectionChangedEventHandler(SL_Cb_PageSize_SelectionChanged);
                 SL_Cb_PageSize.SelectionChanged += new SelectionChangedEventHandler(SL_Cb_PageSize_SelectionChanged);
                 SL_Cb_PageSize.SelectedIndex = 0;
             }
@@ -2676,7 +2678,7 @@ namespace LiveChat.UserControls
         }
         public String GetFileAbsoluteUrl(String file)
         {
-            String tmppath = Environment.CommandLine.Substring(1, Environment.CommandLine.IndexOf('"', 1) - 1);
+            String tmppath = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
             tmppath = tmppath.Substring(0, tmppath.LastIndexOf("\\"));
             return tmppath + "\\" + file;
         }
