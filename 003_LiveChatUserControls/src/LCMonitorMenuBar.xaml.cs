@@ -375,7 +375,7 @@ namespace LiveChat.UserControls
             {
                 try
                 {
-                    InitLanguage();
+                    LCUserLanguage.SetLanguage(LCUser.ClientLanugage, false);
                     item_Logout.MenuTextString = GetDynamicString("S_Mi_ServiceStatusLogout");
                     item_exit.MenuTextString = GetDynamicString("S_Mi_ServiceStatusExit");
                 }
