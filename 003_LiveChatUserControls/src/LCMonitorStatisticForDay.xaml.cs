@@ -57,6 +57,8 @@ namespace LiveChat.UserControls
                 value3 = 2;
             }
             Storyboard sb_Grow = this.FindResource("SB_BarGrow") as Storyboard;
+            foreach (Timeline old in sb_Grow.Children.Where(t => Storyboard.GetTargetName(t) == "Bd_Bar" + id).ToList())
+                sb_Grow.Children.Remove(old);
             sb_Grow.BeginTime = TimeSpan.FromSeconds(2);
             DoubleAnimationUsingKeyFrames doubleKeyFrame = new DoubleAnimationUsingKeyFrames();//通过键帧的方式实现动画
 
@@ -141,7 +143,7 @@ namespace LiveChat.UserControls
             foreach (DataRow dr in dt.Rows)
             {
                 double value=Convert.ToInt32(dr[1].ToString());
-                double percent = value / maxValue;
+                double percent = maxValue > 0 ? value / maxValue : 0;
                 
                 switch (dr[0].ToString())
                 {
