@@ -53,6 +53,11 @@ namespace LiveChat.UserControls
 				value3=2;
 			Storyboard sb = this.FindResource("SB_BarGrow") as Storyboard;
 			sb.BeginTime = TimeSpan.FromSeconds(2);
+			for (int i = sb.Children.Count - 1; i >= 0; i--)
+			{
+				if (("Bd_Bar" + id).Equals(Storyboard.GetTargetName(sb.Children[i])))
+					sb.Children.RemoveAt(i);
+			}
 			DoubleAnimationUsingKeyFrames da = new DoubleAnimationUsingKeyFrames();
 			SplineDoubleKeyFrame DKF_0 = new SplineDoubleKeyFrame();
 			SplineDoubleKeyFrame DKF_1 = new SplineDoubleKeyFrame();
