@@ -88,7 +88,7 @@ namespace LiveChat.UserControls
 
         private string GetFileAbsoluteUrl(string file)
         {
-            string str = Environment.CommandLine.Substring(1, Environment.CommandLine.IndexOf('"', 1) - 1);
+            string str = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
             str = str.Substring(0, str.LastIndexOf(@"\"));
             return (str + @"\" + file);
         }
@@ -150,6 +150,8 @@ namespace LiveChat.UserControls
                 {
                     this.ShowDownloadPrompt(this.monitorMainGrid.GetDynamicString("M_Export_Failed"));
                     this.monitorMainGrid.ShowAlertBox(this.myParentwindow, exception.Message, exception.Message, AlertType.Warn);
+                    this.SetElement(true);
+                    return;
                 }
                 try
                 {
@@ -169,23 +171,28 @@ namespace LiveChat.UserControls
         private void DownFile(string URL, string Filename)
         {
             System.Net.HttpWebRequest request = (System.Net.HttpWebRequest) System.Net.WebRequest.Create(URL);
-            System.Net.HttpWebResponse response = (System.Net.HttpWebResponse) request.GetResponse();
-            Stream fileReader = response.GetResponseStream();
-            Stream fileWriter = new FileStream(Filename, FileMode.Create);
-            long responseContentLength = response.ContentLength;
-            long received = 0L;
-            byte[] buffer = new byte[0x400];
-            for (int i = fileReader.Read(buffer, 0, buffer.Length); i > 0; i = fileReader.Read(buffer, 0, buffer.Length))
+            using (System.Net.HttpWebResponse response = (System.Net.HttpWebResponse) request.GetResponse())
+            using (Stream fileReader = response.GetResponseStream())
+            using (Stream fileWriter = new FileStream(Filename, FileMode.Create))
             {
-                received += i;
-                double progress = ((double) received) / ((double) responseContentLength);
-                this.ShowDownloadPrompt(this.monitorMainGrid.GetDynamicString("Download_DownloadWith") + progress.ToString("0%"));
-                WpfApplication.DoEvents();
-                fileWriter.Write(buffer, 0, i);
-                Thread.Sleep(0);
+                long responseContentLength = response.ContentLength;
+                long received = 0L;
+                byte[] buffer = new byte[0x400];
+                for (int i = fileReader.Read(buffer, 0, buffer.Length); i > 0; i = fileReader.Read(buffer, 0, buffer.Length))
+                {
+                    received += i;
+                    if (responseContentLength > 0)
+                    {
+                        double progress = ((double) received) / ((double) responseContentLength);
+                        this.ShowDownloadPrompt(this.monitorMainGrid.GetDynamicString("Download_DownloadWith") + progress.ToString("0%"));
+                    }
+                    WpfApplication.DoEvents();
+                    fileWriter.Write(buffer, 0, i);
+                    Thread.Sleep(0);
+                }
+                fileWriter.Close();
+                fileReader.Close();
             }
-            fileWriter.Close();
-            fileReader.Close();
         }
 
         private void BindGroups()
@@ -389,6 +396,7 @@ namespace LiveChat.UserControls
                 {
                     if (this.tbxExpotrTo.Text.Trim() == "")
                     {
+                        this.SetElement(true);
                         this.monitorMainGrid.ShowAlertBox(this.myParentwindow, this.monitorMainGrid.GetDynamicString("A_ExportLog_Ex18"), this.monitorMainGrid.GetDynamicString("A_ExportLog_Ex18"), AlertType.Warning);
                     }
                     else
@@ -454,6 +462,7 @@ namespace LiveChat.UserControls
                         }
                         this.myParentwindow.MonitorHistory.DownloadChatLog(isSearch, searchColumn, searchValue, fromDate, toDate, isPrecise);
                         this.ShowDownloadPrompt(this.monitorMainGrid.GetDynamicString("Download_RequestData"));
+                        UserMessageProcessor.DownloadHistoryEvent -= new DefaultEvent(this.UserMessageProcessor_ExecuteDownloadHistoryEvent);
                         UserMessageProcessor.DownloadHistoryEvent += new DefaultEvent(this.UserMessageProcessor_ExecuteDownloadHistoryEvent);
                     }
                 }
@@ -472,6 +481,7 @@ namespace LiveChat.UserControls
 
         private void UserMessageProcessor_ExecuteDownloadHistoryEvent(object sender, DefaultEventArgs e)
         {
+            UserMessageProcessor.DownloadHistoryEvent -= new DefaultEvent(this.UserMessageProcessor_ExecuteDownloadHistoryEvent);
             this.ReceiveDownloadKnowledgeResult(e);
         }
 
@@ -584,15 +594,15 @@ namespace LiveChat.UserControls
                                                             exportedLogs++;
                                                             writer.WriteLine();
                                                             string content = log["Content"].ToString();
-                                                            writer.WriteLine(this.GetSender(log["Sender"].ToString(), content[0].ToString()) + "[" + log["SendTime"] + "]：" + separator + this.GetContent(content));
+                                                            writer.WriteLine(this.GetSender(log["Sender"].ToString(), (content.Length > 0) ? content[0].ToString() : "") + "[" + log["SendTime"] + "]：" + separator + this.GetContent(content));
                                                             Thread.Sleep(0);
                                                             if ((((exportedLogs - lastLogs) / totalLogs) > 0.01f) && (((exportedLogs - lastLogs) / totalLogs) < 0.02f))
                                                             {
                                                                 lastLogs = exportedLogs;
                                                             }
-                                                            if (((i % 200) == 0) || (i == logs.Length))
+                                                            if (((i % 200) == 0) || (i == (logs.Length - 1)))
                                                             {
-                                                                this.ShowDownloadPrompt(this.monitorMainGrid.GetDynamicString("M_Export_ExportWithPercent") + (((float)i) / ((float)logs.Length)).ToString("0%"));
+                                                                this.ShowDownloadPrompt(this.monitorMainGrid.GetDynamicString("M_Export_ExportWithPercent") + (((float)exportedLogs) / totalLogs).ToString("0%"));
                                                             }
                                                         }
                                                     }
@@ -853,15 +863,15 @@ namespace LiveChat.UserControls
                                                 exportedLogs++;
                                                 writer.WriteLine();
                                                 string content = log["Content"].ToString();
-                                                writer.WriteLine(this.GetSender(log["Sender"].ToString(), content[0].ToString()) + "[" + log["SendTime"] + "]：" + separator + this.GetContent(content));
+                                                writer.WriteLine(this.GetSender(log["Sender"].ToString(), (content.Length > 0) ? content[0].ToString() : "") + "[" + log["SendTime"] + "]：" + separator + this.GetContent(content));
                                                 Thread.Sleep(0);
                                                 if ((((exportedLogs - lastLogs) / totalLogs) > 0.01f) && (((exportedLogs - lastLogs) / totalLogs) < 0.02f))
                                                 {
                                                     lastLogs = exportedLogs;
                                                 }
-                                                if (((i % 200) == 0) || (i == logs.Length))
+                                                if (((i % 200) == 0) || (i == (logs.Length - 1)))
                                                 {
-                                                    this.ShowDownloadPrompt(this.monitorMainGrid.GetDynamicString("M_Export_ExportWithPercent") + (((float)i) / ((float)logs.Length)).ToString("0%"));
+                                                    this.ShowDownloadPrompt(this.monitorMainGrid.GetDynamicString("M_Export_ExportWithPercent") + (((float)exportedLogs) / totalLogs).ToString("0%"));
                                                 }
                                             }
                                         }
@@ -940,15 +950,15 @@ namespace LiveChat.UserControls
                                 exportedLogs++;
                                 writer.WriteLine();
                                 string content = log["Content"].ToString();
-                                writer.WriteLine(this.GetSender(log["Sender"].ToString(), content[0].ToString()) + "[" + log["SendTime"] + "]：" + separator + this.GetContent(content));
+                                writer.WriteLine(this.GetSender(log["Sender"].ToString(), (content.Length > 0) ? content[0].ToString() : "") + "[" + log["SendTime"] + "]：" + separator + this.GetContent(content));
                                 Thread.Sleep(0);
                                 if ((((exportedLogs - lastLogs) / totalLogs) > 0.01f) && (((exportedLogs - lastLogs) / totalLogs) < 0.02f))
                                 {
                                     lastLogs = exportedLogs;
                                 }
-                                if (((i % 200) == 0) || (i == logs.Length))
+                                if (((i % 200) == 0) || (i == (logs.Length - 1)))
                                 {
-                                    this.ShowDownloadPrompt(this.monitorMainGrid.GetDynamicString("M_Export_ExportWithPercent") + (((float)i) / ((float)logs.Length)).ToString("0%"));
+                                    this.ShowDownloadPrompt(this.monitorMainGrid.GetDynamicString("M_Export_ExportWithPercent") + (((float)exportedLogs) / totalLogs).ToString("0%"));
                                 }
                             }
                         }
@@ -1177,6 +1187,7 @@ namespace LiveChat.UserControls
                 Thread.Sleep(0x3e8);
             }
             EnableBtnDelegate method = new EnableBtnDelegate(this.EnableButton);
+            this.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, method);
         }
 
         private void EnableButton()
