@@ -76,6 +76,8 @@ namespace LiveChat.UserControls
         public LCPopChatWindowMainGrid(LCCellChatWinDow cell, LCServiceMainGrid_New servicemaingrid, TestVisitor visitor, TestVisitor lastvisitor)
         {
             this.InitializeComponent();
+            this.Loaded += (s, e) => { if (sysTimeRefresh != null) sysTimeRefresh.Start(); };
+            this.Unloaded += (s, e) => { if (sysTimeRefresh != null) sysTimeRefresh.Stop(); };
             this.Init(cell, servicemaingrid, visitor, lastvisitor);
         }
 
@@ -101,10 +103,11 @@ namespace LiveChat.UserControls
             if (visitor != null)
             {
                 TimeSpan ts = LCUser.curWinSystemDateTime - visitor.CreateTime;
-                string strVisiteStayTime = ts.Ticks > 0 ? ts.Hours.ToString("00") + ":" + ts.Minutes.ToString("00") + ":" + ts.Seconds.ToString("00") : "00:00:00";
+                string strVisiteStayTime = ts.Ticks > 0 ? ((int)ts.TotalHours).ToString("00") + ":" + ts.Minutes.ToString("00") + ":" + ts.Seconds.ToString("00") : "00:00:00";
                 VisitorStayTime = strVisiteStayTime;
             }
             this.GetRelativeControls();
+            if (sysTimeRefresh != null) sysTimeRefresh.Dispose();
             sysTimeRefresh = new System.Timers.Timer();
             sysTimeRefresh.Interval = 1000d;
             sysTimeRefresh.Elapsed += new System.Timers.ElapsedEventHandler(sysTimeRefresh_Elapsed);
@@ -149,7 +152,7 @@ namespace LiveChat.UserControls
                         }
                         VisitorTelText = strTelNumber;
                         TimeSpan ts = LCUser.curWinSystemDateTime - Visitor.CreateTime;
-                        string strVisiteStayTime = ts.Ticks > 0 ? ts.Hours.ToString("00") + ":" + ts.Minutes.ToString("00") + ":" + ts.Seconds.ToString("00") : "00:00:00";
+                        string strVisiteStayTime = ts.Ticks > 0 ? ((int)ts.TotalHours).ToString("00") + ":" + ts.Minutes.ToString("00") + ":" + ts.Seconds.ToString("00") : "00:00:00";
                         VisitorStayTime = strVisiteStayTime;
                     }
 
