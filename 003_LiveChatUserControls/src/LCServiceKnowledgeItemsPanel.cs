@@ -518,7 +518,7 @@ namespace LiveChat.UserControls
                 TreeViewItem treeViewDir = GetDir(item);
                 if (treeViewDir != null)
                 {
-                    newTreeItem = TreeViewAddItem(item, name, header, tag, tooltip, headertemplate);
+                    newTreeItem = TreeViewAddItem(treeViewDir, name, header, tag, tooltip, headertemplate);
                 }
             }
             return newTreeItem;
@@ -640,7 +640,7 @@ namespace LiveChat.UserControls
         //获取绝对文件路径
         private string GetFileAbsoluteUrl(string file)
         {
-            string path = System.Environment.CommandLine.Substring(1, System.Environment.CommandLine.IndexOf('"', 1) - 1);
+            string path = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
             path = path.Substring(0, path.LastIndexOf("\\"));
             return path + "\\" + file;
         }
