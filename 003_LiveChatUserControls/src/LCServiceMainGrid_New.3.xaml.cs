@@ -427,7 +427,7 @@ namespace LiveChat.UserControls
                     // top: above -66 gives row 2, -132 to -66 gives row 1, below -132 gives row 0.
                     if (source.CanMoveUp && source.CanMoveRight)
                     {
-                        if ((top > -verticalThreshold) && (left < horizontalThreshold))
+                        if ((top < -verticalThreshold) && (left < horizontalThreshold))
                         {
                             foreach (LCCellChatWinDow window in this.CellWindowsDict.Values)
                             {
@@ -548,7 +548,7 @@ namespace LiveChat.UserControls
                                 }
                             }
                         }
-                        if ((top < (2.0 * horizontalThreshold)) && (left < -horizontalThreshold))
+                        if ((top < (2.0 * verticalThreshold)) && (left < -horizontalThreshold))
                         {
                             foreach (LCCellChatWinDow window in this.CellWindowsDict.Values)
                             {
@@ -558,7 +558,7 @@ namespace LiveChat.UserControls
                                 }
                             }
                         }
-                        if ((top > (2.0 * horizontalThreshold)) && (left < -horizontalThreshold))
+                        if ((top > (2.0 * verticalThreshold)) && (left < -horizontalThreshold))
                         {
                             foreach (LCCellChatWinDow window in this.CellWindowsDict.Values)
                             {
