@@ -119,7 +119,7 @@ namespace LiveChat.UserControls
             int rowspan = (int)ccw.GetValue(Grid.RowSpanProperty);
             int colspan = (int)ccw.GetValue(Grid.ColumnSpanProperty);
 
-            if (row < container.RowDefinitions.Count - 1 && rowspan - row < container.RowDefinitions.Count)
+            if (row < container.RowDefinitions.Count - 1 && row + rowspan < container.RowDefinitions.Count)
             {
                 ccw.CanMoveDown = true;
             }
@@ -128,7 +128,7 @@ namespace LiveChat.UserControls
                 ccw.CanMoveDown = false;
             }
 
-            if (col < container.ColumnDefinitions.Count - 1 && colspan - col < container.ColumnDefinitions.Count)
+            if (col < container.ColumnDefinitions.Count - 1 && col + colspan < container.ColumnDefinitions.Count)
             {
                 ccw.CanMoveRight = true;
             }
@@ -714,7 +714,7 @@ namespace LiveChat.UserControls
             try
             {
                 ChatTransferTextContent = e;
-                t_chattransfer = new Thread(StartChatTransferNotify);
+                t_chattransfer = new Thread(() => this.Dispatcher.Invoke(DispatcherPriority.Background, new ShowChatTransferNotifyDelegate(DoShowChatTransferNotify), e));
                 t_chattransfer.Start();
             }
             catch (ThreadAbortException ex)
@@ -1040,30 +1040,38 @@ namespace LiveChat.UserControls
                 {
                     case "255216":
                         #region 测试jpg图片的真实大小
-                        System.Drawing.Bitmap m = new System.Drawing.Bitmap(path);
-                        w = m.Width;
-                        h = m.Height;
+                        using (System.Drawing.Bitmap m = new System.Drawing.Bitmap(path))
+                        {
+                            w = m.Width;
+                            h = m.Height;
+                        }
                         #endregion
                         break;
                     case "7173":
                         #region 测试Gif图片的真实大小
-                        System.Drawing.Bitmap mm = new System.Drawing.Bitmap(path);
-                        w = mm.Width;
-                        h = mm.Height;
+                        using (System.Drawing.Bitmap mm = new System.Drawing.Bitmap(path))
+                        {
+                            w = mm.Width;
+                            h = mm.Height;
+                        }
                         #endregion
                         break;
                     case "6677":
                         #region 测试BMP图片的真实大小
-                        System.Drawing.Bitmap mmm = new System.Drawing.Bitmap(path);
-                        w = mmm.Width;
-                        h = mmm.Height;
+                        using (System.Drawing.Bitmap mmm = new System.Drawing.Bitmap(path))
+                        {
+                            w = mmm.Width;
+                            h = mmm.Height;
+                        }
                         #endregion
                         break;
                     case "13780":
                         #region 测试PNG图片的真实大小
-                        System.Drawing.Bitmap mmmm = new System.Drawing.Bitmap(path);
-                        w = mmmm.Width;
-                        h = mmmm.Height;
+                        using (System.Drawing.Bitmap mmmm = new System.Drawing.Bitmap(path))
+                        {
+                            w = mmmm.Width;
+                            h = mmmm.Height;
+                        }
                         #endregion
                         break;
                 }
