@@ -39,7 +39,7 @@ namespace LiveChat.UserControls
         {
             FileInfo fileinfo = new FileInfo(e.MyMessage);
 
-            if (fileinfo == null)
+            if (fileinfo == null || !fileinfo.Exists)
             {
                 ShowAlertBox(GetDynamicString("Error_S_SendFile"), GetDynamicString("Error_S_SendFile_Desc"), AlertType.Critical);
                 return;
@@ -175,15 +175,22 @@ namespace LiveChat.UserControls
         {
             try
             {
-                LC_GetCompany();
+                try
+                {
+                    LC_GetCompany();
+                }
+                catch (Exception ex)
+                {
+                    UserErrorLog.Log(ex, "LC_GetCompany");
+                }
                 LC_GetSetting();
                 LC_GetPageSetting();
                 LC_GetData();
                 LC_GetRejectedWords();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                UserErrorLog.Log(ex, "GetAllSetting");
             }
         }
 
@@ -639,7 +646,7 @@ namespace LiveChat.UserControls
         {
             this.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new ThreadStart(() =>
             {
-                LCCellChatWinDow win = null;
+                LCCellChatWinDow win = ar.AsyncState as LCCellChatWinDow;
                 try
                 {
                     int rowCount = 0;
