@@ -226,7 +226,11 @@ namespace LiveChat.UserControls
                                 InitHistory = false;
                             }
                         }
-                        catch { InitHistory = true; }
+                        catch (Exception ex)
+                        {
+                            UserErrorLog.Log(ex, "初始化对话历史出错");
+                            InitHistory = true;
+                        }
                     }
                     else
                     {
