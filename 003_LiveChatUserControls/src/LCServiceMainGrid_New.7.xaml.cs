@@ -613,7 +613,7 @@ namespace LiveChat.UserControls
         public void SendFile ( DefaultEventArgs e, LCCellChatWinDow cell )
         {
             FileInfo file = new FileInfo( e.MyMessage );
-            if ( file == null ) {
+            if ( file == null || !file.Exists ) {
                 ShowAlertBox( GetDynamicString( "Error_S_SendFile" ), GetDynamicString( "Error_S_SendFile_Desc" ), AlertType.Warning );
                 return;
             }
