@@ -73,6 +73,7 @@ namespace LiveChat.UserControls
             // The pings and this thread run independently and meet only through the flags, so the
             // caller returns without waiting.
             OfflineChecker_ReconnectThread = new Thread(OfflineChecker_Result);
+            OfflineChecker_ReconnectThread.IsBackground = true;
             OfflineChecker_ReconnectThread.Start();
         }
 
@@ -207,6 +208,7 @@ namespace LiveChat.UserControls
         //这个是处理后台服务的
         private void p1_PingCompleted(object sender, PingCompletedEventArgs e)
         {
+            ((Ping)sender).Dispose();
             // A null Reply means the ping failed outright. The host counts as unreachable, but the
             // checked flag is still set so the waiting loop does not have to run to its timeout.
             if (e.Reply == null) { OfflineChecker_cp1 = false; OfflineChecker_cp1_checked = true; UserErrorLog.Log("[LC掉线重连] 网络环境检查：" + e.UserState, e.Error.GetBaseException().Message); }
@@ -223,6 +225,7 @@ namespace LiveChat.UserControls
         //检测用户指定的服务器，看能不能通到Ping
         private void p2_PingCompleted(object sender, PingCompletedEventArgs e)
         {
+            ((Ping)sender).Dispose();
             // Same handling for the LCUser.ServerIP host, one of the two hosts a reconnect
             // requires.
             if (e.Reply == null) { OfflineChecker_my = false; OfflineChecker_my_checked = true; UserErrorLog.Log("[LC掉线重连] 网络环境检查：" + e.UserState, e.Error.GetBaseException().Message); }
@@ -237,6 +240,7 @@ namespace LiveChat.UserControls
         //检测普通的公网服务器
         private void p3_PingCompleted(object sender, PingCompletedEventArgs e)
         {
+            ((Ping)sender).Dispose();
             // Same handling for the public host, whose result only picks which branch logs the
             // outcome.
             if (e.Reply == null) { OfflineChecker_welritro = false; OfflineChecker_welritro_checked = true; UserErrorLog.Log("[LC掉线重连] 网络环境检查：" + e.UserState, e.Error.GetBaseException().Message); }
