@@ -543,7 +543,7 @@ namespace LiveChat.UserControls
                 }
             }
             catch (Exception ex)
-            { }
+            { UserErrorLog.Log(ex, "LC_TryGetChatingLog"); }
             return null;
         }
         //XML转换为对象
