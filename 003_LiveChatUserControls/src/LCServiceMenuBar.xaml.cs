@@ -538,6 +538,7 @@ namespace LiveChat.UserControls
 
             string IconUrl = "/LiveChat.UserControls;component/Images/tick.png";
             item_sound = new LCMenuItem("sound", " 打开声音", false, Menu_Regular, IconUrl);
+            item_sound.MenuIcon.Visibility = LCUser.AllowSound ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
             item_sound.MouseLeftButtonUp += new MouseButtonEventHandler(item_sound_MouseLeftButtonUp);
             Menu_Regular.MenuMainGrid.Children.Add(item_sound);
             item_sound.SetValue(Grid.RowProperty, 0);
@@ -747,31 +748,31 @@ namespace LiveChat.UserControls
 
             Menu_Help.MenuBorder.SetValue(Grid.RowSpanProperty, 8);
 
-            LCMenuItem item_manual = new LCMenuItem("manual", " 用户手册", false, Menu_Operation, null);
+            LCMenuItem item_manual = new LCMenuItem("manual", " 用户手册", false, Menu_Help, null);
             item_manual.MouseLeftButtonUp += new MouseButtonEventHandler(item_manual_MouseLeftButtonUp);
             Menu_Help.MenuMainGrid.Children.Add(item_manual);
             item_manual.SetValue(Grid.RowProperty, 0);
             MenuItemList.Add(item_manual);
 
-            LCMenuItem item_webpage = new LCMenuItem("webpage", " 产品主页", false, Menu_Operation, null);
+            LCMenuItem item_webpage = new LCMenuItem("webpage", " 产品主页", false, Menu_Help, null);
             item_webpage.MouseLeftButtonUp += new MouseButtonEventHandler(item_webpage_MouseLeftButtonUp);
             Menu_Help.MenuMainGrid.Children.Add(item_webpage);
             item_webpage.SetValue(Grid.RowProperty, 1);
             MenuItemList.Add(item_webpage);
 
-            LCMenuItem item_blog = new LCMenuItem("blog", " 团队博客", false, Menu_Operation, null);
+            LCMenuItem item_blog = new LCMenuItem("blog", " 团队博客", false, Menu_Help, null);
             item_blog.MouseLeftButtonUp += new MouseButtonEventHandler(item_blog_MouseLeftButtonUp);
             Menu_Help.MenuMainGrid.Children.Add(item_blog);
             item_blog.SetValue(Grid.RowProperty, 2);
             MenuItemList.Add(item_blog);
 
-            LCMenuItem item_onlineupdate = new LCMenuItem("onlineupdate", " 在线升级", false, Menu_Operation, null);
+            LCMenuItem item_onlineupdate = new LCMenuItem("onlineupdate", " 在线升级", false, Menu_Help, null);
             item_onlineupdate.MouseLeftButtonUp += new MouseButtonEventHandler(item_onlineupdate_MouseLeftButtonUp);
             Menu_Help.MenuMainGrid.Children.Add(item_onlineupdate);
             item_onlineupdate.SetValue(Grid.RowProperty, 3);
             MenuItemList.Add(item_onlineupdate);
 
-            LCMenuItem item_about = new LCMenuItem("about", " 关 于(A)", false, Menu_Operation, null);
+            LCMenuItem item_about = new LCMenuItem("about", " 关 于(A)", false, Menu_Help, null);
             item_about.MouseLeftButtonUp += new MouseButtonEventHandler(item_about_MouseLeftButtonUp);
             Menu_Help.MenuMainGrid.Children.Add(item_about);
             item_about.SetValue(Grid.RowProperty, 4);
