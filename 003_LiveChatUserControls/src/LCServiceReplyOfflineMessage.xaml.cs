@@ -76,8 +76,10 @@ namespace LiveChat.UserControls
                 this.ParentWindow.ParentMaingrid.UpdateData();     
                 this.ServiceMainGrid.LC_ProcessOfflineMessageLocker(this.MessageId, false);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                this.ServiceMainGrid.ShowAlertBox(ex.Message, ex.Message, AlertType.NoAlert);
+                return false;
             }
             return true;
         }
