@@ -97,6 +97,7 @@ namespace LiveChat.UserControls
             System.Timers.Timer init = new System.Timers.Timer();
             init.Interval = 500;
             init.Elapsed += new ElapsedEventHandler(ts_Elapsed);
+            ts = init;
             init.Start();
             this.AllowResize = false;
         }
@@ -152,6 +153,7 @@ namespace LiveChat.UserControls
             System.Timers.Timer init = new System.Timers.Timer();
             init.Interval = 500;
             init.Elapsed += new ElapsedEventHandler(ts_Elapsed);
+            ts = init;
             init.Start();
             this.AllowResize = false;
         }
@@ -522,7 +524,7 @@ namespace LiveChat.UserControls
         {
             try
             {
-                if (mg != null)
+                if (mg is LCPopChatWindow)
                 {
                     // Presses on these named images return early, before the switch calls and
                     // Activate, so each button's own click can toggle its popup.
