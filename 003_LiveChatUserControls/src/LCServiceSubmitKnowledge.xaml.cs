@@ -707,14 +707,14 @@ namespace LiveChat.UserControls
 
         /// <summary>
         /// Folder names and the root label depend on the language, so the tree and the path text
-        /// are rebuilt. This calls the recursive overload directly, so the empty-table alert from
-        /// BindTree() is not shown.
+        /// are rebuilt. This goes through BindTree(), so a missing or empty table raises the same
+        /// alert as Init.
         /// </summary>
         public void RefreshForLanguage()
         {
             LCUserLanguage.InitLanguageBySetting(this);
             Btn_SelectDirectory.Items.Clear();
-            BindTree(null, 0);
+            BindTree();
             ShowDirectoryById(DirectoryId);
         }
     }
