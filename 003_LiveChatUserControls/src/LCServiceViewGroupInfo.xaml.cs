@@ -54,7 +54,10 @@ namespace LiveChat.UserControls
         }
         private void Btn_OK_Click(object sender, RoutedEventArgs e)
         {
-            ParentWindow.Hide();
+            if (ParentWindow != null)
+                ParentWindow.Hide();
+            else if (_ParentWindow != null)
+                _ParentWindow.Hide();
         }
     }
 }
