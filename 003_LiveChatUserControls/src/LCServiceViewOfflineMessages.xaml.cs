@@ -92,6 +92,7 @@ namespace LiveChat.UserControls
         public void Init()
         {
             this.Cb_PageSize.SelectedIndex = 0;
+            Cb_PageSize.SelectionChanged -= new SelectionChangedEventHandler(Cb_PageSize_SelectionChanged);
             Cb_PageSize.SelectionChanged += new SelectionChangedEventHandler(Cb_PageSize_SelectionChanged);
 
             if (LCUser.User == null)
@@ -482,7 +483,7 @@ namespace LiveChat.UserControls
                 }
                 else
                 {
-                    if (HasReplied)   //The message has been replied.
+                    if (!HasReplied)   //The message has not been replied.
                     {
                         SendLock(curId);
                     }
@@ -776,6 +777,7 @@ namespace LiveChat.UserControls
             {
                 //write to log
                 UserErrorLog.Log(ex, "ReplyOfflineMessage");
+                ServiceMainGrid.ShowAlertBox(LCUserLanguage.GetDynamicString("Exception_ReplyError"));
             }
         }
 
@@ -824,12 +826,12 @@ namespace LiveChat.UserControls
             string BR = "<BR>";
 
             string C = str;
-            C = Regex.Replace(C, amp, "&");
             C = Regex.Replace(C, lt, "<");
             C = Regex.Replace(C, gt, ">");
             C = Regex.Replace(C, nbsp, " ");
             C = Regex.Replace(C, apos, "'");
             C = Regex.Replace(C, quot, "\"");
+            C = Regex.Replace(C, amp, "&");
 
             C = Regex.Replace(C, br, "\n");
             C = Regex.Replace(C, BR, "\n");
@@ -956,9 +958,9 @@ namespace LiveChat.UserControls
                     return;
                 }
 
-                LCUser.Send(MessageClass.OfflineMessage_ReplyMessage(LCUser.CompanyId, LCUser.AutoUserId, this.MessageId, "CLOSE"));
+                LCUser.Send(MessageClass.OfflineMessage_ReplyMessage(LCUser.CompanyId, LCUser.AutoUserId, new Guid(Arrayids[0].ToString()), "CLOSE"));
                 UpdateData();
-                ServiceMainGrid.LC_ProcessOfflineMessageLocker(this.MessageId, false);
+                ServiceMainGrid.LC_ProcessOfflineMessageLocker(new Guid(Arrayids[0].ToString()), false);
                 this.RefreshData();
                 Tb_ReplyContent.IsReadOnly = true;
                 Btn_Cancel.IsEnabled = false;
@@ -988,6 +990,8 @@ namespace LiveChat.UserControls
 
         private void UserControl_LostFocus(object sender, RoutedEventArgs e)
         {
+            if (this.IsKeyboardFocusWithin)
+                return;
             String ids = GetSelectedRowsIdLeave();
             string[] Arrayids = ids.Split('|');
 
