@@ -779,14 +779,14 @@ namespace LiveChat.UserControls{
                 return false;
             }
 
-            string emailRegex = @"^([a-zA-Z0-9_-])+@([a-zA-Z0-9_-])+((\.[a-zA-Z0-9_-]{2,3}){1,2})$";
+            string emailRegex = @"^([a-zA-Z0-9_.-])+@([a-zA-Z0-9_-])+((\.[a-zA-Z0-9_-]{2,}){1,2})$";
             if (!Regex.IsMatch(Tb_VisitorAccount.Text, emailRegex))
             {
                 serviceMainGrid.ShowAlertBox(ParentWindow, GetDynamicString("Error_VC_InvalidEmail"), GetDynamicString("Error_VC_InvalidEmail_Desc"), AlertType.Alert);
                 this.Tb_VisitorAccount.Focus();
                 return false;
             }
-            Regex reg = new Regex(@"^[a-zA-Z0-9\u4e00-\u9fa5 _-]+$");
+            Regex reg = new Regex(@"^[a-zA-Z0-9\u4e00-\u9fa5 _-]*$");
             if (!reg.IsMatch(Tb_VisitorCompany.Text.Trim()))
             {
                 serviceMainGrid.ShowAlertBox(ParentWindow, GetDynamicString("Error_Regex_CompanyName"), GetDynamicString("Error_Regex_CompanyName"), AlertType.Alert);
@@ -974,9 +974,9 @@ namespace LiveChat.UserControls{
             {
                 DataSet ds = serviceMainGrid.LC_GetVisitorTrack(vid);
 
-                ds.Tables[0].Columns.Add("VisitTimeTran", typeof(string));
-                if (ds != null && ds.Tables[0].Rows.Count > 0)
+                if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
+                    ds.Tables[0].Columns.Add("VisitTimeTran", typeof(string));
                     for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                     {
                         DataRow dr = ds.Tables[0].Rows[i];
@@ -992,8 +992,9 @@ namespace LiveChat.UserControls{
                     this.LV_VisitorTrack.DataContext = null;
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                UserErrorLog.Log(ex, "VisitHistory_GetTrack");
                 this.LV_VisitorTrack.DataContext = null;
             }
 
