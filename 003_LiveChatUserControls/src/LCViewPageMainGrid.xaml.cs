@@ -377,7 +377,7 @@ namespace LiveChat.UserControls
 									row["VisitorDisp"] = displayText;
 									if (visitor.Status != VisitorStatus.Offline) {
 										TimeSpan interval = LCUser.curWinSystemDateTime - visitor.CreateTime;
-										string staytime = interval.Ticks > 0 ? interval.Hours.ToString("00") + ":" + interval.Minutes.ToString("00") + ":" + interval.Seconds.ToString("00") : "00:00:00";
+										string staytime = interval.Ticks > 0 ? ((long)interval.TotalHours).ToString("00") + ":" + interval.Minutes.ToString("00") + ":" + interval.Seconds.ToString("00") : "00:00:00";
 										row["VisitorStayTime"] = staytime;
 									}
 								}
@@ -811,7 +811,7 @@ namespace LiveChat.UserControls
 									if (obj.GetType() == typeof(LCRegionListItem)) {
 										item = obj as LCRegionListItem;
 										SP_ChinaVisitor.Children.Remove(item);
-										SP_OverseasVisitor.UpdateLayout();
+										SP_ChinaVisitor.UpdateLayout();
 										RegionItemDict.Remove(typename);
 									}
 								}
