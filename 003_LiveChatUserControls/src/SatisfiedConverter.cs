@@ -12,13 +12,13 @@ namespace LiveChat.UserControls
         {
             try
             {
-                string temp = value.ToString();
+                string temp = System.Convert.ToString(value, CultureInfo.InvariantCulture);
                 double totalRate = 0.0;
                 double evaluation = 0.0;
                 double evaluationPercent = 0.0;
-                string[] ret = temp.Split(new char[] { '.' });
-                totalRate = System.Convert.ToDouble(ret[0] + "." + ret[1].PadRight(10, '0').Substring(0, 2));
-                evaluation = System.Convert.ToDouble(ret[1].PadRight(10, '0').Substring(2));
+                string[] ret = (temp + ".").Split(new char[] { '.' });
+                totalRate = System.Convert.ToDouble(ret[0] + "." + ret[1].PadRight(10, '0').Substring(0, 2), CultureInfo.InvariantCulture);
+                evaluation = System.Convert.ToDouble(ret[1].PadRight(10, '0').Substring(2), CultureInfo.InvariantCulture);
                 if (evaluation.ToString("0") != "0")
                 {
                     evaluationPercent = (totalRate / 100) * evaluation;
