@@ -388,6 +388,7 @@ namespace VELTARIX.WPF.ScreenCropping
             catch (Exception ex)
             {
                 LiveChat.Entities.ErrorLoger.Log(ex, "截屏出错！可能用户只截了一个点！");
+                this.tempFileName = null;
             }
         }
         /// <summary>
