@@ -265,8 +265,8 @@ namespace VELTARIX.WPF.ScreenCropping
                             CroppedArea.Width = this.Width - Canvas.GetLeft(CroppedArea);
                         break;
                     case "TopLeft":
-                        Canvas.SetLeft(CroppedArea, CroppedArea.Margin.Left+InitPoint.X);
-                        Canvas.SetTop(CroppedArea, CroppedArea.Margin.Top+InitPoint.Y);
+                        Canvas.SetLeft(CroppedArea, CroppedArea.Margin.Left + InitPoint.X > 0 ? CroppedArea.Margin.Left + InitPoint.X : 0);
+                        Canvas.SetTop(CroppedArea, CroppedArea.Margin.Top + InitPoint.Y > 0 ? CroppedArea.Margin.Top + InitPoint.Y : 0);
                         break;
                     case "TopRight":
                         Canvas.SetTop(CroppedArea, CroppedArea.Margin.Top + InitPoint.Y > 0 ? CroppedArea.Margin.Top + InitPoint.Y : 0);
