@@ -28,9 +28,12 @@ namespace VELTARIX.WPF.ScreenCropping
                     System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(myBitmap);
                     Rectangle r = new Rectangle(0, 0, ScreenSize.Width, ScreenSize.Height);
                     g.DrawImage(bitmap, r, 0, 0, ScreenSize.Width, ScreenSize.Height, GraphicsUnit.Pixel);
+                    g.Dispose();
+                    bitmap.Dispose();
                     bi.BeginInit();
                     System.IO.MemoryStream memoryStream2 = new System.IO.MemoryStream();
                     myBitmap.Save(memoryStream2, System.Drawing.Imaging.ImageFormat.Bmp);
+                    myBitmap.Dispose();
                     memoryStream2.Seek(0, System.IO.SeekOrigin.Begin);
                     bi.StreamSource = memoryStream2;
                     bi.EndInit();
