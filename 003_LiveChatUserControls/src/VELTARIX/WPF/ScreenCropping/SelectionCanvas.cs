@@ -165,6 +165,7 @@ namespace VELTARIX.WPF.ScreenCropping
             double left = Math.Min(MousePoint.X, mousePoint.X);
             double top = Math.Min(MousePoint.Y, mousePoint.Y);
 
+            CroppedArea.Margin = new Thickness(0);
             CroppedArea.Width = width;
             CroppedArea.Height = height;
             System.Windows.Controls.Canvas.SetLeft(CroppedArea, left);
@@ -187,6 +188,7 @@ namespace VELTARIX.WPF.ScreenCropping
 
             // Each ref call fills the field itself. Thumbs that already exist are kept, so a
             // second release adds no new thumb elements.
+            bool firstBuild = sct_top == null;
             BuildSCThumbs(ref sct_top, Cursors.SizeNS, "Top");
             BuildSCThumbs(ref sct_bottom, Cursors.SizeNS, "Bottom");
             BuildSCThumbs(ref sct_left, Cursors.SizeWE, "Left");
@@ -196,14 +198,17 @@ namespace VELTARIX.WPF.ScreenCropping
             BuildSCThumbs(ref sct_bottomleft, Cursors.SizeNESW, "BottomLeft");
             BuildSCThumbs(ref sct_bottomright, Cursors.SizeNWSE, "BottomRight");
 
-            sct_bottomleft.DragDelta += new DragDeltaEventHandler(HandleBottomLeft);
-            sct_bottomright.DragDelta += new DragDeltaEventHandler(HandleBottomRight);
-            sct_topleft.DragDelta += new DragDeltaEventHandler(HandleTopLeft);
-            sct_topright.DragDelta += new DragDeltaEventHandler(HandleTopRight);
-            sct_top.DragDelta += new DragDeltaEventHandler(HandleTop);
-            sct_bottom.DragDelta += new DragDeltaEventHandler(HandleBottom);
-            sct_right.DragDelta += new DragDeltaEventHandler(HandleRight);
-            sct_left.DragDelta += new DragDeltaEventHandler(HandleLeft);
+            if (firstBuild)
+            {
+                sct_bottomleft.DragDelta += new DragDeltaEventHandler(HandleBottomLeft);
+                sct_bottomright.DragDelta += new DragDeltaEventHandler(HandleBottomRight);
+                sct_topleft.DragDelta += new DragDeltaEventHandler(HandleTopLeft);
+                sct_topright.DragDelta += new DragDeltaEventHandler(HandleTopRight);
+                sct_top.DragDelta += new DragDeltaEventHandler(HandleTop);
+                sct_bottom.DragDelta += new DragDeltaEventHandler(HandleBottom);
+                sct_right.DragDelta += new DragDeltaEventHandler(HandleRight);
+                sct_left.DragDelta += new DragDeltaEventHandler(HandleLeft);
+            }
 
             // Lays out the thumbs using CroppedArea's current rendered size.
             Arrange();
