@@ -156,6 +156,7 @@ namespace LiveChat.UserControls
             Bd_Line60.Margin = new Thickness(0, 0, 10, 0);
             Bd_Line80.Margin = new Thickness(0, 0, 10, 0);
 
+            (this.FindResource("SB_BarGrow") as Storyboard).Children.Clear();
             foreach (System.Data.DataRow r in dt.Rows)
             {
                 int colValue = Convert.ToInt32(r[1].ToString());
