@@ -13,7 +13,7 @@ namespace LiveChat.Update
         {
             get
             {
-                return (SolidColorBrush)base.GetValue(XSButton.GlowColorProperty);
+                return (Brush)base.GetValue(XSButton.GlowColorProperty);
             }
             set
             {
@@ -135,7 +135,7 @@ namespace LiveChat.Update
             XSButton.OuterBorderThicknessProperty = DependencyProperty.Register("OuterBorderThickness", typeof(Thickness), typeof(XSButton));
             XSButton.InnerBorderBrushProperty = DependencyProperty.Register("InnerBorderBrush", typeof(Brush), typeof(XSButton));
             XSButton.InnerBorderThicknessProperty = DependencyProperty.Register("InnerBorderThickness", typeof(Thickness), typeof(XSButton));
-            XSButton.GlowColorProperty = DependencyProperty.Register("GlowColor", typeof(SolidColorBrush), typeof(XSButton));
+            XSButton.GlowColorProperty = DependencyProperty.Register("GlowColor", typeof(Brush), typeof(XSButton));
             XSButton.HighlightAppearanceProperty = DependencyProperty.Register("HighlightAppearance", typeof(ControlTemplate), typeof(XSButton));
             XSButton.HighlightMarginProperty = DependencyProperty.Register("HighlightMargin", typeof(Thickness), typeof(XSButton));
             XSButton.HighlightBrightnessProperty = DependencyProperty.Register("HighlightBrightness", typeof(byte), typeof(XSButton));
