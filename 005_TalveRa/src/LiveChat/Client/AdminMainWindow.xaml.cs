@@ -231,6 +231,16 @@ namespace LiveChat.Client
         {
             try
             {
+                if (isBindControls)
+                {
+                    System.Timers.Timer timer = sender as System.Timers.Timer;
+                    if (timer != null)
+                    {
+                        timer.Stop();
+                        timer.Dispose();
+                    }
+                    return;
+                }
                 if (contentborder != null && !isBindControls)
                 {
                     new Thread(new ThreadStart(() =>
@@ -285,7 +295,7 @@ namespace LiveChat.Client
                 }
                 confirmQuitShow = true;
                 ShowWindow();
-                var confirmResult = mg.ShowConfirmBox(this, mg.GetDynamicString("Window_OnQuit"), mg.GetDynamicString("Window_OnQuit"), CustomControls.TaskDialogIcon.Warning, CustomControls.TaskDialogButton.YesNo);
+                var confirmResult = mg == null ? CustomControls.TaskDialogResult.Yes : mg.ShowConfirmBox(this, mg.GetDynamicString("Window_OnQuit"), mg.GetDynamicString("Window_OnQuit"), CustomControls.TaskDialogIcon.Warning, CustomControls.TaskDialogButton.YesNo);
                 if (confirmResult == CustomControls.TaskDialogResult.Yes)
                 {
                     isLogout = true;
