@@ -19,6 +19,8 @@ namespace LiveChat.Client
     {
         [DllImport("kernel32.dll", EntryPoint = "SetProcessWorkingSetSize")]
         public static extern int SetProcessWorkingSetSize(IntPtr proc, int min, int max);
+        [DllImport("kernel32.dll", EntryPoint = "SetProcessWorkingSetSize")]
+        private static extern bool SetProcessWorkingSetSize(IntPtr proc, IntPtr min, IntPtr max);
         #region 窗体
         public ServiceMainWindow ServiceWindow = null;
         public AdminMainWindow AdminWindow = null;
@@ -120,7 +122,7 @@ namespace LiveChat.Client
             Process currentRunningProc = GetRunningInstance();
             if (currentRunningProc != null)
             {
-                SetProcessWorkingSetSize(currentRunningProc.Handle, -1, -1);
+                SetProcessWorkingSetSize(currentRunningProc.Handle, new IntPtr(-1), new IntPtr(-1));
             }
 
         }
