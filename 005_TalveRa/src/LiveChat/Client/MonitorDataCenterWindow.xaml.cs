@@ -28,6 +28,7 @@ namespace LiveChat.Client
             ts.Interval = 10;
             ts.Elapsed += new System.Timers.ElapsedEventHandler(ts_Elapsed);
             ts.Start();
+            this.Closed += (s, args) => ts.Dispose();
         }
         private void UpdateFrameLayout()
         {
@@ -49,6 +50,11 @@ namespace LiveChat.Client
         {
             try
             {
+                if (isBindControls)
+                {
+                    ((System.Timers.Timer)sender).Dispose();
+                    return;
+                }
                 if (this.contentborder != null && !isBindControls)
                 {
                     ThreadStart start = new ThreadStart(() =>
