@@ -36,6 +36,7 @@ namespace LiveChat.Client
             System.Timers.Timer ts = new System.Timers.Timer();
             ts.Interval = 10;
             ts.Elapsed += new ElapsedEventHandler(ts_Elapsed);
+            this.Closed += delegate { ts.Stop(); ts.Dispose(); };
             ts.Start();
         }
 
@@ -68,6 +69,12 @@ namespace LiveChat.Client
         {
             try
             {
+                if (isBindControls)
+                {
+                    ((System.Timers.Timer)sender).Stop();
+                    ((System.Timers.Timer)sender).Dispose();
+                    return;
+                }
                 if (contentborder != null && !isBindControls)
                 {
                     ThreadStart start = new ThreadStart(
