@@ -29,6 +29,12 @@ namespace LiveChat.Client
             ts.Interval = 10;
             ts.Elapsed += new ElapsedEventHandler(ts_Elapsed);
             ts.Start();
+            this.Closed += delegate
+            {
+                ts.Stop();
+                ts.Elapsed -= new ElapsedEventHandler(ts_Elapsed);
+                ts.Dispose();
+            };
         }
 
         private void UpdateFrameLayout()
