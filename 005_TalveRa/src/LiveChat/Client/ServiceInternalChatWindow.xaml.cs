@@ -25,6 +25,7 @@ namespace LiveChat.Client
             System.Timers.Timer ts = new System.Timers.Timer();
             ts.Interval = 10;
             ts.Elapsed += new System.Timers.ElapsedEventHandler(ts_Elapsed);
+            this.Closed += (s, args) => { ts.Stop(); ts.Dispose(); };
             ts.Start();
         }
 
@@ -58,6 +59,12 @@ namespace LiveChat.Client
 
         private void ts_Elapsed(object sender, ElapsedEventArgs e)
         {
+            if (this.isBindControls)
+            {
+                ((System.Timers.Timer)sender).Stop();
+                ((System.Timers.Timer)sender).Dispose();
+                return;
+            }
             ThreadStart ts = null;
             try
             {
