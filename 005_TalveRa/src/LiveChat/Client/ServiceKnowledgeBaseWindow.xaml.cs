@@ -49,6 +49,7 @@ namespace LiveChat.Client
             ts.Interval = 1000;
             ts.Elapsed += new System.Timers.ElapsedEventHandler(ts_Elapsed);
             ts.Start();
+            this.Closed += (s, ev) => { ts.Stop(); ts.Dispose(); };
 
             this.WindowTitle_Dyn = LCUserLanguage.GetDynamicString("S_KnowledgeWinTitle");
         }
