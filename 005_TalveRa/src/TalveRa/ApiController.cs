@@ -78,7 +78,7 @@ namespace TalveRa
 					var task = Client.SendAsync(request);
 
 					task.ContinueWith(async t => {
-						if (t.IsFaulted == false && t.Result.IsSuccessStatusCode)
+						if (t.Status == TaskStatus.RanToCompletion && t.Result.IsSuccessStatusCode)
 						{
 							HttpResponseMessage resp = t.Result;
 							string response = await resp.Content.ReadAsStringAsync();
@@ -87,7 +87,7 @@ namespace TalveRa
 
 							onSucccess();
 						}
-						else if (t.IsFaulted == false)
+						else if (t.Status == TaskStatus.RanToCompletion)
 						{
 							HttpResponseMessage resp = t.Result;
 							Logger.LogError("SendLogs error: {1} - {0}", resp.StatusCode, resp.ReasonPhrase);
@@ -100,10 +100,13 @@ namespace TalveRa
 						else
 						{
 							Logger.LogError("Send logs task failed");
-							var exc = t.Exception.Flatten();
-							foreach (var ex in exc.InnerExceptions)
+							if (t.Exception != null)
 							{
-								Logger.LogError("Task exception: {0}", ex.ToString());
+								var exc = t.Exception.Flatten();
+								foreach (var ex in exc.InnerExceptions)
+								{
+									Logger.LogError("Task exception: {0}", ex.ToString());
+								}
 							}
 							onFailure(true, "Send logs task failed");
 						}
@@ -160,7 +163,7 @@ namespace TalveRa
 					var task = Client.SendAsync(request);
 					
 					task.ContinueWith(async t => {
-						if (t.IsFaulted == false && t.Result.IsSuccessStatusCode)
+						if (t.Status == TaskStatus.RanToCompletion && t.Result.IsSuccessStatusCode)
 						{
 							HttpResponseMessage resp = t.Result;
 							string response = await resp.Content.ReadAsStringAsync();
@@ -169,7 +172,7 @@ namespace TalveRa
 
 							onSucccess();
 						}
-						else if (t.IsFaulted == false)
+						else if (t.Status == TaskStatus.RanToCompletion)
 						{
 							HttpResponseMessage resp = t.Result;
 							Logger.LogError("SendMessageToQueue error: {1} - {0}", resp.StatusCode, resp.ReasonPhrase);
@@ -182,10 +185,13 @@ namespace TalveRa
 						else
 						{
 							Logger.LogError("Send message to Queue task failed");
-							var exc = t.Exception.Flatten();
-							foreach (var ex in exc.InnerExceptions)
+							if (t.Exception != null)
 							{
-								Logger.LogError("Task exception: {0}", ex.ToString());
+								var exc = t.Exception.Flatten();
+								foreach (var ex in exc.InnerExceptions)
+								{
+									Logger.LogError("Task exception: {0}", ex.ToString());
+								}
 							}
 							onFailure();
 						}
