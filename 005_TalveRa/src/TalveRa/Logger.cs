@@ -19,6 +19,7 @@ namespace TalveRa
         static string TempDirPath = "";
         static string Version = "";
         static string OsVersion = "";
+        static readonly object LogLock = new object();
 
         public delegate void SendLogsDelegate(bool success);
 
@@ -93,22 +94,25 @@ namespace TalveRa
 
         public static void Close()
         {
-            if (LogFile != null)
+            lock (LogLock)
             {
-                try
+                if (LogFile != null)
                 {
-                    LogFile.Flush();
-                    LogFile.Close();
-                }
-                catch (Exception e)
-                {
-                    MessageBoxButton buttons = MessageBoxButton.OK;
-                    MessageBoxImage icon = MessageBoxImage.Error;
-                    string message = string.Format("Closing log file failed:\n{0}", e.ToString());
-                    MessageBox.Show(message, "ValroVel", buttons, icon);
-                }
+                    try
+                    {
+                        LogFile.Flush();
+                        LogFile.Close();
+                    }
+                    catch (Exception e)
+                    {
+                        MessageBoxButton buttons = MessageBoxButton.OK;
+                        MessageBoxImage icon = MessageBoxImage.Error;
+                        string message = string.Format("Closing log file failed:\n{0}", e.ToString());
+                        MessageBox.Show(message, "ValroVel", buttons, icon);
+                    }
 
-                LogFile = null;
+                    LogFile = null;
+                }
             }
         }
 
@@ -215,6 +219,10 @@ namespace TalveRa
             try
             {
                 // prepare files to zip
+                if (Directory.Exists(TempDirPath))
+                {
+                    Directory.Delete(TempDirPath, true);
+                }
                 Directory.CreateDirectory(TempDirPath);
 
                 // the open log file can't be copied while it is written
@@ -308,17 +316,20 @@ namespace TalveRa
             {
                 Console.WriteLine(log);
 
-                if (LogFile != null)
+                lock (LogLock)
                 {
-                    TextWriter tw = TextWriter.Synchronized(LogFile);
-                    tw.WriteLine(log);
-
-                    // check file size
-                    long size = LogFile.BaseStream.Length;
-                    if (size > MaxFileSize)
+                    if (LogFile != null)
                     {
-                        // if needed, switch to new log file
-                        NextLogFile();
+                        TextWriter tw = TextWriter.Synchronized(LogFile);
+                        tw.WriteLine(log);
+
+                        // check file size
+                        long size = LogFile.BaseStream.Length;
+                        if (size > MaxFileSize)
+                        {
+                            // if needed, switch to new log file
+                            NextLogFile();
+                        }
                     }
                 }
             }
