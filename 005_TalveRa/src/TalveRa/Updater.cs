@@ -26,6 +26,8 @@ namespace TalveRa
 
         private DispatcherTimer UpdateTimer;
         private DispatcherTimer DownloadTimer;
+        private readonly object TimerLock = new object();
+        private volatile bool Downloading;
         private Updater() { }
         public void Start(Window window)
         {
@@ -151,7 +153,7 @@ namespace TalveRa
                 {
                     Logger.LogError("UpdateApp exception: {0}", e.ToString());
                 }
-            });
+            }).Wait();
             Properties.Settings.Default.UpdateReadyToInstall = false;
             Properties.Settings.Default.Save();
         }
@@ -180,6 +182,7 @@ namespace TalveRa
                 if (exitCode == UPDATE_AVAILABLE)
                 {
                     // check if install is ready
+                    updaterProcess.Dispose();
                     updaterInfo = new ProcessStartInfo();
                     updaterInfo.FileName = this.UpdaterPath();
                     updaterInfo.Arguments = "/justcheck -installready";
@@ -220,12 +223,20 @@ namespace TalveRa
             {
                 Logger.LogError("CheckForUpdates exception: {0}", e.ToString());
             }
+            finally
+            {
+                if (updaterProcess != null)
+                {
+                    updaterProcess.Dispose();
+                }
+            }
             return res;
         }
 
         private void DownloadUpdate()
         {
             this.StartDownloadTimer();
+            Downloading = true;
             Process updaterProcess = null;
             try
             {
@@ -248,11 +259,19 @@ namespace TalveRa
             {
                 Logger.LogError("CheckForUpdates exception: {0}", e.ToString());
             }
+            finally
+            {
+                if (updaterProcess != null)
+                {
+                    updaterProcess.Dispose();
+                }
+                Downloading = false;
+            }
         }
 
         private void StartUpdateTimer()
         {
-            if(UpdateTimer == null)
+            lock (TimerLock) if(UpdateTimer == null)
             {
                 Logger.LogInfo("Update timer started");
                 UpdateTimer = new DispatcherTimer(DispatcherPriority.Background, Application.Current.Dispatcher);
@@ -264,7 +283,7 @@ namespace TalveRa
 
         private void StopUpdateTimer()
         {
-            if(UpdateTimer != null)
+            lock (TimerLock) if(UpdateTimer != null)
             {
                 UpdateTimer.Stop();
                 UpdateTimer = null;
@@ -280,7 +299,7 @@ namespace TalveRa
 
         private void StartDownloadTimer()
         {
-            if (DownloadTimer == null)
+            lock (TimerLock) if (DownloadTimer == null)
             {
                 Logger.LogInfo("Download timer started");
                 DownloadTimer = new DispatcherTimer(DispatcherPriority.Background, Application.Current.Dispatcher);
@@ -292,7 +311,7 @@ namespace TalveRa
 
         private void StopDownloadTimer()
         {
-            if (DownloadTimer != null)
+            lock (TimerLock) if (DownloadTimer != null)
             {
                 DownloadTimer.Stop();
                 DownloadTimer = null;
@@ -321,6 +340,10 @@ namespace TalveRa
                         Properties.Settings.Default.Save();
                     }
                 }
+                else if (res == UpdateStatus.ReadyToDownLoad && !Downloading)
+                {
+                    this.DownloadUpdate();
+                }
             });
         }
 
@@ -342,13 +365,13 @@ namespace TalveRa
                             UpdateWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                         }
                         UpdateWindow.ShowDialog();
+                        res = UpdateWindow.UpdateSchedule;
+                        UpdateWindow = null;
                     }
                     else // if update window already displayed
                     {
                         UpdateWindow.Activate();
                     }
-                    res = UpdateWindow.UpdateSchedule;
-                    UpdateWindow = null;
                 });
             }
             Logger.LogInfo("Update prompt result: {0}", res);
