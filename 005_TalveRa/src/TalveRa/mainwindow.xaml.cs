@@ -479,8 +479,15 @@ namespace TalveRa
                         break;
                 }
 
-                System.IO.Stream iconStream= Application.GetResourceStream(new Uri(icon)).Stream;
-                StatusIcon.Icon = new System.Drawing.Icon(iconStream);
+                var oldIcon = StatusIcon.Icon;
+                using (System.IO.Stream iconStream = Application.GetResourceStream(new Uri(icon)).Stream)
+                {
+                    StatusIcon.Icon = new System.Drawing.Icon(iconStream);
+                }
+                if (oldIcon != null)
+                {
+                    oldIcon.Dispose();
+                }
             }
         }
 
@@ -934,10 +941,10 @@ namespace TalveRa
             {
                 CheckCallbacksRegistered(() => 
                 {
-                    var script = String.Format("{0}.{1}('{2}')", 
+                    var script = String.Format("{0}.{1}({2})", 
                                                   "App.SmartClient.send", 
                                                   "onNotificationClick_string", 
-                                                  afterClick);
+                                                  JsonConvert.SerializeObject(afterClick));
                     MainBrowser.ExecuteScriptAsync(script);
                 }, 
                 () => 
