@@ -41,6 +41,11 @@ namespace TalveRa
 
                         Output.Dispatcher.Invoke((Action)(() => { Output.Inlines.Add(output); }));
                     }
+                    else
+                    {
+                        Logger.LogError("WebConsole.OnExecute exception {0}", t.Exception.ToString());
+                        DisplayMessage(t.Exception.GetBaseException().Message);
+                    }
                 }, TaskScheduler.FromCurrentSynchronizationContext());
             }
             catch(Exception exc)
