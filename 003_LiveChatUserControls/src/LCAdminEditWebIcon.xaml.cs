@@ -141,7 +141,7 @@ namespace LiveChat.UserControls
         /// <returns></returns>
         private string GetFileAbsoluteUrl(string file)
         {
-            string Path = Environment.CommandLine.Substring(1, Environment.CommandLine.IndexOf('\"', 1) - 1);
+            string Path = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
             Path = Path.Substring(0, Path.LastIndexOf("\\"));
             return Path + "\\" + file;
         }

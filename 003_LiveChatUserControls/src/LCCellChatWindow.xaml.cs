@@ -2261,7 +2261,7 @@ namespace LiveChat.UserControls
 
         private string GetFileAbsoluteUrl(string file)
         {
-            string path = System.Environment.CommandLine.Substring(1, System.Environment.CommandLine.IndexOf('"', 1) - 1);
+            string path = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
             path = path.Substring(0, path.LastIndexOf("\\"));
             string filePath = path + "\\" + file;
             return filePath;

@@ -274,8 +274,7 @@ namespace LiveChat.UserControls
 
         private string GetFileAbsoluteUrl(string file)
         {
-            string commandLine = Environment.CommandLine;
-            string result = commandLine.Substring(1, commandLine.IndexOf('"', 1) - 1);
+            string result = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
             result = result.Substring(0, result.LastIndexOf("\\"));
             return result + "\\" + file;
         }

@@ -680,13 +680,13 @@ namespace LiveChat.UserControls
 
         public string GetFileAbsoluteUrl(string file)
         {
-            string commondLine = Environment.CommandLine.Substring(1, Environment.CommandLine.IndexOf('\"', 1) - 1);
+            string commondLine = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
             commondLine = commondLine.Substring(0, commondLine.LastIndexOf(@"\"));
             return commondLine + "\\" + file;
         }
         public string GetExePath()
         {
-            string commondLine = Environment.CommandLine.Substring(1, Environment.CommandLine.IndexOf('\"', 1) - 1);
+            string commondLine = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
             return commondLine;
         }
         private DataRow FindRow(string userId)

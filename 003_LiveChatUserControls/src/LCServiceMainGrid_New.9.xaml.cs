@@ -524,7 +524,7 @@ namespace LiveChat.UserControls
 
         private string GetFileAbsoluteUrl(string file)
         {
-            string commandline = Environment.CommandLine.Substring(1, Environment.CommandLine.IndexOf('"', 1) - 1);
+            string commandline = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
             commandline = commandline.Substring(0, commandline.LastIndexOf("\\"));
             return commandline + "\\" + file;
         }

@@ -629,7 +629,7 @@ namespace LiveChat.Update
 
         public string GetFileAbsoluteUrl(string file)
         {
-            string _path = Environment.CommandLine.Substring(1, Environment.CommandLine.IndexOf('"', 1) - 1); 
+            string _path = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName; 
             
             _path = _path.Substring(0, _path.LastIndexOf("\\"));
             return _path + "\\" + file;

@@ -1342,7 +1342,7 @@ namespace LiveChat.Client
         /// <returns></returns>
         string GetFileAbsoluteUrl(string file)
         {
-            String commandline = Environment.CommandLine.Substring(1, Environment.CommandLine.IndexOf('"', 1) - 1);
+            String commandline = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
             commandline = commandline.Substring(0, commandline.LastIndexOf("\\"));
             return commandline + "\\" + file;
         }
