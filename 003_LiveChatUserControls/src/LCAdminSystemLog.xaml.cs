@@ -518,14 +518,13 @@ namespace LiveChat.UserControls
                 intCount = 0;
 
                 string d = "";
-                for (int i = 0; i < LV_SystemLog.Items.Count; i++)
+                foreach (object selItem in LV_SystemLog.SelectedItems)
                 {
-                    ListViewItem lvItem = GetListViewItem(i, LV_SystemLog);
-                    if (lvItem != null && lvItem.IsSelected)
+                    DataRowView row = selItem as DataRowView;
+                    if (row != null)
                     {
                         intCount = intCount + 1;
 
-                        DataRowView row = lvItem.Content as DataRowView;
                         d += row["LogId"].ToString() + ",";
                     }
                 }

@@ -434,14 +434,12 @@ namespace LiveChat.UserControls
         {
             string ids = "";
             intCount = 0;
-            for (int i = 0; i < this.LV_Users.Items.Count; i++)
+            foreach (object selItem in this.LV_Users.SelectedItems)
             {
-                ListViewItem lvItem = this.GetListViewItem(i, LV_Users);
-                if (lvItem != null)
+                DataRowView tempDR = selItem as DataRowView;
+                if (tempDR != null)
                 {
-                    if (lvItem.IsSelected)
                     {
-                        DataRowView tempDR = lvItem.Content as DataRowView;
                         int result = 0;
                         if ((Int32.TryParse(tempDR["AutoUserId"].ToString(), out result)))
                         {

@@ -431,12 +431,11 @@ namespace LiveChat.UserControls
             {
                 intCount = 0;
                 string selTempId = "";
-                for (int i = 0; i < LV_Groups.Items.Count; i++)
+                foreach (object selItem in LV_Groups.SelectedItems)
                 {
-                    ListViewItem lvi = GetListViewItem(i, LV_Groups);
-                    if (lvi != null && lvi.IsSelected)
+                    DataRowView drv = selItem as DataRowView;
+                    if (drv != null)
                     {
-                        DataRowView drv = lvi.Content as DataRowView;
                         int currentid = 0;
                         if (int.TryParse(drv["GroupId"].ToString(), out currentid))
                         {
