@@ -301,7 +301,7 @@ namespace LiveChat.Client
                 }
                 this.confirmQuitShow = true;
                 this.ShowWindow();
-                if (this.mg.ShowConfirmBox(
+                if (this.mg == null || this.mg.ShowConfirmBox(
                     this,
                     this.mg.GetDynamicString("Window_OnQuit"),
                     this.mg.GetDynamicString("Window_OnQuit"),
@@ -446,6 +446,16 @@ namespace LiveChat.Client
             ThreadStart ts = null;
             try
             {
+                if (this.isBindControls)
+                {
+                    System.Timers.Timer timer = sender as System.Timers.Timer;
+                    if (timer != null)
+                    {
+                        timer.Stop();
+                        timer.Dispose();
+                    }
+                    return;
+                }
                 if (this.contentborder != null && this.isBindControls == false)
                 {
                     if (ts == null)

@@ -886,6 +886,16 @@ namespace LiveChat.Client
         {
             try
             {
+                if (isBindControls)
+                {
+                    System.Timers.Timer timer = sender as System.Timers.Timer;
+                    if (timer != null)
+                    {
+                        timer.Stop();
+                        timer.Dispose();
+                    }
+                    return;
+                }
                 if (contentborder != null)
                 {
                     if (!isBindControls)
@@ -1622,7 +1632,7 @@ namespace LiveChat.Client
                 }
                 confirmQuitShow = true;
                 ShowWindow();
-                if (mg.ShowConfirmBox(this, mg.GetDynamicString("Window_OnQuit"), mg.GetDynamicString("Window_OnQuit"), TaskDialogIcon.QuestionIcon, TaskDialogButton.OKCancel) == TaskDialogResult.OK)
+                if (mg == null || mg.ShowConfirmBox(this, mg.GetDynamicString("Window_OnQuit"), mg.GetDynamicString("Window_OnQuit"), TaskDialogIcon.QuestionIcon, TaskDialogButton.OKCancel) == TaskDialogResult.OK)
                 {
                     isLogout = true;
                     NotifyIcon.Visibility = Visibility.Hidden;
