@@ -557,7 +557,7 @@ namespace LiveChat.UserControls
                                     {
                                         url += "/";
                                     }
-                                    url = url + "GetFile.aspx?FileId=" + filestr[0] + "&FileName=" + filestr[1];
+                                    url = url + "GetFile.aspx?FileId=" + Uri.EscapeDataString(filestr[0]) + "&FileName=" + Uri.EscapeDataString(filestr[1]);
 
                                     this.WriteFileLink(Colors.Gray, string.Format(GetDynamicString("M_SendFileAndLink"), sendtime.ToString(GetDynamicString("Message_SendTime_Format"))), url, url);
 
@@ -769,7 +769,7 @@ namespace LiveChat.UserControls
                     {
                         url += "/";
                     }
-                    url = url + "GetFile.aspx?FileId=" + filestr[0] + "&FileName=" + filestr[1];
+                    url = url + "GetFile.aspx?FileId=" + Uri.EscapeDataString(filestr[0]) + "&FileName=" + Uri.EscapeDataString(filestr[1]);
 
                     this.WriteFileLink(Colors.Gray,  string.Format(GetDynamicString("M_SendFileAndLink"), sendtime.ToString(GetDynamicString("Message_SendTime_Format"))), url, url);
 

@@ -452,7 +452,7 @@ namespace LiveChat.UserControls
                 DateTime dt = DateTime.Parse(myrow["CreateTime"].ToString());
                 this.LB_StartTime.Content = dt.ToString(GetDynamicString("Message_SendTime_Format"));
                 TimeSpan duration = DateTime.Parse(myrow["EndTime"].ToString()) - DateTime.Parse(myrow["CreateTime"].ToString());
-                this.LB_Duration.Content = duration.Hours.ToString("00") + ":" + duration.Minutes.ToString("00") + ":" + duration.Seconds.ToString("00");
+                this.LB_Duration.Content = ((long)duration.TotalHours).ToString("00") + ":" + duration.Minutes.ToString("00") + ":" + duration.Seconds.ToString("00");
             }
         }
 
@@ -465,7 +465,7 @@ namespace LiveChat.UserControls
                 DateTime dt = DateTime.Parse(cache_CurrentChatData["CreateTime"].ToString());
                 this.LB_StartTime.Content = dt.ToString(GetDynamicString("Message_SendTime_Format"));
                 TimeSpan duration = DateTime.Parse(cache_CurrentChatData["EndTime"].ToString()) - DateTime.Parse(cache_CurrentChatData["CreateTime"].ToString());
-                this.LB_Duration.Content = duration.Hours.ToString("00") + ":" + duration.Minutes.ToString("00") + ":" + duration.Seconds.ToString("00");
+                this.LB_Duration.Content = ((long)duration.TotalHours).ToString("00") + ":" + duration.Minutes.ToString("00") + ":" + duration.Seconds.ToString("00");
             }
         }
 
@@ -831,7 +831,7 @@ namespace LiveChat.UserControls
                 webUrl += "/";
             }
 
-            string url = webUrl + @"GetFile.aspx?FileId=" + FileId + "&FileName=" + FileName;
+            string url = webUrl + @"GetFile.aspx?FileId=" + Uri.EscapeDataString(FileId) + "&FileName=" + Uri.EscapeDataString(FileName);
 
             this.WriteFileLink(string.Format(monitorMaingrid.GetDynamicString("M_SendFileAndLink"), sendTime.ToString(GetDynamicString("Message_SendTime_Format"))), url, url);
         }
