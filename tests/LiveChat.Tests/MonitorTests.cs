@@ -30,11 +30,11 @@ namespace LiveChat.Tests
         public void LocationDataFilesNameProvincesCitiesAndCountries()
         {
             string dir = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "005_TalveRa")))
+            while (!Directory.Exists(Path.Combine(dir, "LiveChat.Client")))
             {
                 dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
             }
-            string config = Path.Combine(dir, "005_TalveRa", "src", "LiveChat", "Client", "config");
+            string config = Path.Combine(dir, "LiveChat.Client", "config");
             Dictionary<string, string[]> china, world;
             using (Stream stream = File.OpenRead(Path.Combine(config, "China.dat")))
             {
