@@ -1,8 +1,9 @@
 /*
  * The agent console's constructor, fields and events, and the members that its callers use and
- * the other slices do not hold. The constructor builds the screen (.8 InitializeComponent), joins
- * the menu bar, the chat tool bar and the visitor page to the console, subscribes the
- * UserMessageProcessor handlers and starts the heart beat; logout and quit unsubscribe them.
+ * the other files do not hold. The constructor builds the screen (InitializeComponent, in the
+ * ReconnectAndLayout file), joins the menu bar, the chat tool bar and the visitor page to the
+ * console, subscribes the UserMessageProcessor handlers and starts the heart beat; logout and quit
+ * unsubscribe them.
  * A chat request puts a visitor label in the waiting list; accepting it sends the accept message
  * and opens a chat cell; messages go out through the cell to LCUser.Send.
  */
