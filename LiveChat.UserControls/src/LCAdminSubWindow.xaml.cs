@@ -612,10 +612,7 @@ namespace LiveChat.UserControls
         {
             // The same pack URI is returned for every WindowState, so all window states share one
             // resource dictionary.
-            string resdic = "/LiveChat.UserControls;component/Themes/resFrameStyleLCAdminSubWindow.xaml";
-
-
-            return resdic;
+            return "/LiveChat.UserControls;component/Themes/resFrameStyleLCAdminSubWindow.xaml";
         }
         #endregion
         #endregion

@@ -136,8 +136,7 @@ namespace LiveChat.UserControls
 
         public override string GetResourceDictionaryFileName(WindowState state)
         {
-            string name = @"/LiveChat.UserControls;component/Themes/resFrameStyleLCChatTransferNoifyWindow.xaml";
-            return name;
+            return @"/LiveChat.UserControls;component/Themes/resFrameStyleLCChatTransferNoifyWindow.xaml";
         }
 
         void ts_Elapsed(object sender, System.Timers.ElapsedEventArgs e)

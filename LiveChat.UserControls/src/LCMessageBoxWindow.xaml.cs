@@ -74,9 +74,7 @@ namespace LiveChat.UserControls
         /// </summary>
         public override string GetResourceDictionaryFileName(WindowState state)
         {
-            string name;
-            name = "/LiveChat.UserControls;component/Themes/resFrameStyleLCMessageBoxWindow.xaml";
-            return name;
+            return "/LiveChat.UserControls;component/Themes/resFrameStyleLCMessageBoxWindow.xaml";
         }
 
         private void ts_Elapsed(object sender, ElapsedEventArgs e)

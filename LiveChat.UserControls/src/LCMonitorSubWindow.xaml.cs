@@ -95,8 +95,7 @@ namespace LiveChat.UserControls
 
         public override string GetResourceDictionaryFileName(WindowState state)
         {
-            string gen_username = "/LiveChat.UserControls;component/Themes/resFrameStyleLCMonitorSubWindow.xaml";
-            return gen_username;
+            return "/LiveChat.UserControls;component/Themes/resFrameStyleLCMonitorSubWindow.xaml";
         }
         private void UpdateFrameLayout()
         {

@@ -164,9 +164,7 @@ namespace LiveChat.UserControls
         public override string GetResourceDictionaryFileName(WindowState state)
         {
             // The same style dictionary is returned for every window state.
-            string fileName = "/LiveChat.UserControls;component/Themes/resFrameStyleLCServiceChildWindow.xaml";
-
-            return fileName;
+            return "/LiveChat.UserControls;component/Themes/resFrameStyleLCServiceChildWindow.xaml";
         }
         #endregion Override Method
         public void RefreshBinding(Guid messageid)

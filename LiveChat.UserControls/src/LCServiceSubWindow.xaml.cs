@@ -163,8 +163,7 @@ namespace LiveChat.UserControls
         /// </summary>
         public override string GetResourceDictionaryFileName(WindowState state)
         {
-            string fileName = "/LiveChat.UserControls;component/Themes/resFrameStyleLCServiceSubWindow.xaml";            
-            return fileName;
+            return "/LiveChat.UserControls;component/Themes/resFrameStyleLCServiceSubWindow.xaml";
         }
 
         /// <summary>
