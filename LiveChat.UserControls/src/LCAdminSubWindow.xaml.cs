@@ -321,16 +321,16 @@ namespace LiveChat.UserControls
                     aokd1.Init(editDataId);
                     break;
                 case OperationType.AdminDeleteSysemLog:
-                    LCAdminDeteleSystemLog aokd3 = contentborder.Child as LCAdminDeteleSystemLog;
+                    LCAdminDeteleSystemLog deleteSystemLog = contentborder.Child as LCAdminDeteleSystemLog;
                     if (subwintitletext != null)
                     {
                         subwintitletext.Text = AdminMainGrid.GetDynamicString("A_DeleteSysLogTab");
                     }
-                    aokd3.ParentWindow = this;
-                    aokd3.adminMainGrid = this.AdminMainGrid;
-                    aokd3.adminSystemLog = this.adminSystemLog;
-                    aokd3.isSearch = IsSearch;
-                    aokd3.Init();
+                    deleteSystemLog.ParentWindow = this;
+                    deleteSystemLog.adminMainGrid = this.AdminMainGrid;
+                    deleteSystemLog.adminSystemLog = this.adminSystemLog;
+                    deleteSystemLog.isSearch = IsSearch;
+                    deleteSystemLog.Init();
                     break;
                 case OperationType.LCAdminInviteOtherSetting:
                     LCAdminInviteOtherSetting licios = contentborder.Child as LCAdminInviteOtherSetting;

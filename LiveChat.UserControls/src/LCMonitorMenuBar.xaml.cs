@@ -93,8 +93,8 @@ namespace LiveChat.UserControls
 
             Menu_Status.MenuBorder.SetValue(Grid.RowSpanProperty, 8);
 
-            string path = @"/LiveChat.UserControls;component/Images/Status.Logout.png";
-            this.item_Logout = new LCMenuItem("Logout", GetDynamicString("S_Mi_ServiceStatusLogout"), false , Menu_Status, path);
+            string MenuLogoutIconUrl = @"/LiveChat.UserControls;component/Images/Status.Logout.png";
+            this.item_Logout = new LCMenuItem("Logout", GetDynamicString("S_Mi_ServiceStatusLogout"), false , Menu_Status, MenuLogoutIconUrl);
             this.item_Logout.MenuIcon.Height = 16;
             this.item_Logout.MenuIcon.Width = 16;
             this.item_Logout.IconBorder.Margin = new Thickness(1, 1, 1, 1);
@@ -103,8 +103,8 @@ namespace LiveChat.UserControls
             this.item_Logout.SetValue(Grid.RowProperty, 0);
             this.MenuItemList.Add(this.item_Logout);
 
-            string path2 = "/LiveChat.UserControls;component/Images/Status_Exit.png";
-            this.item_exit = new LCMenuItem("exit", GetDynamicString("S_Mi_ServiceStatusExit"), false, Menu_Status, path2);
+            string MenuExitIconUrl = "/LiveChat.UserControls;component/Images/Status_Exit.png";
+            this.item_exit = new LCMenuItem("exit", GetDynamicString("S_Mi_ServiceStatusExit"), false, Menu_Status, MenuExitIconUrl);
             this.item_exit.MenuIcon.Height = 16;
             this.item_exit.MenuIcon.Width = 16;
             this.item_exit.IconBorder.Margin = new Thickness(1, 1, 1, 1);

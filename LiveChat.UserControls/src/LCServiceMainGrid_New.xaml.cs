@@ -730,8 +730,8 @@ namespace LiveChat.UserControls
             {
                 while (HiddenCellWindowsList.Count > 0 && cellwindowscount < maxcellwindowscount)
                 {
-                    LCCellChatWinDow hiddenCSunMarkellwin = HiddenCellWindowsList[0];
-                    LCDragbleLabel currentlabel = DragableLabelDict[hiddenCSunMarkellwin.winid];
+                    LCCellChatWinDow hiddencellwin = HiddenCellWindowsList[0];
+                    LCDragbleLabel currentlabel = DragableLabelDict[hiddencellwin.winid];
                     currentlabel.ShowChatCell();
                 }
             }

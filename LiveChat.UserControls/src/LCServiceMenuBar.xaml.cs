@@ -348,8 +348,8 @@ namespace LiveChat.UserControls
             item_invisible_statusbutton.SetValue(Grid.RowProperty, 4);
             MenuItemList.Add(item_invisible_statusbutton);
 
-            string IconUrl5 = "/LiveChat.UserControls;component/Images/Status.Logout.png";
-            item_Logout = new LCMenuItem("Logout", GetDynamicString("S_Mi_ServiceStatusLogout"), false, StatusButtonMenu, IconUrl5);
+            string MenuLogoutIconUrl = "/LiveChat.UserControls;component/Images/Status.Logout.png";
+            item_Logout = new LCMenuItem("Logout", GetDynamicString("S_Mi_ServiceStatusLogout"), false, StatusButtonMenu, MenuLogoutIconUrl);
             item_Logout.MenuIcon.Height = 16;
             item_Logout.MenuIcon.Width = 16;
             item_Logout.IconBorder.Margin = new Thickness(1, 1, 1, 1);
@@ -358,8 +358,8 @@ namespace LiveChat.UserControls
             item_Logout.SetValue(Grid.RowProperty, 5);
             MenuItemList.Add(item_Logout);
 
-            string IconUrl6 = "/LiveChat.UserControls;component/Images/Status_Exit.png";
-            item_exit = new LCMenuItem("exit", GetDynamicString("S_Mi_ServiceStatusExit"), false, StatusButtonMenu, IconUrl6);
+            string MenuExitIconUrl = "/LiveChat.UserControls;component/Images/Status_Exit.png";
+            item_exit = new LCMenuItem("exit", GetDynamicString("S_Mi_ServiceStatusExit"), false, StatusButtonMenu, MenuExitIconUrl);
             item_exit.MenuIcon.Height = 16;
             item_exit.MenuIcon.Width = 16;
             item_exit.IconBorder.Margin = new Thickness(1, 1, 1, 1);
@@ -638,8 +638,8 @@ namespace LiveChat.UserControls
             MenuItemList.Add(item_invisible);
 
 
-            string IconUrl5 = "/LiveChat.UserControls;component/Images/Status.Logout.png";
-            LCMenuItem item_Logout = new LCMenuItem("Logout", GetDynamicString("S_Mi_ServiceStatusLogout"), false, Menu_Status, IconUrl5);
+            string MenuLogoutIconUrl = "/LiveChat.UserControls;component/Images/Status.Logout.png";
+            LCMenuItem item_Logout = new LCMenuItem("Logout", GetDynamicString("S_Mi_ServiceStatusLogout"), false, Menu_Status, MenuLogoutIconUrl);
             item_Logout.MenuIcon.Height = 16;
             item_Logout.MenuIcon.Width = 16;
             item_Logout.IconBorder.Margin = new Thickness(1, 1, 1, 1);
@@ -648,8 +648,8 @@ namespace LiveChat.UserControls
             item_Logout.SetValue(Grid.RowProperty, 5);
             MenuItemList.Add(item_Logout);
 
-            string IconUrl6 = "/LiveChat.UserControls;component/Images/Status_Exit.png";
-            LCMenuItem item_exit = new LCMenuItem("exit", GetDynamicString("S_Mi_ServiceStatusExit"), false, Menu_Status, IconUrl6);
+            string MenuExitIconUrl = "/LiveChat.UserControls;component/Images/Status_Exit.png";
+            LCMenuItem item_exit = new LCMenuItem("exit", GetDynamicString("S_Mi_ServiceStatusExit"), false, Menu_Status, MenuExitIconUrl);
             item_exit.MenuIcon.Height = 16;
             item_exit.MenuIcon.Width = 16;
             item_exit.IconBorder.Margin = new Thickness(1, 1, 1, 1);
