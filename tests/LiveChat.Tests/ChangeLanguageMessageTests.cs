@@ -4,7 +4,7 @@ using Xunit;
 
 namespace LiveChat.Tests
 {
-    public class ClientMendsTests
+    public class ChangeLanguageMessageTests
     {
         [Fact]
         public void ChangeLanguageCarriesCompanyUserAndLanguageAsTheServerReadsThem()
