@@ -115,7 +115,7 @@ namespace LiveChat.UserControls
                     }
                 }
 
-                if (!int.TryParse(Tb_MarginLeft.Text.ToString(), out MarginLeft))
+                if (!int.TryParse(Tb_MarginLeft.Text, out MarginLeft))
                 {
                     AdminMainGrid.ShowAlertBox(GetDynamicString("Error_NeedIntWithZero"), GetDynamicString("Error_NeedIntWithZero_Desc"), AlertType.ErrorBox);
                     Tb_MarginLeft.Focus();
@@ -136,7 +136,7 @@ namespace LiveChat.UserControls
                         return false;
                     }
                 }
-                if (!int.TryParse(Tb_ImageWidth.Text.ToString(), out ImageWidth))
+                if (!int.TryParse(Tb_ImageWidth.Text, out ImageWidth))
                 {
                     AdminMainGrid.ShowAlertBox(GetDynamicString("Error_NeedIntWithZero"), GetDynamicString("Error_NeedIntWithZeroDesc"), AlertType.ErrorBox);
                     Tb_ImageWidth.Focus();
@@ -157,7 +157,7 @@ namespace LiveChat.UserControls
                         return false;
                     }
                 }
-                if (!int.TryParse(Tb_Imageheight.Text.ToString(), out Imageheight))
+                if (!int.TryParse(Tb_Imageheight.Text, out Imageheight))
                 {
                     AdminMainGrid.ShowAlertBox(GetDynamicString("Error_NeedIntWithZero"), GetDynamicString("Error_NeedIntWithZeroDesc"), AlertType.ErrorBox);
                     Tb_Imageheight.Focus();

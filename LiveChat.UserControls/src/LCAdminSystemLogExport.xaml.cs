@@ -686,17 +686,16 @@ namespace LiveChat.UserControls
 
                 long totalDownloadedByte = 0;
                 byte[] by = new byte[1024];
-                int osize = st.Read(by, 0, (int)by.Length);
+                int osize = st.Read(by, 0, by.Length);
 
                 while (osize > 0)
                 {
                     totalDownloadedByte = osize + totalDownloadedByte;
-                    double num=(double)totalDownloadedByte / (double)totalBytes;
                     ShowDownloadPrompt(AdminMainGrid.GetDynamicString("A_ExportLog_Ex16") + (totalBytes > 0 ? ((double)totalDownloadedByte / (double)totalBytes).ToString("0%") : ""));
                 
                     WpfApplication.DoEvents(); //禁用卡死
                     so.Write(by, 0, osize);
-                    osize = st.Read(by, 0, (int)by.Length);
+                    osize = st.Read(by, 0, by.Length);
                 }
                 so.Close();
                 st.Close();

@@ -411,7 +411,7 @@ namespace LiveChat.Update
 
             long totalDownloadedByte = 0;
             byte[] by = new byte[1024];
-            int osize = st.Read(by, 0, (int)by.Length);
+            int osize = st.Read(by, 0, by.Length);
             while (osize > 0)
             {
                 totalDownloadedByte = osize + totalDownloadedByte;
@@ -419,7 +419,7 @@ namespace LiveChat.Update
 
 
                 so.Write(by, 0, osize);
-                osize = st.Read(by, 0, (int)by.Length);
+                osize = st.Read(by, 0, by.Length);
 
 
                 int percent = totalBytes > 0 ? (int)(Math.Round(((double)totalDownloadedByte / (double)totalBytes), 2) * 100) : (osize > 0 ? 0 : 100);
