@@ -11,7 +11,7 @@ namespace LiveChat.CustomControls
     /// </summary>
     public static class LCUserLanguage
     {
-        public static int ClientLanguage = 2;
+        public static int ClientLanguage = ClientLanguageType.English;
         static readonly string[] cultureNames = { "zh-CN", "zh-TW", "EN" };
         static ResourceDictionary[] dictionaries;
 
@@ -104,12 +104,12 @@ namespace LiveChat.CustomControls
             {
                 case "zh-cn":
                 case "zh-chs":
-                    return 0;
+                    return ClientLanguageType.Simplified_Chinese;
                 case "zh-tw":
                 case "zh-cht":
-                    return 1;
+                    return ClientLanguageType.Traditional_Chinese;
                 default:
-                    return 2;
+                    return ClientLanguageType.English;
             }
         }
 

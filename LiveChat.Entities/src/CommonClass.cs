@@ -262,7 +262,7 @@ namespace LiveChat.Entities
             }
             else
             {
-                if (langtype == 0)// 通用字符串，仅给简体中转繁体转换方法调用，应该返回原始字符串。否则繁体会默认转成英文，转换后的文本变为英文，不正确
+                if (langtype == MessageClass.LanguageTypeForZH_CN)// 通用字符串，仅给简体中转繁体转换方法调用，应该返回原始字符串。否则繁体会默认转成英文，转换后的文本变为英文，不正确
                 {
                     return str;
                 }

@@ -342,9 +342,9 @@ namespace LiveChat.Entities
             {
                 LiveChat.Entities.UserErrorLog.Log(ex,"TcpCli RecvData() SocketException");
 
-                // 10054 is the Winsock connection-reset code. The session is marked as an
-                // exception exit and DisConnectedServer is raised.
-                if (10054 == ex.ErrorCode)
+                // A connection reset marks the session as an exception exit and raises
+                // DisConnectedServer.
+                if ((int)SocketError.ConnectionReset == ex.ErrorCode)
                 {
                     _session.TypeOfExit = Session.ExitType.ExceptionExit;
                     if (DisConnectedServer != null)

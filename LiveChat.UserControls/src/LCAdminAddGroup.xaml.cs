@@ -654,7 +654,7 @@ namespace LiveChat.UserControls
                 int num = 0;
                 if (regex.IsMatch(Tb_Port.Text.Trim()) && int.TryParse(Tb_Port.Text.Trim(), out num))
                 {
-                    if (num < 1 || num > 65535)
+                    if (num < 1 || num > System.Net.IPEndPoint.MaxPort)
                     {
                         AdminMainGrid.ShowAlertBox(ParentWindow, AdminMainGrid.GetDynamicString("A_RangePortErr"), AdminMainGrid.GetDynamicString("A_RangePortSet"),
                             AlertType.Shield);

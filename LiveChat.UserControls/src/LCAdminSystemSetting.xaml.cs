@@ -121,11 +121,11 @@ namespace LiveChat.UserControls
             if (VisitorSetting != null && VisitorSetting.SettingChanged)
             {
                 int VisitorInfomation = 0;
-                VisitorInfomation += (VisitorSetting.Chk_VisitorName.IsChecked.Value ? 1 : 0);
-                VisitorInfomation += (VisitorSetting.Chk_VisitorEmail.IsChecked.Value ? 2 : 0);
-                VisitorInfomation += (VisitorSetting.Chk_Telephone.IsChecked.Value ? 4 : 0);
-                VisitorInfomation += (VisitorSetting.Chk_CompanyName.IsChecked.Value ? 8 : 0);
-                VisitorInfomation += (VisitorSetting.Chk_QQ.IsChecked.Value ? 16 : 0);
+                VisitorInfomation += (VisitorSetting.Chk_VisitorName.IsChecked.Value ? (int)EnumVisitorInfomation.VisitorName : 0);
+                VisitorInfomation += (VisitorSetting.Chk_VisitorEmail.IsChecked.Value ? (int)EnumVisitorInfomation.VisitorEmail : 0);
+                VisitorInfomation += (VisitorSetting.Chk_Telephone.IsChecked.Value ? (int)EnumVisitorInfomation.VisitorTelephone : 0);
+                VisitorInfomation += (VisitorSetting.Chk_CompanyName.IsChecked.Value ? (int)EnumVisitorInfomation.VisitorCopany : 0);
+                VisitorInfomation += (VisitorSetting.Chk_QQ.IsChecked.Value ? (int)EnumVisitorInfomation.VisitorQQ : 0);
                 tempSetting.VisitorInfomation = VisitorInfomation;
 
                 string temRequiredOMExp = "0";

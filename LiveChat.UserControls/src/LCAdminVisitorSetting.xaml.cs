@@ -103,11 +103,11 @@ namespace LiveChat.UserControls
                 // A null value counts as 0. Example: 5 = 1|4 checks name and telephone and
                 // unchecks the other three.
                 int info = LCUser.Setting.VisitorInfomation ?? 0;
-                Chk_VisitorName.IsChecked = (info & 1) != 0;
-                Chk_VisitorEmail.IsChecked = (info & 2) != 0;
-                Chk_Telephone.IsChecked = (info & 4) != 0;
-                Chk_CompanyName.IsChecked = (info & 8) != 0;
-                Chk_QQ.IsChecked = (info & 16) != 0;
+                Chk_VisitorName.IsChecked = (info & (int)CustomControls.EnumVisitorInfomation.VisitorName) != 0;
+                Chk_VisitorEmail.IsChecked = (info & (int)CustomControls.EnumVisitorInfomation.VisitorEmail) != 0;
+                Chk_Telephone.IsChecked = (info & (int)CustomControls.EnumVisitorInfomation.VisitorTelephone) != 0;
+                Chk_CompanyName.IsChecked = (info & (int)CustomControls.EnumVisitorInfomation.VisitorCopany) != 0;
+                Chk_QQ.IsChecked = (info & (int)CustomControls.EnumVisitorInfomation.VisitorQQ) != 0;
             }
 
 

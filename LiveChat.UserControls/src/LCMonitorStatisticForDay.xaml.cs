@@ -76,7 +76,7 @@ namespace LiveChat.UserControls
             doubleKeyFrame.KeyFrames.Add(doubleKeyFrame4);
             doubleKeyFrame.Duration = TimeSpan.FromSeconds(adminSec);
 
-            doubleKeyFrame1.KeyTime = KeyTime.FromTimeSpan(TimeSpan.FromSeconds(0));
+            doubleKeyFrame1.KeyTime = KeyTime.FromTimeSpan(TimeSpan.Zero);
             doubleKeyFrame1.Value = 1;
               
             doubleKeyFrame2.KeyTime = KeyTime.FromTimeSpan(TimeSpan.FromSeconds(0.5));

@@ -68,7 +68,7 @@ namespace LiveChat.UserControls
 			da.KeyFrames.Add(DKF_2);
 			da.KeyFrames.Add(DKF_3);
 			da.Duration = TimeSpan.FromSeconds(this.adminSec);
-			DKF_0.KeyTime = KeyTime.FromTimeSpan(TimeSpan.FromSeconds(0));
+			DKF_0.KeyTime = KeyTime.FromTimeSpan(TimeSpan.Zero);
 			DKF_0.Value = 1;
 			DKF_1.KeyTime = KeyTime.FromTimeSpan(TimeSpan.FromSeconds(0.5));
 

@@ -86,7 +86,7 @@ namespace LiveChat.UserControls
             dak.KeyFrames.Add(skf3);
 
             dak.Duration = TimeSpan.FromSeconds(adminSec);
-            skf.KeyTime = System.Windows.Media.Animation.KeyTime.FromTimeSpan(TimeSpan.FromSeconds(0));
+            skf.KeyTime = System.Windows.Media.Animation.KeyTime.FromTimeSpan(TimeSpan.Zero);
             skf.Value = 1;
             skf1.KeyTime = System.Windows.Media.Animation.KeyTime.FromTimeSpan(TimeSpan.FromSeconds(0.5));
             skf1.Value = value1;

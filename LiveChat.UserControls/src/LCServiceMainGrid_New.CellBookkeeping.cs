@@ -626,7 +626,7 @@ namespace LiveChat.UserControls
             FileEntity fen = new FileEntity();
             fen.FileSize = file.Length;
             fen.FileName = file.Name;
-            if ( e.MyId == 1 ) {
+            if ( e.MyId == (int)VELTARIX.WPF.ScreenCropping.EnumDefaultFileNameToUpload.ScreenCatch ) {
                 fen.FileId = e.MyGuid;
             } else {
                 Guid fileid = Guid.NewGuid();
@@ -648,7 +648,7 @@ namespace LiveChat.UserControls
                 TestPicWH( e.MyMessage, filecontent, out width, out height );
 
                 if ( cell != null ) {
-                    if ( e.MyId == 1 ) {
+                    if ( e.MyId == (int)VELTARIX.WPF.ScreenCropping.EnumDefaultFileNameToUpload.ScreenCatch ) {
                         cell.SendFile1( fen.FileId, fen.FileName, e.MyMessage, width, height );
                     } else {
                         cell.SendFile( fen.FileId, fen.FileName, e.MyMessage, width, height );

@@ -55,7 +55,7 @@ namespace LiveChat.UserControls
                 FileName = fileinfo.Name
             };
 
-            if (e.MyId == 1)
+            if (e.MyId == (int)VELTARIX.WPF.ScreenCropping.EnumDefaultFileNameToUpload.ScreenCatch)
             {
                 file.FileId = e.MyGuid;
             }
@@ -88,7 +88,7 @@ namespace LiveChat.UserControls
                 {
                     foreach (LCCellChatWinDow item in CurrentCellWindowList)
                     {
-                        if (e.MyId == 1)
+                        if (e.MyId == (int)VELTARIX.WPF.ScreenCropping.EnumDefaultFileNameToUpload.ScreenCatch)
                         {
                             item.SendFile1(file.FileId, file.FileName, e.MyMessage, widht, height);
                             return;
@@ -101,7 +101,7 @@ namespace LiveChat.UserControls
                 }
                 else if (CurrentCellWindow != null)
                 {
-                    if (e.MyId == 1)
+                    if (e.MyId == (int)VELTARIX.WPF.ScreenCropping.EnumDefaultFileNameToUpload.ScreenCatch)
                     {
                         CurrentCellWindow.SendFile1(file.FileId, file.FileName, e.MyMessage, widht, height);
                     }

@@ -122,7 +122,7 @@ namespace LiveChat.Server
                 if (visitor.Chat != null && visitor.Chat.Accepted)
                 {
                     // VisitorData sets the visitor back to browsing.
-                    server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(co, visitor.Id, 6, visitor.Chat.AgentId, false, "", ""));
+                    server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(co, visitor.Id, VisitorStatus.Chating, visitor.Chat.AgentId, false, "", ""));
                 }
             }
         }
@@ -273,7 +273,7 @@ namespace LiveChat.Server
                     server.SendToType(co, UserType.MonitorUser, message);
                     End(chat);
                 }
-                server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(co, visitor.Id, 7, 0, false, "", ""));
+                server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(co, visitor.Id, VisitorStatus.Offline, 0, false, "", ""));
                 visitors.Remove(name);
                 recorder.Left(visitor);
             }
@@ -325,7 +325,7 @@ namespace LiveChat.Server
                     if (user.UserType == UserType.ServiceUser && chat.CompanyId == user.CompanyId && chat.AgentId == user.AutoUserId)
                     {
                         server.SendToType(chat.CompanyId, UserType.MonitorUser, MessageClass.GetServiceEndChatMessage(chat.Id, chat.CompanyId, chat.Visitor.Id, chat.AgentId));
-                        server.SendToType(chat.CompanyId, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(chat.CompanyId, chat.Visitor.Id, 1, 0, false, "", ""));
+                        server.SendToType(chat.CompanyId, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(chat.CompanyId, chat.Visitor.Id, VisitorStatus.ViewPage, 0, false, "", ""));
                         Console.WriteLine("to {0}: agent {1} has left the chat", chat.Visitor.Name, user.UserId);
                         End(chat);
                     }
@@ -350,7 +350,7 @@ namespace LiveChat.Server
                 chat.Accepted = true;
                 chat.Start = DateTime.Now;
                 server.SendToType(co, UserType.MonitorUser, MessageClass.Monitor_ServiceStartChatMessage(co, agentId, chat.Id, ""));
-                server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(co, visitorId, 6, agentId, false, "", ""));
+                server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(co, visitorId, VisitorStatus.Chating, agentId, false, "", ""));
                 recorder.Started(chat);
                 Console.WriteLine("to {0}: agent {1} accepted chat {2}", visitor.Name, agentId, chat.ChatId);
             }
@@ -388,7 +388,7 @@ namespace LiveChat.Server
                     return;
                 }
                 server.SendToType(co, UserType.MonitorUser, MessageClass.GetServiceEndChatMessage(chatSessionId, co, visitorId, agentId));
-                server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(co, visitorId, 1, 0, false, "", ""));
+                server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(co, visitorId, VisitorStatus.ViewPage, 0, false, "", ""));
                 Console.WriteLine("to {0}: the agent ended the chat", chat.Visitor.Name);
                 End(chat);
             }
@@ -414,7 +414,7 @@ namespace LiveChat.Server
                     server.SendTo(co, chat != null ? chat.AgentId : senderId, message);
                 }
                 server.SendToType(co, UserType.MonitorUser, message);
-                server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(co, visitorId, 8, 0, false, "", ""));
+                server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(co, visitorId, VisitorStatus.BlackList, 0, false, "", ""));
                 visitor.Blacklisted = true;
                 if (chat != null)
                 {
@@ -559,7 +559,7 @@ namespace LiveChat.Server
                 string message = MessageClass.GetOperationLogMessage_BreakChat(co, UserType.MonitorUser, LogonName(co, monitorId), monitorId, chat.Visitor.Id, chatSessionId, false);
                 server.SendTo(co, chat.AgentId, message);
                 server.SendToType(co, UserType.MonitorUser, message);
-                server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(co, chat.Visitor.Id, 1, 0, false, "", ""));
+                server.SendToType(co, UserType.ServiceUser, MessageClass.GetVisitorStatusChangeMessage(co, chat.Visitor.Id, VisitorStatus.ViewPage, 0, false, "", ""));
                 Console.WriteLine("to {0}: a supervisor ended the chat", chat.Visitor.Name);
                 End(chat);
             }

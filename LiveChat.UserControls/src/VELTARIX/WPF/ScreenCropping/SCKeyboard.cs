@@ -124,7 +124,7 @@ namespace VELTARIX.WPF.ScreenCropping
 			}
 			i.union.keyboardInput.flags = f;
 			i.union.keyboardInput.count = 0;
-			i.union.keyboardInput.dwExtraInfo = new IntPtr(0);
+			i.union.keyboardInput.dwExtraInfo = IntPtr.Zero;
 			if (SendInput(1, ref i, Marshal.SizeOf(i)) == 0)
 			{
 				throw new Win32Exception(Marshal.GetLastWin32Error());
