@@ -143,7 +143,7 @@ namespace TalveRa
 
             if (MainBrowser != null)
             {
-                MainBrowser.RegisterJsObject("SmartClientExternal", new MainBrowserJSObject(this), true);
+                MainBrowser.RegisterJsObject(Constants.WebScriptObjectName, new MainBrowserJSObject(this), true);
 
                 MainBrowser.RequestHandler = new RequestHandler() { SmartClient = this, HomeURL = HomeURL };
                 MainBrowser.JsDialogHandler = new JSDialogHandler() ;
@@ -1321,8 +1321,8 @@ namespace TalveRa
 
         private string FormatRegisterCallbackScript(string callback, string parameters)
         {
-            return String.Format("window.App.SmartClient.receive.{1}(function({2}) {{ window.{0}.{1}({2});}})",
-                                       "SmartClientExternal",
+            return String.Format(Constants.RegisterCallbackFormat,
+                                       Constants.WebScriptObjectName,
                                        callback,
                                        parameters);
         }
