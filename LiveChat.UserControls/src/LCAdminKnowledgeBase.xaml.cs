@@ -221,13 +221,11 @@ namespace LiveChat.UserControls
                     DataRowView drv = selItem as DataRowView;
                     if (drv == null)
                         continue;
+                    int myid = 0;
+                    if (int.TryParse(drv["KId"].ToString(), out myid))
                     {
-                        int myid = 0;
-                        if (int.TryParse(drv["KId"].ToString(), out myid))
-                        {
-                            intCount++;
-                            selectedRowsIds += myid.ToString() + "|";
-                        }
+                        intCount++;
+                        selectedRowsIds += myid.ToString() + "|";
                     }
                 }
                 return selectedRowsIds.TrimEnd('|');

@@ -439,13 +439,11 @@ namespace LiveChat.UserControls
                 DataRowView tempDR = selItem as DataRowView;
                 if (tempDR != null)
                 {
+                    int result = 0;
+                    if ((Int32.TryParse(tempDR["AutoUserId"].ToString(), out result)))
                     {
-                        int result = 0;
-                        if ((Int32.TryParse(tempDR["AutoUserId"].ToString(), out result)))
-                        {
-                            intCount++;
-                            ids += result + "|";
-                        }
+                        intCount++;
+                        ids += result + "|";
                     }
                 }
             }
