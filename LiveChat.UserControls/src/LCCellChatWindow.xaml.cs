@@ -2028,7 +2028,13 @@ namespace LiveChat.UserControls
                 }
                 else
                 {
-                    DataRow[] selectrows = LCUser.ServiceKnowledgeDataSet.Tables["item"].Select(strMessage.Replace("/", "'"), "IsPrivate asc,Title asc");
+                    //访客送回的是“更多”链接里的条件：只取其中的关键词，按第一页的条件重新组成
+                    string temp = "";
+                    foreach (Match keyMatch in Regex.Matches(strMessage, "KeyWord like /%(.*?)%/", RegexOptions.IgnoreCase))
+                    {
+                        temp += (temp == "" ? "" : " OR ") + "(KeyWord like '%" + keyMatch.Groups[1].Value.Replace("'", "''") + "%')";
+                    }
+                    DataRow[] selectrows = temp == "" ? null : LCUser.ServiceKnowledgeDataSet.Tables["item"].Select("IsPrivate='false' and (" + temp + ")", "IsPrivate asc,Title asc");
                     //如果结果集超过1行，则列出来，供用户选择
                     if (selectrows != null && selectrows.Length > 1)
                     {
