@@ -85,6 +85,8 @@ namespace LiveChat.Tests
                         log.AppendLine(line);
                         if (data) { if (line == ".") { data = false; writer.WriteLine("250 queued"); } continue; }
                         if (line.StartsWith("DATA")) { data = true; writer.WriteLine("354 go on"); }
+                        else if (line.StartsWith("EHLO")) writer.WriteLine("250-test\r\n250 AUTH LOGIN");
+                        else if (line.StartsWith("AUTH")) { writer.WriteLine("334 VXNlcm5hbWU6"); reader.ReadLine(); writer.WriteLine("334 UGFzc3dvcmQ6"); reader.ReadLine(); writer.WriteLine("235 ok"); }
                         else if (line.StartsWith("QUIT")) { writer.WriteLine("221 bye"); break; }
                         else writer.WriteLine("250 ok");
                     }
@@ -97,6 +99,7 @@ namespace LiveChat.Tests
             listener.Stop();
             Assert.Contains("RCPT TO:<b@x.test>", log2);
             Assert.Contains("Subject: Hello", log2);
+            Assert.DoesNotContain("AUTH", log2);
         }
     }
 }

@@ -62,7 +62,6 @@ namespace LiveChat.ToolKit
             SmtpClient client = new SmtpClient(mailServer);
             client.Port = mailPort;
             client.UseDefaultCredentials = false;
-            client.Credentials = new NetworkCredential(mail.UserName, mail.UserPassword);
             client.DeliveryMethod = SmtpDeliveryMethod.Network;
             if (mail.To != null)
             {
@@ -83,9 +82,11 @@ namespace LiveChat.ToolKit
                             }
                         }
 
+                        //用户名和密码只在SSL连接上发送
                         if (!TrySendMail(client, message))
                         {
                             client.EnableSsl = true;
+                            client.Credentials = new NetworkCredential(mail.UserName, mail.UserPassword);
                             TrySendMail(client, message);
                         }
                     }
