@@ -20,7 +20,7 @@ namespace LiveChat.Entities
                 Guid sessionId = new Guid(parameters[3]);
                 string curWinUtcDateTime =parameters[4];
 
-                UserMessageProcessor.ExecuteStartChat(this, new ChatSessionEventArgs(sessionId, autoUserId, Guid.Empty, ChatStatus.Ended, curWinUtcDateTime));
+                UserMessageProcessor.ExecuteStartChat(this, new ChatSessionEventArgs(sessionId, autoUserId, Guid.Empty, ChatStatus.Chating, curWinUtcDateTime));
             }
             else
             {

@@ -199,6 +199,7 @@ namespace LiveChat.Tests
             peer.Send(MessageClass.GetAcceptRequestMessage(Company, 1, new Guid(request[3])));
             ChatSessionEventArgs start = Wait(starts);
             Assert.Equal(1, start.AutoUserId);
+            Assert.Equal(ChatStatus.Chating, start.ChatStatus);
             Guid chat = start.ChatSessionId;
             LCUser.Send(MessageClass.GetStartMonitorMessage(Company, 1, chat, LCUser.AutoUserId));
             Thread.Sleep(500);
