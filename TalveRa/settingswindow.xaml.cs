@@ -56,9 +56,13 @@ namespace TalveRa
         private void OnOK(object sender, RoutedEventArgs e)
         {
             bool startAtLogin = StartAtLoginCheckBox.IsChecked.Value;
-            // Convert.ToUInt32 throws on text outside uint range or not a whole number, such as
-            // "abc" or "-1", so nothing below runs and no setting is saved.
-            uint minutesToIdle = Convert.ToUInt32(MinutesToIdleTextBox.Text);
+            // Text outside uint range or not a whole number, such as "abc" or "-1", keeps the
+            // window open, and no setting is saved.
+            uint minutesToIdle;
+            if (!UInt32.TryParse(MinutesToIdleTextBox.Text, out minutesToIdle))
+            {
+                return;
+            }
             bool enableGPU = EnableGPUCheckBox.IsChecked.Value;
             bool enableIME = EnableIMESupportCheckBox.IsChecked.Value;
             bool disableWebsockets = DisableWebsocketsCheckBox.IsChecked.Value;
