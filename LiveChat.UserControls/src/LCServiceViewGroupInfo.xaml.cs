@@ -25,7 +25,8 @@ namespace LiveChat.UserControls
             InitializeComponent();
             ParentWindow = parentwindow;
             this.MaingGrid = maingrid;
-
+            GroupNames = textcontent.Split(new string[] {"|groupnameflag|" }, StringSplitOptions.None);
+            ShowGroups();
         }
         public LCServiceViewGroupInfo(LCServiceChildWindow parentwindow, LCServiceMainGrid_New maingrid, string textcontent)
         {
