@@ -296,7 +296,8 @@ namespace LiveChat.Update
                     allFiles++;
                 }
                 sr.Close();
-                new Thread(GoStart).Start();
+                T_Update = new Thread(GoStart);
+                T_Update.Start();
             }
             catch
             { 
