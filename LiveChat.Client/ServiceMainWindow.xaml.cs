@@ -963,9 +963,9 @@ namespace LiveChat.Client
                 Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ContextIdle, new ThreadStart(delegate
                 {
                     NotifyIcon.Visibility = Visibility.Hidden;
+                    loading.BackToLogonForm();
+                    loading.LogonWindow.mg.ShowMessageBox(GetDynamicString("S_Exit_DisableUser"));
                 }));
-                loading.BackToLogonForm();
-                loading.LogonWindow.mg.ShowMessageBox(GetDynamicString("S_Exit_DisableUser"));
 
             }
         }
