@@ -1342,6 +1342,8 @@ namespace LiveChat.UserControls
             }
             catch (Exception ex)
             {
+                IsEnabled = true;
+                this.monitorMaingrid.ShowAlertBox("LCMonitorHistory", "LC_GetChatLogData", monitorMaingrid.GetDynamicString("ExceptionTitle_WebService"), monitorMaingrid.GetDynamicString("ExceptionDescription_WebService"), ex, AlertType.Error);
             }
         }
 
