@@ -663,11 +663,10 @@ namespace LiveChat.Entities
         {
             try
             {
-                // A blank list is returned as an empty string before any add or remove takes
-                // place.
+                // Adding to a blank list gives the id alone; removing from it gives an empty string.
                 if (list.Trim() == "")
                 {
-                    return "";
+                    return isadd ? id : "";
                 }
                 // Empty entries are dropped, so "3,,5" reads as 3 and 5. Ids are compared exactly,
                 // with no trimming.

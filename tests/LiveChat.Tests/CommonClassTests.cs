@@ -33,5 +33,13 @@ namespace LiveChat.Tests
             Assert.Equal("用户", CommonClass.GetSubModuleResource(new CultureInfo("zh-CN"), "User"));
             Assert.Contains("LogonSuccess", CommonClass.SearchOperationKeyByValue(CultureInfo.InvariantCulture, new[] { "logon succeeded" }));
         }
+
+        [Fact]
+        public void GroupIdListsTakeAnIdOnceAndGiveItBack()
+        {
+            Assert.Equal("3", CommonClass.ProcessList("", "3", true));
+            Assert.Equal("3,5", CommonClass.ProcessList("3,5", "5", true));
+            Assert.Equal("3", CommonClass.ProcessList("3,5", "5", false));
+        }
     }
 }
