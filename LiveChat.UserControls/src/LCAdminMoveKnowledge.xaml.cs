@@ -188,7 +188,7 @@ namespace LiveChat.UserControls
                             {
                                 int kitemType = Convert.ToString(drs[0]["KType"]) == "0" ? 0 : 1;
 
-                                if (kitemType == 0)//移动Item
+                                if (kitemType == 0)//移动目录
                                 {
                                     if (itemid != selectdirid)
                                         strKId += itemid.ToString() + ",";
